@@ -1,0 +1,12 @@
+namespace MelneLin.Definitions.Types
+{
+    /// <summary>
+    /// Connection state of the scanner; Reconnecting sits apart from Disconnected.
+    /// </summary>
+    public enum RayScannerStateType
+    {
+        Disconnected,
+        Connected,
+        Reconnecting
+    }
+}

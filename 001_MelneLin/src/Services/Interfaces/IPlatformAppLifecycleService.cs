@@ -1,0 +1,9 @@
+using System;
+
+namespace MelneLin.Services.Interfaces
+{
+    public interface IPlatformAppLifecycleService
+    {
+        Boolean IsForeground();
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelneLin.Services.Interfaces
+{
+    public interface IPlatformEventTracker
+    {
+        void SendEvent(string eventId);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+using MelneLin.Definitions.Media;
+
+namespace MelneLin.Services.Interfaces
+{
+    public interface IPlatformMediaService
+    {
+        Task<MediaFile?> CapturePhotoAsync();
+        Task<MediaFile?> PickPhotoAsync();
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelneLin.States.Contexts
+{
+    /// <summary>
+    /// Marker context for the Reconnecting state.
+    /// </summary>
+    public class RayScannerReconnectingStateContext : IRayScannerStateContext
+    {
+    }
+}

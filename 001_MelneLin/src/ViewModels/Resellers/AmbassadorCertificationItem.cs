@@ -1,0 +1,16 @@
+using MelneLin.Helpers;
+using MvvmCross.Localization;
+
+namespace MelneLin.ViewModels.Resellers
+{
+    /// <summary>
+    /// Certification entry whose label does not depend on any data.
+    /// </summary>
+    public class AmbassadorCertificationItem : CertificationItem
+    {
+        public override void SetText(IMvxTextProvider textProvider)
+        {
+            Text = textProvider.GetText("ResellerCertification.Ambassador.Title");
+        }
+    }
+}

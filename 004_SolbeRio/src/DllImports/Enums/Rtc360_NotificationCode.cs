@@ -1,0 +1,62 @@
+namespace SolbeRio.DllImports.Enums
+{
+    /// <summary>
+    /// Members take implicit values in declaration order from zero, so inserting, removing or
+    /// reordering one renumbers every member after it.
+    /// </summary>
+    internal enum Rtc360_NotificationCode
+    {
+        Rtc360_NotificationCode_MountNotFound,
+        Rtc360_NotificationCode_NotEnoughSpaceInDisk,
+        Rtc360_NotificationCode_SetupAlreadyExists,
+        Rtc360_NotificationCode_DeviceNotCalibrated,
+        Rtc360_NotificationCode_SensorBoardInternalError,
+        Rtc360_NotificationCode_InternalError,
+        Rtc360_NotificationCode_LaserSafetyFailure,
+        Rtc360_NotificationCode_MotorizationError,
+        Rtc360_NotificationCode_EDMFailure,
+        Rtc360_NotificationCode_IncorrectVisPose,
+        Rtc360_NotificationCode_VisFailure,
+        Rtc360_NotificationCode_VisTimeoutApproaching,
+        Rtc360_NotificationCode_VisStandingStill,
+        Rtc360_NotificationCode_VisMoving,
+        Rtc360_NotificationCode_OperationCompleted,
+        Rtc360_NotificationCode_OperationAborted,
+        Rtc360_NotificationCode_TiltChanged,
+        Rtc360_NotificationCode_ExternalForceEvent,
+        Rtc360_NotificationCode_CriticalExternalForceEvent,
+        Rtc360_NotificationCode_ShutdownRequested,
+        Rtc360_NotificationCode_CancellationRequested,
+        Rtc360_NotificationCode_LowTemperatureOnSensorBoard,
+        Rtc360_NotificationCode_HighTemperatureOnSensorBoard,
+        Rtc360_NotificationCode_TemperatureBackToNormalOnSensorBoard,
+        Rtc360_NotificationCode_PowerLow,
+        Rtc360_NotificationCode_BatteryAuthenticationProblem,
+        Rtc360_NotificationCode_BatteryAuthenticated,
+        Rtc360_NotificationCode_BatteryPowerSupplyActivated,
+        Rtc360_NotificationCode_ExternalPowerSupplyActivated,
+        Rtc360_NotificationCode_BatteryTemperatureNormal,
+        Rtc360_NotificationCode_BatteryTemperatureLow,
+        Rtc360_NotificationCode_BatteryTemperatureHigh,
+        Rtc360_NotificationCode_StoreBusy,
+        Rtc360_NotificationCode_StoreIdle,
+        Rtc360_NotificationCode_ShutdownConfirmed,
+        Rtc360_NotificationCode_FirmwareUpgradeFailedPowerLow,
+        Rtc360_NotificationCode_HardwareStatusFailure,
+        Rtc360_NotificationCode_VisNotAvailable,
+        Rtc360_NotificationCode_ScannerLocked,
+        Rtc360_NotificationCode_ScannerUnlocked,
+        Rtc360_NotificationCode_ScannerHardLocked,
+        Rtc360_NotificationCode_RebootRequired,
+        Rtc360_NotificationCode_VisNotEnoughFeatures,
+        Rtc360_NotificationCode_MeasurementFailedPowerLow,
+        Rtc360_NotificationCode_MeasurementFailedScannerLocked,
+        Rtc360_NotificationCode_RadarDetected,
+        Rtc360_NotificationCode_InvalidCalibrationEnvironment,
+        Rtc360_NotificationCode_MeasurementFailedScannerInUse,
+        Rtc360_NotificationCode_ResultConfidenceLow,
+        Rtc360_NotificationCode_ResultConfidenceMedium,
+        Rtc360_NotificationCode_VisResultAmbiguous,
+        Rtc360_NotificationCode_VisGrabberError
+    }
+}

@@ -1,0 +1,48 @@
+using SolbeRio.DllImports;
+using SolbeRio.DllImports.Structs;
+using SolbeRio.Definitions.Responses;
+using SolbeRio.Interfaces;
+
+namespace SolbeRio
+{
+    /// <summary>
+    /// ISystemService implementation
+    /// </summary>
+    public class SystemService : ISystemService
+    {
+        /// <inheritdoc />
+        public BatteryResponse GetBatteryStatus()
+        {
+            // A new workflow wrapper is built on every call over the shared session; the session
+            // is assumed to be open, and the null-forgiving operator means a missing session is
+            // not checked here.
+            var systemWorkflow = new SystemWorkflow(AlrinorRtc.Instance.Session!);
+            Rtc360_BatteryStatus batteryStatus = systemWorkflow.GetBatteryStatus();
+            return new BatteryResponse
+            {
+                IsPresented = batteryStatus.present,
+                IsAuthenticated = batteryStatus.authenticated,
+                LowSidePercent = batteryStatus.lowSidePercent,
+                HighSidePercent = batteryStatus.highSidePercent
+            };
+
+        }
+
+        /// <summary>
+        /// Reads the attached pen drive's state. The variable is named batteryStatus but holds the
+        /// pen drive status.
+        /// </summary>
+        public MemoryResponse GetMemoryStatus()
+        {
+            var systemWorkflow = new SystemWorkflow(AlrinorRtc.Instance.Session!);
+            Rtc360_PenDriveStatus batteryStatus = systemWorkflow.GetPenDriveStatus();
+            return new MemoryResponse
+            {
+                IsAttached = batteryStatus.attached,
+                IsAlrinorVendorIdentified = batteryStatus.alrinorVendorIdentified,
+                FreeBytes = batteryStatus.freeBytes,
+                UsedBytes = batteryStatus.usedBytes
+            };
+        }
+    }
+}
