@@ -9,6 +9,13 @@ namespace Business.Definitions.Exceptions
     /// </summary>
     public class BusinessException : Exception
     {
+        /// <summary>
+        /// An Unknown failure with no message.
+        /// </summary>
+        public BusinessException()
+        {
+        }
+
         public BusinessException(BusinessExceptionType type)
         {
             Type = type;

@@ -12,6 +12,10 @@ namespace Business.Definitions.Types
         NotFound,
         UnprocessableEntity,
         Timeout,
-        ServerError
+        ServerError,
+        NoNetwork,
+        ApiException,
+        ValidationFailed,
+        RequestToScannerError
     }
 }
