@@ -7,6 +7,7 @@ namespace MelneLin.Definitions.Types
     {
         Content,
         Loading,
-        Error
+        Error,
+        None
     }
 }

@@ -6,6 +6,11 @@ namespace MelneLin.Definitions.Types
     public enum PasswordRecoveryState
     {
         Initial,
+        /// <summary>
+        /// Other names of Initial: the e-mail is being entered.
+        /// </summary>
+        None = Initial,
+        Entering = Initial,
         SendingEmail,
         EmailSent
     }

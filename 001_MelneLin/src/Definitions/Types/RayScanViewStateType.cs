@@ -3,7 +3,7 @@ using System;
 namespace MelneLin.Definitions.Types
 {
     /// <summary>
-    /// Thirteen single-bit flags; combined states are tested with HasFlag or bitwise AND.
+    /// Fourteen single-bit flags; combined states are tested with HasFlag or bitwise AND.
     /// </summary>
     [Flags]
     public enum RayScanViewStateType
@@ -23,9 +23,11 @@ namespace MelneLin.Definitions.Types
         HasSelectedZone = 1 << 9,
         StartingPreviewing = 1 << 10,
         TakingImages = 1 << 11,
-        /// <summary>
-        /// The highest bit is 1 &lt;&lt; 12, i.e. 4096, well inside the int range.
-        /// </summary>
         WaitingForImage = 1 << 12,
+        /// <summary>
+        /// A settings flag cleared with the panels on each main-state transition. The highest bit
+        /// is 1 &lt;&lt; 13, i.e. 8192, well inside the int range.
+        /// </summary>
+        SensitivitySettings = 1 << 13,
     }
 }

@@ -8,6 +8,7 @@ namespace MelneLin.Definitions.Types
     [Flags]
     public enum RtcScanViewStateType
     {
+        None = 0,
         LoadingCloudPoints = 1 << 0,
         PreparingToScan = 1 << 1,
         Scanning = 1 << 2,

@@ -4,7 +4,7 @@ using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Messages;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Common;
 using AutoMapper;

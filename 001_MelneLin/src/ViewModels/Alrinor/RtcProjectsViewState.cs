@@ -9,6 +9,7 @@ namespace MelneLin.ViewModels.Alrinor
     [Flags]
     public enum RtcProjectsViewState
     {
+        Default = 0,
         LoadingProjects = 1 << 0,
         CreatingProject = 1 << 1,
         RefreshingProjects = 1 << 2,

@@ -3,7 +3,7 @@ namespace MelneLin.ViewModels.Alrinor;
 using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using SolbeRio.Interfaces;
 using Microsoft.Extensions.Logging;

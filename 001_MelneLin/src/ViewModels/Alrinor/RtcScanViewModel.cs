@@ -13,7 +13,7 @@ using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Messages;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Android.ViewModels.Alrinor;
 using AutoMapper;
 using DynamicData;

@@ -1,6 +1,7 @@
+using System;
+using System.Threading.Tasks;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.Validation;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -31,11 +32,11 @@ namespace MelneLin.ViewModels.Common
         public class NavParameter
         {
             /// <summary>
-            /// Maps true to Success and false to Fail through the InfoDialogType constructor.
+            /// Maps true to Success and false to Error through the InfoDialogType constructor.
             /// </summary>
             [Obsolete("Use ctor with InfoDialogType")]
             public NavParameter(bool isSuccess, string title, string message, string buttonText)
-                : this(isSuccess ? InfoDialogType.Success : InfoDialogType.Fail, title, message, buttonText)
+                : this(isSuccess ? InfoDialogType.Success : InfoDialogType.Error, title, message, buttonText)
             {
                 Title = title;
                 Message = message;

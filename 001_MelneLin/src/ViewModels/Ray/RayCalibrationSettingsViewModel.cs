@@ -10,7 +10,7 @@ using SelteDex.Definitions.Requests;
 using SelteDex.Definitions.Types;
 using SelteDex.Interfaces;
 using MelneLin.Definitions.Exceptions;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using MelneLin.Services.Interfaces;
 using MelneLin.ViewModels.Common;
@@ -68,10 +68,10 @@ namespace MelneLin.ViewModels.Ray
                                        // in ".RPR" is rejected as a wrong format.
                                        if (!file.Filepath.EndsWith(".rpr"))
                                        {
-                                           await NavigationService.Navigate<InfoDialogViewModel, InfoDialogViewModel.NavParameter>(new InfoDialogViewModel.NavParameter(isCancelable: false,
+                                           await NavigationService.Navigate<InfoDialogViewModel, InfoDialogViewModel.NavParameter>(new InfoDialogViewModel.NavParameter(isSuccess: false,
                                                                                                                                                                       title: TextProvider.GetText("RaySettingsWithFilePicker.WrongFileFormatDialog.Title"),
                                                                                                                                                                       message: TextProvider.GetText("RayCalibrationSettings.WrongFileFormatDialog.Message"),
-                                                                                                                                                                      positiveButtonTitle: TextProvider.GetText("Common.Dialog.PositiveButton")));
+                                                                                                                                                                      buttonText: TextProvider.GetText("Common.Dialog.PositiveButton")));
                                            return;
                                        }
 
@@ -157,10 +157,10 @@ namespace MelneLin.ViewModels.Ray
                                   
                                   .WithExceptionHandle(_ =>
                                    {
-                                       return NavigationService.Navigate<InfoDialogViewModel, InfoDialogViewModel.NavParameter>(new InfoDialogViewModel.NavParameter(isCancelable: false,
+                                       return NavigationService.Navigate<InfoDialogViewModel, InfoDialogViewModel.NavParameter>(new InfoDialogViewModel.NavParameter(isSuccess: false,
                                                                                                                                                                    title: TextProvider.GetText("RayCalibrationSettings.ErrorDialog.Title"),
                                                                                                                                                                    message: TextProvider.GetText("RayCalibrationSettings.ErrorDialog.Message"),
-                                                                                                                                                                   positiveButtonTitle: TextProvider.GetText("Common.Dialog.PositiveButton")));
+                                                                                                                                                                   buttonText: TextProvider.GetText("Common.Dialog.PositiveButton")));
                                    })
                                   .Build());
             

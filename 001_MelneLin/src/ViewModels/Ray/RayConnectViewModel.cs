@@ -9,7 +9,7 @@ using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using Business.Definitions.Responses.MyBrinotro;
 using Business.Definitions.Responses.YouTube;
 using Business.Interfaces.YouTube;

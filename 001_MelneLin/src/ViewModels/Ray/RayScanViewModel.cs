@@ -441,7 +441,7 @@ namespace MelneLin.ViewModels.Ray
         /// </summary>
         private RayScanViewStateType GetMainStateForTransition(RayScanViewStateType state) => _state & ~RayScanViewStateType.SensitivitySettings &
                                                                                            ~RayScanViewStateType.BaseSettings &
-                                                                                           ~RayScanViewStateType.AdditionalSettings &
+                                                                                           ~RayScanViewStateType.AdvancedSettings &
                                                                                            ~RayScanViewStateType.PerformingPreview &
                                                                                            ~RayScanViewStateType.PerformingScan | state;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using MelneLin.Definitions.Models;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using MelneLin.Services.Interfaces;
 using Microsoft.Extensions.Logging;
