@@ -208,6 +208,43 @@ namespace MelneLin.Services
         }
 
         /// <summary>
+        /// Marks the stored notifications seen, takes them from the tray and tells listeners how
+        /// many were seen per ticket. A null list marks nothing.
+        /// </summary>
+        public void MarkAsSeenPushNotifications(int[] identifiers)
+        {
+            var entities = GetStoredNotifications(identifiers);
+
+            foreach (var entity in entities)
+            {
+                entity.IsSeen = true;
+                _pushNotificationRepository.Update(entity);
+            }
+
+            _pushNotificationPlatformService.RemoveNotificationsFromTray(entities.Select(x => x.Id));
+
+            foreach (var (ticketId, notifications) in CollectSpecificNotifications(entities.Select(x => _mapper.Map<PushNotification>(x))))
+                _messenger.Publish(new ZendeskTicketNotificationSeenMessage(this, ticketId, notifications.Count));
+        }
+
+        /// <summary>
+        /// Deletes the stored notifications, takes them from the tray and tells listeners how many
+        /// were removed per ticket. A null list removes nothing.
+        /// </summary>
+        public void RemovePushNotifications(int[] identifiers)
+        {
+            var entities = GetStoredNotifications(identifiers);
+
+            foreach (var entity in entities)
+                _pushNotificationRepository.Delete(entity.Id);
+
+            _pushNotificationPlatformService.RemoveNotificationsFromTray(entities.Select(x => x.Id));
+
+            foreach (var (ticketId, notifications) in CollectSpecificNotifications(entities.Select(x => _mapper.Map<PushNotification>(x))))
+                _messenger.Publish(new ZendeskTicketNotificationsRemovedMessage(this, ticketId, notifications.Count));
+        }
+
+        /// <summary>
         /// Clears the stored copies and the tray together, so a later tap on a removed entry finds
         /// nothing.
         /// </summary>
@@ -255,6 +292,14 @@ namespace MelneLin.Services
             }
 
             return ticketGroups;
+        }
+
+        private IList<PushNotificationEntity> GetStoredNotifications(int[] identifiers)
+        {
+            return (identifiers ?? Array.Empty<int>())
+                .Distinct()
+                .SelectMany(id => _pushNotificationRepository.Get(x => x.Id == id) ?? Enumerable.Empty<PushNotificationEntity>())
+                .ToList();
         }
 
         private void ShowNotification(PushNotification pushNotification)

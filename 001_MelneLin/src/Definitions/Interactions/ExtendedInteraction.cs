@@ -4,13 +4,6 @@ using MvvmCross.Base;
 
 namespace MelneLin.Definitions.Interactions
 {
-    public interface IExtendedInteraction<TResult> : IMvxInteraction<TResult>
-        where TResult : BaseInteractionResult
-    {
-        event EventHandler<MvxValueEventArgs<TResult>> RequestedSuccess;
-        event EventHandler<MvxValueEventArgs<TResult>> RequestedFailure;
-    }
-
     /// <summary>
     /// Interaction that also raises a success or failure event, depending on the result.
     /// </summary>

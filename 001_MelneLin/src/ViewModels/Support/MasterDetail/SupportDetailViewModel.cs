@@ -410,6 +410,20 @@ namespace MelneLin.ViewModels.Support.MasterDetail
 			);
 		}
 
+		/// <summary>
+		/// Marks the unseen notifications of this ticket as seen.
+		/// </summary>
+		private void MarkAsSeenPushNotifications(Int64 ticketId)
+		{
+			_pushNotificationHandler.MarkAsSeenPushNotifications(
+				_pushNotificationRepository
+					.GetUnseenNotifications()
+					?.Select(x => _mapper.Map<PushNotification<ZendeskTicketNewCommentPayload>>(x))
+					.Where(x => x.Payload?.TicketId == ticketId)
+					.Select(x => x.Identifier)
+					.ToArray());
+		}
+
 		private Task AddAttachmentActionAsync()
 		{
 			return PerformAsync(new SupportDetailViewModelHandledActionBuilder()

@@ -193,7 +193,7 @@ namespace MelneLin.ViewModels.Support.MasterDetail
         private SupportDetailViewModel CreateDetail()
         {
             var viewModel = _viewModelLoader.LoadViewModel(
-                new MvxViewModelInstanceRequest(typeof(SupportDetailViewModel)), new SupportDetailViewModel.NavParameter(null), null, null);
+                new MvxViewModelInstanceRequest(typeof(SupportDetailViewModel)), new SupportDetailViewModel.NavParameter(), null, null);
 
             return (SupportDetailViewModel) viewModel;
         }
