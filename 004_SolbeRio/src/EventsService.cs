@@ -83,12 +83,12 @@ namespace SolbeRio
                         // event is dropped.
                         eventsObservingToken.ThrowIfCancellationRequested();
                         
-                        if (result == Enums.Rtc360_Error.Rtc360_Error_Timeout)
+                        if (result == DllImports.Enums.Rtc360_Error.Rtc360_Error_Timeout)
                         {
                             continue;
                         }
 
-                        if (result != Enums.Rtc360_Error.Rtc360_Error_None)
+                        if (result != DllImports.Enums.Rtc360_Error.Rtc360_Error_None)
                         {
                             throw new SolbeRioException(result);
                         }

@@ -70,7 +70,7 @@ namespace SolbeRio
                 // and Clear will release the API.
                 _isInitialised = true;
 
-                if (Api.Rtc360_Api_GetLastError() != ALRINOR_RTC360_API_RESULT.NO_ERROR)
+                if (Api.Rtc360_Api_GetLastError() != DllImports.Enums.Rtc360_Error.Rtc360_Error_None)
                 {
                     throw new SolbeRioException(SolbeRioExceptionType.InitError);
                 }

@@ -29,5 +29,11 @@ namespace SolbeRio.DllImports
         /// </summary>
         [DllImport("libRay2API.so", EntryPoint = "Rtc360_Api_DIRegisterLogSink")]
         internal static extern void Rtc360_Api_DIRegisterLogSink(Rtc360_LogSinkHandle logSink);
+
+        /// <summary>
+        /// Makes the library run its long operations on the given worker pool.
+        /// </summary>
+        [DllImport("libRay2API.so", EntryPoint = "Rtc360_Api_DIRegisterThreadPool")]
+        internal static extern void Rtc360_Api_DIRegisterThreadPool(Rtc360_ThreadPoolHandle threadPool);
     }
 }

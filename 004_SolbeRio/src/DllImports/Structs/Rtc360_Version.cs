@@ -9,5 +9,10 @@ namespace SolbeRio.DllImports.Structs
         public uint release;
         public uint build;
         public uint revision;
+
+        /// <summary>
+        /// Dotted form, for example "2.1.0.1234".
+        /// </summary>
+        public override string ToString() => $"{major}.{release}.{build}.{revision}";
     }
 }
