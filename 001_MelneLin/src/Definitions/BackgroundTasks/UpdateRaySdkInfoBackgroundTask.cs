@@ -42,11 +42,11 @@ namespace MelneLin.Definitions.BackgroundTasks
         /// </summary>
         public async Task RunAsync(CancellationToken token)
         {
-            var stateDetails = await _spcModelService.GetStateDetailsAsync();
-            _storage.StateDetails = stateDetails;
+            var stateDetails = await _spcModelService.GetStateDetailsAsync(0, string.Empty, token);
+            _storage.SdkScannerDetails = stateDetails;
 
-            var raySpaceSize = await _spcMediaService.GetSpaceSizeAsync();
-            _storage.RaySpaceSize = raySpaceSize;
+            var raySpaceSize = await _spcMediaService.GetFreeSpaceAsync(token);
+            _storage.SdFreeSpace = raySpaceSize;
         }
     }
 }

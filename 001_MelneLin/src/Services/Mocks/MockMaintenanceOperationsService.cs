@@ -109,4 +109,22 @@ public partial class MockMaintenanceOperationsService : IMaintenanceOperationsSe
         // silences the compiler, so callers still receive null.
         return Task.Run(() => _files.FirstOrDefault(x => x.FilePath == filePath)?.Data!, token);
     }
+
+    /// <summary>
+    /// Sample files of the scanner's card: three previews (a small grey JPEG each) stamped with
+    /// their capture time, and a scan that is not a preview.
+    /// </summary>
+    private static IEnumerable<PreviewImageItem> MockPreviewImages()
+    {
+        var image = Convert.FromBase64String(
+            "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDABALDA4MChAODQ4SERATGCgaGBYWGDEjJR0oOjM9PDkzODdASFxOQERXRTc4UG1RV19iZ2hnPk1xeXBkeFxlZ2P/wAALCAAQABABAREA/8QAFQABAQAAAAAAAAAAAAAAAAAABwb/xAAWEAADAAAAAAAAAAAAAAAAAAAABUL/2gAIAQEAAD8Am0kiAkkP0kiAkk//2Q==");
+
+        return new List<PreviewImageItem>
+        {
+            new PreviewImageItem("/media/sd/Scans/scan_24_03_15_09_30_Preview.jpg", image),
+            new PreviewImageItem("/media/sd/Scans/scan_24_03_15_10_05_Preview.jpg", image),
+            new PreviewImageItem("/media/sd/Scans/scan_24_03_14_16_45_Preview.jpg", image),
+            new PreviewImageItem("/media/sd/Scans/scan_24_03_15_10_05.fls", image)
+        };
+    }
 }
