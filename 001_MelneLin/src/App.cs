@@ -1,4 +1,3 @@
-using Android.Runtime;
 using AutoMapper;
 using AutoMapper.Internal;
 using Business.Clients;

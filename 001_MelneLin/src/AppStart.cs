@@ -78,7 +78,7 @@ namespace MelneLin
                         var policy = Polly.Policy.TimeoutAsync(TimeSpan.FromSeconds(3), TimeoutStrategy.Pessimistic);
                         var myBrinotroUser = await policy.ExecuteAsync(async () =>
                         {
-                            var response = await _myBrinotroUsersService.GetInfoAsync(_requestFactory.CreateAuthorizedMyBrinotroRequest<AuthorizedRequest>());
+                            var response = await _myBrinotroUsersService.GetInfoAsync(_requestFactory.CreateAuthorizedMyBrinotroRequest<AuthorizedRequest>(), System.Threading.CancellationToken.None);
                             return _mapper.Map<InfoResponse, MyBrinotroUser>(response);
                         });
                         // The info response carries no token, so the current one is copied over

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Essentials' Preferences, SecureStorage and VersionTracking as the app calls
 // them: each keeps its values in its own JSON file under DeviceHost.AppDataDirectory, so they
-// survive restarts of the app like the phone's app storage.
+// survive restarts of the app like the phone's app storage. FileSystem.AppDataDirectory names that
+// folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -146,5 +147,16 @@ namespace Xamarin.Essentials
                 return (first, true);
             });
         }
+    }
+
+    /// <summary>
+    /// The app's own folders.
+    /// </summary>
+    public static class FileSystem
+    {
+        /// <summary>
+        /// The app's private data folder (DeviceHost.AppDataDirectory).
+        /// </summary>
+        public static string AppDataDirectory => DeviceHost.AppDataDirectory;
     }
 }

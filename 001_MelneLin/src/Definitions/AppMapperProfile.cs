@@ -4,7 +4,6 @@ using System.Linq;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.PushNotifications;
 using MelneLin.Definitions.Types;
-using MelneLin.Extensions;
 using MelneLin.Services;
 using MelneLin.Services.Interfaces;
 using MelneLin.ViewModels.Alrinor;

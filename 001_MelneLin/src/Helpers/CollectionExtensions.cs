@@ -46,6 +46,15 @@ namespace MelneLin.Helpers
             yield return list;
         }
 
+        /// <summary>
+        /// GroupWhile with each run turned into a result by resultSelector.
+        /// </summary>
+        public static IEnumerable<TResult> GroupWhile<TItem, TResult>(this IEnumerable<TItem> source,
+                Func<TItem, TItem, bool> condition, Func<IEnumerable<TItem>, TResult> resultSelector)
+        {
+            return source.GroupWhile(condition).Select(resultSelector);
+        }
+
         public static TType FirstOfType<TType, TBaseType>(this IEnumerable<TBaseType> source) where TType : class
         {
             // Yields null when no item is of the type.

@@ -59,7 +59,7 @@ namespace MelneLin.Helpers
                                             return false;
                                         }
                                     )
-                                    .WriteTo.File(Path.Combine(global::Android.App.Application.Context.GetExternalFilesDir(string.Empty).AbsolutePath,
+                                    .WriteTo.File(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory,
                                          "Logs", "RayLog.log"),
                                         restrictedToMinimumLevel: LogEventLevel.Verbose,
                                         outputTemplate: "{Timestamp:HH:mm:ss} [{Level:u3}] {SourceContext} {Message:lj}{NewLine}{Exception}{NewLine}",

@@ -370,6 +370,53 @@ namespace MelneLin.Services
 			}
 		}
 
+		/// <summary>
+		/// Runs when the app comes back from dormant: starts again what DisconnectAsync stopped
+		/// (discovery, statuses, event observation) and completes ReconnectionTcs with the result.
+		/// Nothing happens when no disconnect came before. Going dormant again cancels the start; a
+		/// failed start is handled as a lost connection.
+		/// </summary>
+		private async Task ReconnectAsync()
+		{
+			var reconnectionTcs = ReconnectionTcs;
+			if (reconnectionTcs is null)
+			{
+				return;
+			}
+
+			CancelStartEventsObserving();
+			_startEventsObservingCts = new CancellationTokenSource();
+			var token = _startEventsObservingCts.Token;
+
+			await _busySemaphore.WaitAsync();
+
+			try
+			{
+				if (!_isStarted)
+				{
+					reconnectionTcs.TrySetResult(false);
+					return;
+				}
+
+				await StartInternalAsync(token);
+				reconnectionTcs.TrySetResult(true);
+			}
+			catch (OperationCanceledException)
+			{
+				reconnectionTcs.TrySetCanceled();
+			}
+			catch (Exception e)
+			{
+				_logger.LogError(e, "Couldn't reconnect to scanner");
+				reconnectionTcs.TrySetResult(false);
+				await OnConnectionLostAsync();
+			}
+			finally
+			{
+				_busySemaphore.Release();
+			}
+		}
+
 		private void CancelStartEventsObserving()
 		{
 			_startEventsObservingCts?.Cancel();

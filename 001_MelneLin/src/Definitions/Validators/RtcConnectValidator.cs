@@ -3,12 +3,12 @@ using System.Text.RegularExpressions;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Alrinor;
 using MvvmCross.Localization;
-using SelteDex.Models.Dto.Wifi.Enums;
+using MelneLin.Definitions.Types;
 
 namespace MelneLin.Definitions.Validators
 {
     /// <summary>
-    /// Rules apply only when the phone joins the scanner's own Wi-Fi (MobileToCamera); in other
+    /// Rules apply only when the phone joins the scanner's own Wi-Fi (Auto mode); in other
     /// modes both fields pass.
     /// </summary>
     public class RtcConnectValidator : AbstractValidator<RtcConnectViewModel>
@@ -20,7 +20,7 @@ namespace MelneLin.Definitions.Validators
             RuleFor(x => x.WifiSsid).Custom((wifiSsid, context) => {
                 var parent = context.InstanceToValidate;
                 // A null instance or any other mode skips the check entirely.
-                if (parent?.WifiConnectMode != WifiConnectMode.MobileToCamera)
+                if (parent?.WifiConnectMode != RtcWifiConnectMode.Auto)
                 {
                     return;
                 }
@@ -37,7 +37,7 @@ namespace MelneLin.Definitions.Validators
             });
             RuleFor(x => x.WifiPassword).Custom((wifiPassword, context) => {
                 var parent = context.InstanceToValidate;
-                if (parent?.WifiConnectMode != WifiConnectMode.MobileToCamera)
+                if (parent?.WifiConnectMode != RtcWifiConnectMode.Auto)
                 {
                     return;
                 }

@@ -10,7 +10,6 @@ using MelneLin.ViewModels.About;
 using MelneLin.ViewModels.Resellers;
 using Business.Interfaces.Brinotro3D;
 using Microsoft.Extensions.Logging;
-using MvvmCross.Collections;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;

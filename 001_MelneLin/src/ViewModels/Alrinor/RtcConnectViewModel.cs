@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;
 using MvvmCross.Core;
 using MvvmCross.Navigation;
-using MvvmCross.Navigation.EventArguments;
 using MvvmCross.Presenters.Hints;
 using MvvmCross.ViewModels;
 using Polly;

@@ -71,7 +71,7 @@ public class RtcProjectsViewModel : PageViewModel
 
         // Keeps the list in step with renames and deletions made on other screens, such as the
         // rename page.
-        _ = Subscriptions.Add(messenger.Subscribe<RtcProjectMessage>(OnProjectMessage));
+        Subscriptions.Add(messenger.Subscribe<RtcProjectMessage>(OnProjectMessage));
     }
 
     public IExtendedInteraction<BaseInteractionResult> ProjectCreatedInteraction => _projectCreatedInteraction;

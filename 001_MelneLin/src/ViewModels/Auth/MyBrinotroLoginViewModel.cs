@@ -1,7 +1,6 @@
 using MelneLin.Definitions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.Validation;
 using MelneLin.Helpers;
 using MelneLin.Services.Interfaces;
 using Business.Definitions.Exceptions;

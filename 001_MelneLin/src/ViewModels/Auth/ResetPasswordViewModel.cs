@@ -9,7 +9,6 @@ using MelneLin.Definitions.Types;
 using MelneLin.Helpers;
 using MelneLin.Services.Interfaces;
 using MelneLin.ViewModels.Common;
-using Business.Definitions.Models;
 using Business.Definitions.Requests.MyBrinotro;
 using Business.Interfaces.MyBrinotro;
 using FluentValidation;
@@ -92,7 +91,7 @@ namespace MelneLin.ViewModels.Auth
 
                     var infoViewModel = _viewModelLoader.LoadViewModel(new MvxViewModelRequest<InfoDialogViewModel>(),
                         new InfoDialogViewModel.NavParameter(InfoDialogType.Success, TextProvider.GetText("ResetPassword.Success.LogIn.Title"),
-                            TextProvider.GetText("ResetPassword.Success.LogIn.Message"), TextProvider.GetText("Common.LogIn")));
+                            TextProvider.GetText("ResetPassword.Success.LogIn.Message"), TextProvider.GetText("Common.LogIn")), null);
 
                     // Declared before assignment so the handler below can dispose its own
                     // subscription.

@@ -1,6 +1,5 @@
 using MelneLin.Definitions.Types;
 using MelneLin.Services.Interfaces;
-using Business.Definitions.Dtos;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;

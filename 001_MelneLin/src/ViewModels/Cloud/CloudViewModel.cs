@@ -1,5 +1,4 @@
 using MelneLin.Definitions.Interactions;
-using MelneLin.Definitions.Validation;
 using MelneLin.ViewModels.Common;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;

@@ -1,5 +1,4 @@
 using MelneLin.Definitions.Interactions;
-using MelneLin.Definitions.Validation;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;

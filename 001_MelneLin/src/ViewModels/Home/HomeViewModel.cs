@@ -26,11 +26,11 @@ using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;
 using MvvmCross.Localization;
 using MvvmCross.Navigation;
-using MvvmCross.Navigation.EventArguments;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Storage.Interfaces;
 using AutoMapper;
+using ScannerType = Business.Definitions.Types.MyBrinotro.ScannerType;
 
 namespace MelneLin.ViewModels.Home
 {
@@ -71,15 +71,15 @@ namespace MelneLin.ViewModels.Home
             _applicationsService = applicationsService;
             _mapper = mapper;
 
-            // Ray starter and the Alrinor BLK type get their own connect screens; every other
+            // Ray and Ray II (the Alrinor RTC) get their own connect screens; every other
             // scanner type opens the generic info screen.
             ScannerTapCommand = new MvxAsyncCommand<ScannerItem>(item =>
                 item.Item.ScannerType switch
                 {
-                    ScannerType.RayStarter => NavigationService.Navigate<RayConnectViewModel, RayConnectViewModel.NavParameter>(
+                    ScannerType.Ray => NavigationService.Navigate<RayConnectViewModel, RayConnectViewModel.NavParameter>(
                         new RayConnectViewModel.NavParameter(item.Item)
                     ),
-                    ScannerType.AlrinorBLKBrinotroX => NavigationService.Navigate<RtcConnectViewModel, RtcConnectViewModel.NavParameter>(
+                    ScannerType.Ray2 => NavigationService.Navigate<RtcConnectViewModel, RtcConnectViewModel.NavParameter>(
                         new RtcConnectViewModel.NavParameter(item.Item)
                     ),
                     _ => NavigationService.Navigate<ScannerInfoViewModel, ScannerInfoViewModel.NavParameter>(

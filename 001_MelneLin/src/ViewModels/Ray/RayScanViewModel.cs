@@ -673,7 +673,7 @@ namespace MelneLin.ViewModels.Ray
                                   }),
                 RayScannerStorage
                                  .WhenValueChanged(x => x.SdFreeSpace)
-                                 .Subscribe(_ => _ = RaisePropertyChanged(nameof(SdFreeSpaceStr))),
+                                 .Subscribe(_ => RaisePropertyChanged(nameof(SdFreeSpaceStr))),
                 RayScannerStorage
                                  .WhenValueChanged(x => x.IsSdAvailable)
                                  .Subscribe(isAvailable =>

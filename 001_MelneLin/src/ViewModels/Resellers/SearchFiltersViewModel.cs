@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MelneLin.Definitions;
 using MelneLin.Presentation.Interactions;
 using AutoMapper.Internal;
-using Business.Definitions.Constants;
 using Business.Definitions.Responses.Brinotro3D;
 using DynamicData;
 using Microsoft.Extensions.Logging;

@@ -126,8 +126,8 @@ namespace MelneLin.ViewModels.Resellers
             // each office's own certification instances by Text, since they are separate objects.
             var certificationItems = new List<CertificationItem>
             {
-                new BrinotroCertificationItem(CertificationType.BrinotroSilver),
-                new BrinotroCertificationItem(CertificationType.BrinotroGold),
+                new BrinotroCertificationItem(CertificationType.Silver),
+                new BrinotroCertificationItem(CertificationType.Gold),
                 new AmbassadorCertificationItem(),
                 new GeomagicCertificationItem()
             };
@@ -250,8 +250,8 @@ namespace MelneLin.ViewModels.Resellers
             {
                 BrinotroCertificationItem brinotroItem => brinotroItem.Type switch
                 {
-                    CertificationType.BrinotroGold => TextProvider.GetText("ResellerCertification.BrinotroGold.Description"),
-                    CertificationType.BrinotroSilver => TextProvider.GetText("ResellerCertification.BrinotroSilver.Description"),
+                    CertificationType.Gold => TextProvider.GetText("ResellerCertification.BrinotroGold.Description"),
+                    CertificationType.Silver => TextProvider.GetText("ResellerCertification.BrinotroSilver.Description"),
                     _ => String.Empty
                 },
                 AmbassadorCertificationItem => TextProvider.GetText("ResellerCertification.Ambassador.Description"),

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using MelneLin.Definitions;
-using MelneLin.Definitions.Extensions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Media;
 using MelneLin.Definitions.Models;

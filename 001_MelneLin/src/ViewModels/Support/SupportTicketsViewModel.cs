@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using MelneLin.Business.Interfaces.Zendesk;
+using Business.Interfaces.Zendesk;
 using MelneLin.Definitions;
 using MelneLin.Definitions.Messages;
 using DynamicData;

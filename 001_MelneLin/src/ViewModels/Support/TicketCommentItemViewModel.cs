@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MelneLin.Business.Definitions.Responses.Zendesk;
+using Business.Definitions.Responses.Zendesk;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 

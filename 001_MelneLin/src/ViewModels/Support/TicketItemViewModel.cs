@@ -1,5 +1,5 @@
 using System.Globalization;
-using MelneLin.Business.Definitions.Responses.Zendesk;
+using Business.Definitions.Responses.Zendesk;
 using MelneLin.Definitions.Messages;
 using MvvmCross.Plugin.Messenger;
 
