@@ -20,7 +20,7 @@ namespace MelneLin.Cache
             _logger = logger;
         }
 
-        public Task<(bool cacheHit, TResult result)> TryGetAsync(string key, CancellationToken cancellationToken,
+        public Task<(bool, TResult)> TryGetAsync(string key, CancellationToken cancellationToken,
             bool continueOnCapturedContext)
 
         {
