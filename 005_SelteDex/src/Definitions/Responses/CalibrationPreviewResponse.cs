@@ -1,0 +1,9 @@
+namespace SelteDex.Definitions.Responses
+{
+    /// <summary>
+    /// Preview taken during calibration.
+    /// </summary>
+    public class CalibrationPreviewResponse
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelteDex.Definitions.Types
+{
+    public enum SelteDexExceptionType
+    {
+        Unknown,
+        ReceiveFailure,
+        Timeout,
+        ImageSize
+    }
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests call the internal WCF clients against a loopback endpoint.
+[assembly: InternalsVisibleTo("SelteDex.Tests")]
