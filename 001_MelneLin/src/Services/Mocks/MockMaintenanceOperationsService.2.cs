@@ -118,7 +118,7 @@ namespace MelneLin.Services.Mocks
             return Task.Delay(1500, token).ContinueWith(_ => _stageIndex = 0, token);
         }
 
-        async Task<CapturePlanesResponse> IMaintenanceOperationsService.CapturePlanesAsync(int planesCount, CancellationToken token)
+        public async Task<CapturePlanesResponse> CapturePlanesAsync(int planesCount, CancellationToken token)
         {
             await Task.Delay(1000, token);
 
@@ -205,7 +205,7 @@ namespace MelneLin.Services.Mocks
         /// Any other value, including -1 and 1, stays put, so polling ends at -1 until a reset to
         /// 0.
         /// </summary>
-        async Task<CurrentStageIndexResponse> IMaintenanceOperationsService.GetCurrentStageIndexAsync(CancellationToken token)
+        public async Task<CurrentStageIndexResponse> GetCurrentStageIndexAsync(CancellationToken token)
         {
             await Task.Delay(1000, token);
             if (_stageIndex == 0)
