@@ -1,3 +1,4 @@
+using RestSharp;
 using AutoMapper;
 using AutoMapper.Internal;
 using Business.Clients;

@@ -1,5 +1,8 @@
 namespace MelneLin.ViewModels.Alrinor;
 
+using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Messages;
 using MelneLin.Definitions.Models;

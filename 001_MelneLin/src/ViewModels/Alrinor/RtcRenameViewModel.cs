@@ -1,5 +1,6 @@
 namespace MelneLin.ViewModels.Alrinor;
 
+using System.Threading.Tasks;
 using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;

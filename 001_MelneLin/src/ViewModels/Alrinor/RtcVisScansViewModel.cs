@@ -1,3 +1,4 @@
+using DynamicData;
 using System;
 using System.Linq;
 using System.Reactive.Linq;

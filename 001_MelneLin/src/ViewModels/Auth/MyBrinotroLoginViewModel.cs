@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MelneLin.Definitions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;

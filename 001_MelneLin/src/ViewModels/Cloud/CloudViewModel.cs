@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MelneLin.Definitions.Interactions;
 using MelneLin.ViewModels.Common;
 using Microsoft.Extensions.Logging;

@@ -28,7 +28,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using MelneLin.States.Interfaces;
 using Storage.Interfaces;
-using View = MelneLin.Services.View;
 
 namespace MelneLin.ViewModels.Ray
 {

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
 using MelneLin.ViewModels.Common;
 using Business.Definitions.Responses.MyBrinotro;
 using Microsoft.Extensions.Logging;
