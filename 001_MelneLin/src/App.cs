@@ -29,6 +29,7 @@ using SelteDex.Interfaces;
 using RestSharp.Authenticators;
 using RestSharp.Serializers.NewtonsoftJson;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -94,6 +95,9 @@ namespace MelneLin
             Mvx.IoCProvider!.LazyConstructAndRegisterSingleton(() => new MapperConfiguration(
                 x =>
                 {
+                    // AutoMapper 10 tries every Enumerable extension method, private ones too; on
+                    // .NET 10 those reject types such as Rectangle, so only public ones are kept.
+                    ((List<MethodInfo>)((AutoMapper.Configuration.IProfileConfiguration)x).SourceExtensionMethods).RemoveAll(m => !m.IsPublic);
                     x.AddProfile<MapperProfile>();
                     x.AddProfile(new AppMapperProfile(
                         Mvx.IoCProvider.TryResolve<JsonConverterService>(),
