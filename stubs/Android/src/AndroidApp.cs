@@ -614,9 +614,9 @@ namespace Android.App
         {
             public Importance Importance { get; set; }
         }
-
-        public enum Importance { Foreground = 100, Visible = 200, Service = 300, Background = 400, Gone = 1000 }
     }
+
+    public enum Importance { Foreground = 100, Visible = 200, Service = 300, Background = 400, Gone = 1000 }
 
     public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
 

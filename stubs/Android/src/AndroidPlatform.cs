@@ -136,6 +136,9 @@ namespace Android.Net
 
         public class NetworkCallback : Java.Lang.Object
         {
+            public const int FlagIncludeLocationInfo = 1;
+            public NetworkCallback() { }
+            public NetworkCallback(int flags) { }
             public virtual void OnAvailable(Network network) { }
             public virtual void OnLost(Network network) { }
             public virtual void OnUnavailable() { }
@@ -575,6 +578,8 @@ namespace Android.Opengl
         }
     }
 
+    public enum Rendermode { WhenDirty = 0, Continuously = 1 }
+
     /// <summary>A GL surface: its renderer is told the surface exists and its size, and draws once per RequestRender.</summary>
     public class GLSurfaceView : Android.Views.View
     {
@@ -583,8 +588,7 @@ namespace Android.Opengl
         public GLSurfaceView(Context context) : base(context) { }
         public GLSurfaceView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
 
-        public const int RendermodeWhenDirty = 0, RendermodeContinuously = 1;
-        public int RenderMode { get; set; } = RendermodeContinuously;
+        public Rendermode RenderMode { get; set; } = Rendermode.Continuously;
         public bool PreserveEGLContextOnPause { get; set; }
         public void SetEGLContextClientVersion(int version) { }
         public void SetEGLConfigChooser(int r, int g, int b, int a, int depth, int stencil) { }

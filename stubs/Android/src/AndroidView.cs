@@ -78,6 +78,8 @@ namespace Android.Views
         public virtual float PivotY { get; set; }
         public virtual float Elevation { get; set; }
         public float X { get => Left + TranslationX; set => TranslationX = value - Left; }
+        public float GetX() => X;
+        public float GetY() => Y;
         public float Y { get => Top + TranslationY; set => TranslationY = value - Top; }
         public float Z { get => Elevation + TranslationZ; set => TranslationZ = value - Elevation; }
         public virtual string ContentDescription { get; set; }

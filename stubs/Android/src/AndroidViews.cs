@@ -545,6 +545,7 @@ namespace Android.Views
         public Drawable BackgroundDrawable { get; private set; }
         public ICallback Callback { get; set; }
         public IWindowInsetsController InsetsController { get; } = new WindowInsetsController();
+        public IWindowManager WindowManager => (IWindowManager)Context.GetSystemService(Context.WindowService);
         public View CurrentFocus => _decor.FindFocus();
 
         public void SetSoftInputMode(SoftInput mode) => Attributes.SoftInputMode = mode;

@@ -806,3 +806,22 @@ namespace Android.Widget
         public void Cancel() { }
     }
 }
+
+namespace Android.Widget
+{
+    /// <summary>The glow at a scrolled edge: pulls and releases are counted, nothing is drawn.</summary>
+    public class EdgeEffect : Java.Lang.Object
+    {
+        private float _pull;
+        public EdgeEffect(Context context) { }
+        public bool IsFinished => _pull <= 0f;
+        public void SetSize(int width, int height) { }
+        public void OnPull(float deltaDistance) => _pull += Math.Abs(deltaDistance);
+        public void OnPull(float deltaDistance, float displacement) => OnPull(deltaDistance);
+        public void OnRelease() => _pull = 0f;
+        public void OnAbsorb(int velocity) { }
+        public void Finish() => _pull = 0f;
+        public bool Draw(Canvas canvas) => false;
+        public Color Color { get; set; }
+    }
+}

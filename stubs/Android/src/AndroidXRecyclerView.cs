@@ -248,6 +248,7 @@ namespace AndroidX.RecyclerView.Widget
             public int ChildCount => Recycler?.ChildCount ?? 0;
             public int ItemCount => Recycler?.GetAdapter()?.ItemCount ?? 0;
             public Android.Views.View GetChildAt(int index) => Recycler?.GetChildAt(index);
+            public void GetDecoratedBoundsWithMargins(Android.Views.View view, Rect outBounds) => outBounds.Set(view.Left, view.Top, view.Right, view.Bottom);
             public Android.Views.View FindViewByPosition(int position) => Recycler?.FindViewHolderForAdapterPosition(position)?.ItemView;
             public int GetPosition(Android.Views.View view) => Recycler?.GetChildAdapterPosition(view) ?? NoPosition;
             public virtual bool CanScrollVertically() => true;
@@ -357,7 +358,7 @@ namespace AndroidX.RecyclerView.Widget
         public const int Horizontal = 0, Vertical = 1;
         public DividerItemDecoration(Context context, int orientation) { Orientation = orientation; }
         public int Orientation { get; set; }
-        public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
+        public Android.Graphics.Drawables.Drawable Drawable { get; set; }
         public void SetDrawable(Android.Graphics.Drawables.Drawable drawable) => Drawable = drawable;
         public void SetOrientation(int orientation) => Orientation = orientation;
     }

@@ -409,6 +409,8 @@ namespace AndroidX.ConstraintLayout.Widget
         protected ConstraintLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int MaxHeight { get; set; } = int.MaxValue;
+        public int MinHeight { get => MinimumHeight; set => MinimumHeight = value; }
+        public int MinWidth { get => MinimumWidth; set => MinimumWidth = value; }
         public int MaxWidth { get; set; } = int.MaxValue;
         public void SetConstraintSet(ConstraintSet set) => set?.ApplyTo(this);
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
@@ -551,6 +553,8 @@ namespace AndroidX.ConstraintLayout.Widget
         public void ConstrainMaxHeight(int viewId, int height) => P(viewId).MatchConstraintMaxHeight = height;
         public void SetVisibility(int viewId, ViewStates visibility) => _visibility[viewId] = visibility;
         public void SetVisibility(int viewId, int visibility) => _visibility[viewId] = (ViewStates)visibility;
+        public void SetTranslationY(int viewId, float translationY) => _translationY[viewId] = translationY;
+        private readonly Dictionary<int, float> _translationY = new Dictionary<int, float>();
         public void SetHorizontalBias(int viewId, float bias) => P(viewId).HorizontalBias = bias;
         public void SetVerticalBias(int viewId, float bias) => P(viewId).VerticalBias = bias;
         public void SetDimensionRatio(int viewId, string ratio) => P(viewId).DimensionRatio = ratio;
@@ -570,6 +574,7 @@ namespace AndroidX.ConstraintLayout.Widget
                 var v = layout.GetChildAt(i);
                 if (_params.TryGetValue(v.Id, out var p)) v.LayoutParameters = new ConstraintLayout.LayoutParams(p);
                 if (_visibility.TryGetValue(v.Id, out var vis)) v.Visibility = vis;
+                if (_translationY.TryGetValue(v.Id, out var ty)) v.TranslationY = ty;
             }
         }
     }
@@ -690,6 +695,7 @@ namespace AndroidX.ConstraintLayout.Motion.Widget
         public void JumpToState(int id) { CurrentState = id; Progress = id == StartState ? 0f : 1f; }
         public void UpdateState(int stateId, AndroidX.ConstraintLayout.Widget.ConstraintSet set) { }
         public void Rebuild() { }
+        public void RebuildScene() { }
         private void Finish(int state, float progress)
         {
             var from = CurrentState;
