@@ -152,6 +152,14 @@ namespace MelneLin.Android.Activities
             Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
+        protected override void OnActivityResult(int requestCode, global::Android.App.Result resultCode, global::Android.Content.Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            // Activities started for a result (such as the location settings dialog) report back
+            // here; the receiver passes the result on to whoever waits for it.
+            AndroidResultReceiver.Instance.OnActivityResult(requestCode, resultCode, data);
+        }
+
         protected virtual void OnViewInteractionFailure(MvxValueEventArgs<BaseInteractionResult> e)
         {
             // Shown for 3, in the toast manager's own unit.

@@ -51,7 +51,7 @@ namespace MelneLin.Android.Adapters
             }
 
             // Margins are in dp and are converted to pixels for the current screen density.
-            title.MarginEnd = holder.ItemView.Context.DpToPx(margin);
+            title.MarginEnd = DimensUtils.DpToPx(holder.ItemView.Context, margin);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

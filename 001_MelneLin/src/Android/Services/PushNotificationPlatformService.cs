@@ -59,7 +59,7 @@ namespace MelneLin.Android.Services
                 builder.SetStyle(new NotificationCompat.BigTextStyle().BigText(pushNotification.BigBody));
             }
 
-            if (pushNotification.Type == PushNotificationType.News)
+            if (pushNotification.Type == PushNotificationType.ZendeskTicketNewComment)
             {
                 // The activity is chosen by screen width, and SingleTop reuses an instance that is
                 // already on top.

@@ -259,19 +259,18 @@ public class RtcConnectActivity : BaseActivity<RtcConnectViewModel>
                     x => x.IsValidForm)
                 .Subscribe(x =>
                 {
-                    // The button state is decided in priority order. When connected, a missing
-                    // memory card gives Warning even if the form is invalid. When not connected,
-                    // an invalid form gives Disabled before Connecting is checked.
+                    // The button state is decided in priority order. When connected, the button
+                    // stays usable even if the form is invalid (a missing memory card is reported
+                    // by its own failure message). When not connected, an invalid form gives
+                    // Disabled before Connecting is checked.
                     if (x.Item1.HasFlag(AlrinorRtcConnectState.Connected))
-                        _scannerInteractionButton.State = x.Item2?.IsAttached == true ?
-                            MelneLin.Definitions.Types.ButtonState.Normal :
-                            MelneLin.Definitions.Types.ButtonState.Warning;
+                        _scannerInteractionButton.State = MelneLin.Definitions.Types.ButtonState.Default;
                     else if (!x.Item3)
                         _scannerInteractionButton.State = MelneLin.Definitions.Types.ButtonState.Disabled;
                     else
                         _scannerInteractionButton.State = x.Item1.HasFlag(AlrinorRtcConnectState.Connecting) ?
                             MelneLin.Definitions.Types.ButtonState.Loading :
-                            MelneLin.Definitions.Types.ButtonState.Normal;
+                            MelneLin.Definitions.Types.ButtonState.Default;
                 }),
             ViewModel
                 .WhenAnyValue(x => x.State)

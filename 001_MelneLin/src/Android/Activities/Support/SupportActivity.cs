@@ -247,20 +247,20 @@ namespace MelneLin.Android.Activities.Support
                         // disabled during a send, so the two operations never overlap from this
                         // screen.
                         input.AddAttachment.State = x.Item1
-                            ? ButtonState.InProgress
+                            ? ButtonState.Loading
                             : x.Item2
                                 ? ButtonState.Disabled
-                                : ButtonState.Enabled;
+                                : ButtonState.Default;
 
                         // Send shows progress while a message is being sent or a new ticket is
                         // being created. Otherwise it is disabled while an attachment is uploading
                         // or the comment is empty, so an empty or half-attached comment cannot be
                         // sent.
                         input.SendMessage.State = x.Item2 || x.Item4
-                            ? ButtonState.InProgress
+                            ? ButtonState.Loading
                             : x.Item1 || string.IsNullOrEmpty(x.Item3)
                                 ? ButtonState.Disabled
-                                : ButtonState.Enabled;
+                                : ButtonState.Default;
                     }),
 
                 // Jumps to the last comment when the comments are loaded

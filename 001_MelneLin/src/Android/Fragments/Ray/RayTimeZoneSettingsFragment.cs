@@ -71,7 +71,7 @@ public class RayTimeZoneSettingsFragment : BottomSheetFragment<RayTimeZoneSettin
 
         set.Bind(headerTextView)
             .For(x => x.Text)
-            .ToTranslation(nameof(RayTimeZoneSettingsViewModel.RayTimeZoneSettings) + '.' + nameof(TranslationsModel.RayTimeZoneSettings.Header));
+            .ToTranslation(nameof(TranslationsModel.RayTimeZoneSettings) + '.' + nameof(TranslationsModel.RayTimeZoneSettings.Header));
 
         set.Bind(adapter)
             .For(x => x.ItemsSource)
@@ -89,7 +89,7 @@ public class RayTimeZoneSettingsFragment : BottomSheetFragment<RayTimeZoneSettin
 
         set.Bind(selectButton)
             .For(x => x.Text)
-            .ToTranslation(nameof(RayTimeZoneSettingsViewModel.RayTimeZoneSettings) + '.' + nameof(TranslationsModel.RayTimeZoneSettings.Select));
+            .ToTranslation(nameof(TranslationsModel.RayTimeZoneSettings) + '.' + nameof(TranslationsModel.RayTimeZoneSettings.Select));
 
         set.Bind(selectButton)
             .For(x => x.BindClick())

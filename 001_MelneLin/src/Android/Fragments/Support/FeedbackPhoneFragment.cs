@@ -119,16 +119,16 @@ namespace MelneLin.Android.Fragments.Support
                     // Adding an attachment shows loading; while a message is sending the add
                     // button is blocked so the list cannot change mid-send.
                     addAttachment.State = x.IsAddingAttachment
-                        ? ButtonState.LoadingState
-                        : x.IsSendingMessage ? ButtonState.BlockedState : ButtonState.NormalState;
+                        ? ButtonState.Loading
+                        : x.IsSendingMessage ? ButtonState.Disabled : ButtonState.Default;
 
                     // Send shows loading while sending, and is blocked while an attachment is
                     // being added or the comment is null or empty; a whitespace-only comment still
                     // enables it.
                     sendMessage.State = x.IsSendingMessage
-                        ? ButtonState.LoadingState
+                        ? ButtonState.Loading
                         : x.IsAddingAttachment || string.IsNullOrEmpty(x.Comment)
-                            ? ButtonState.BlockedState : ButtonState.NormalState;
+                            ? ButtonState.Disabled : ButtonState.Default;
                 }),
 
                 Observable.FromEventPattern<System.Collections.Specialized.NotifyCollectionChangedEventHandler, System.Collections.Specialized.NotifyCollectionChangedEventArgs>(

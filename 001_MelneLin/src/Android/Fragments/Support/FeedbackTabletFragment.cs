@@ -167,10 +167,10 @@ namespace MelneLin.Android.Fragments.Support
                     // Sending takes priority and shows progress; otherwise a null or empty comment
                     // disables the button, so attachments alone never enable sending.
                     send.State = x.Item1
-                        ? ButtonState.ProgressIndicator
+                        ? ButtonState.Loading
                         : string.IsNullOrEmpty(x.Item2)
                             ? ButtonState.Disabled
-                            : ButtonState.Enabled;
+                            : ButtonState.Default;
                 }));
 
             // The list is hidden while it has no attachments; the handler runs only on collection
