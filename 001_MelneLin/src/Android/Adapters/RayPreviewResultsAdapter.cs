@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Android.Views;
 using Android.Widget;
-using MelneLin.Android.ViewHolders;
 using MelneLin.Converters;
 using MelneLin.ViewModels.Ray;
 using MvvmCross.Binding.BindingContext;

@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using MelneLin.Helpers;
-using MelneLin.Android.Views.Alrinor;
 using MelneLin.ViewModels.Alrinor;
 using MelneLin.ViewModels.Alrinor.Items;
 using Google.Android.Material.CheckBox;

@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using MelneLin.Android.ViewHolders;
 using MelneLin.Helpers;
 using MelneLin.Definitions.Types;
 using MelneLin.ViewModels.Scanners;

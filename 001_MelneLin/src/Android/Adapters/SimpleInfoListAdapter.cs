@@ -2,7 +2,6 @@ using System;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using MelneLin.Android.ViewHolders;
 using MelneLin.ViewModels.Common;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView.ItemTemplates;

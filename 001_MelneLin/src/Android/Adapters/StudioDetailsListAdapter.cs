@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using MelneLin.Android.ViewHolders;
 using MelneLin.ViewModels.Studio;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView.ItemTemplates;

@@ -10,8 +10,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.ConstraintLayout.Widget;
 using AndroidX.CoordinatorLayout.Widget;
-using MelneLin.Android.CustomViews;
-using MelneLin.Android.DrawingProviders;
 using MelneLin.Android.Helpers;
 
 namespace MelneLin.Android.Maps;

@@ -11,7 +11,6 @@ using MelneLin.Converters;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
 using MelneLin.Android.Adapters;
-using MelneLin.Android.Adapters.ItemTemplateSelectors;
 using MelneLin.Android.Decorations;
 using MelneLin.Android.Definitions.Models;
 using MelneLin.Android.Listeners;

@@ -9,17 +9,13 @@ using Android.OS;
 using Android.Runtime;
 using Android.Text;
 using Android.Views;
-using MelneLin.Android.Activities.Base;
-using MelneLin.Android.Extensions;
 using MelneLin.Android.Helpers;
 using MelneLin.Android.Views.UiControls;
-using MelneLin.Business.Validators;
 using MelneLin.Converters;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Auth;
-using MelneLin.ViewModels.ViewModelResults.Auth;
 using AutoMapper;
 using DynamicData;
 using DynamicData.Binding;
@@ -28,7 +24,6 @@ using Google.Android.Material.Button;
 using Google.Android.Material.TextField;
 using MvvmCross.Base;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MelneLin.Android.Abstraction;
 using Xamarin.Essentials;
 
 namespace MelneLin.Android.Activities.Auth

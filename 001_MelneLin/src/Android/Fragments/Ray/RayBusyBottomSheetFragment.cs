@@ -1,7 +1,6 @@
 #nullable disable
 using Android.OS;
 using Android.Views;
-using MelneLin.Android.Presenters;
 using MelneLin.Android.Views.UiControls;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Ray;

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using MelneLin.Android.Fragments.Base;
 using MelneLin.Android.Fragments.Common;
 using MelneLin.Android.Helpers;
 using MelneLin.Android.Views.UiControls;

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MelneLin.Android.Adapters;
-using MelneLin.Android.Definitions.Enumerations;
 using MelneLin.Android.Definitions.Interfaces;
 using MelneLin.Android.Helpers;
 using MelneLin.Helpers;

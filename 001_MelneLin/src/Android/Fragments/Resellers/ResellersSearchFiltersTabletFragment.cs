@@ -9,7 +9,6 @@ using AndroidX.Fragment.App;
 using MelneLin.Android.Definitions.Interfaces;
 using MelneLin.Android.Helpers;
 using MelneLin.Android.Listeners;
-using MelneLin.Android.Presenters;
 using MelneLin.Android.Views.Resellers;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Resellers;
