@@ -80,6 +80,10 @@ namespace MelneLin
             RegisterValidators();
             RegisterAndValidateMapper();
 
+            // The scanners are devices: the "UseMocks" setting puts the project's mocks in their place.
+            if (_configuration.GetValue<bool>("UseMocks"))
+                UseMocks();
+
             RegisterCustomAppStart<AppStart>();
         }
 
