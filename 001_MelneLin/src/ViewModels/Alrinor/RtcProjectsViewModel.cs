@@ -1,10 +1,13 @@
 namespace MelneLin.ViewModels.Alrinor;
 
+using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Messages;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Common;
 using AutoMapper;
@@ -71,7 +74,7 @@ public class RtcProjectsViewModel : PageViewModel
 
         // Keeps the list in step with renames and deletions made on other screens, such as the
         // rename page.
-        _ = Subscriptions.Add(messenger.Subscribe<RtcProjectMessage>(OnProjectMessage));
+        Subscriptions.Add(messenger.Subscribe<RtcProjectMessage>(OnProjectMessage));
     }
 
     public IExtendedInteraction<BaseInteractionResult> ProjectCreatedInteraction => _projectCreatedInteraction;

@@ -1,9 +1,10 @@
 namespace MelneLin.ViewModels.Alrinor;
 
+using System.Threading.Tasks;
 using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using MelneLin.Helpers;
 using SolbeRio.Interfaces;
 using Microsoft.Extensions.Logging;

@@ -1,7 +1,7 @@
+using System.Threading.Tasks;
 using MelneLin.Definitions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.Validation;
 using MelneLin.Helpers;
 using MelneLin.Services.Interfaces;
 using Business.Definitions.Exceptions;

@@ -1,13 +1,12 @@
+using System.Threading.Tasks;
 using MelneLin.Definitions;
 using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.Validation;
 using MelneLin.Helpers;
 using MelneLin.ViewModels.Common;
 using Business.Definitions.Requests.MyBrinotro;
 using Business.Interfaces.MyBrinotro;
-using Business.Verifications.Definitions.MyBrinotro;
 using FluentValidation;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;

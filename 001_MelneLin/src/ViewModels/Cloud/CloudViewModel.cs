@@ -1,5 +1,5 @@
+using System.Threading.Tasks;
 using MelneLin.Definitions.Interactions;
-using MelneLin.Definitions.Validation;
 using MelneLin.ViewModels.Common;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;

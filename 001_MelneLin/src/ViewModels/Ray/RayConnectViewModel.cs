@@ -4,21 +4,17 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using System.Threading;
 using System.Threading.Tasks;
-using MelneLin.Definitions.ContextData;
 using MelneLin.Definitions.Exceptions;
 using MelneLin.Definitions.Interactions;
 using MelneLin.Definitions.Models;
 using MelneLin.Definitions.Types;
-using MelneLin.Definitions.ViewModelHandledAction;
+using MelneLin.Definitions;
 using Business.Definitions.Responses.MyBrinotro;
 using Business.Definitions.Responses.YouTube;
 using Business.Interfaces.YouTube;
-using Common.Definitions;
-using Common.Extensions;
 using DynamicData;
 using DynamicData.Binding;
 using MvvmCross.Commands;
-using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Polly.Registry;
@@ -32,7 +28,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using MelneLin.States.Interfaces;
 using Storage.Interfaces;
-using View = MelneLin.Services.View;
 
 namespace MelneLin.ViewModels.Ray
 {

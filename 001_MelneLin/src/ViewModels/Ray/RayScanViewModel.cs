@@ -441,7 +441,7 @@ namespace MelneLin.ViewModels.Ray
         /// </summary>
         private RayScanViewStateType GetMainStateForTransition(RayScanViewStateType state) => _state & ~RayScanViewStateType.SensitivitySettings &
                                                                                            ~RayScanViewStateType.BaseSettings &
-                                                                                           ~RayScanViewStateType.AdditionalSettings &
+                                                                                           ~RayScanViewStateType.AdvancedSettings &
                                                                                            ~RayScanViewStateType.PerformingPreview &
                                                                                            ~RayScanViewStateType.PerformingScan | state;
 
@@ -673,7 +673,7 @@ namespace MelneLin.ViewModels.Ray
                                   }),
                 RayScannerStorage
                                  .WhenValueChanged(x => x.SdFreeSpace)
-                                 .Subscribe(_ => _ = RaisePropertyChanged(nameof(SdFreeSpaceStr))),
+                                 .Subscribe(_ => RaisePropertyChanged(nameof(SdFreeSpaceStr))),
                 RayScannerStorage
                                  .WhenValueChanged(x => x.IsSdAvailable)
                                  .Subscribe(isAvailable =>
