@@ -73,7 +73,9 @@ namespace Services.Mocks.SolbeRio
 
         public ProjectItemResponse GetActiveProject()
         {
-            throw new NotImplementedException();
+            // The project the active id points at, or null when no project is active.
+            var activeProjectId = GetActiveProjectId();
+            return activeProjectId is null ? null : GetProject(activeProjectId);
         }
 
         public ProjectItemResponse GetProject(byte[] projectInternalUuid)

@@ -34,6 +34,8 @@ namespace Services.Mocks.SolbeRio
         public void Scan(ScanRequest request)
         {
             _scanCts = new CancellationTokenSource();
+            // A new scan is running from here on, even before its first progress event.
+            _progress = 0;
 
             Task.Run(() =>
                 {
@@ -78,7 +80,11 @@ namespace Services.Mocks.SolbeRio
 
         public ScanningState GetState()
         {
-            return ScanningState.NotStarted;
+            // Waiting (idle) before any scan, after Stop and once progress reaches its final
+            // value. Between them NotStarted, which the app counts as scanning.
+            return _scanCts is { IsCancellationRequested: false } && _progress != _finalProgress
+                ? ScanningState.NotStarted
+                : ScanningState.Waiting;
         }
 
         public double GetProgress()

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Numerics;
 using SolbeRio.Definitions.Responses;
 using SolbeRio.Definitions.Graphics;
 using System.Threading;
@@ -9,7 +11,8 @@ using SolbeRio.Interfaces;
 namespace Services.Mocks.SolbeRio
 {
     /// <summary>
-    /// Serves one fixed list of seven sample scans, whatever project is asked for.
+    /// Serves one list of seven sample scans, whatever project is asked for. Deletions change it
+    /// for every project.
     /// </summary>
     public class MockScansService : IScansService
     {
@@ -88,6 +91,16 @@ namespace Services.Mocks.SolbeRio
                     }
                 }
             };
+
+            // Each sample gets 32 random bytes as its identity, as the projects mock does. Lookups
+            // compare them by content with SequenceEqual.
+            var random = new Random();
+            foreach (var scan in _scans)
+            {
+                var uuidRaw = new byte[32];
+                random.NextBytes(uuidRaw);
+                scan.InternalUuid = uuidRaw;
+            }
         }
 
         public IEnumerable<PointCloud> GetPointClouds(byte[] scanInternalUuid, int simplifyDivider, CancellationToken cancellationToken)
@@ -95,9 +108,19 @@ namespace Services.Mocks.SolbeRio
             throw new System.NotImplementedException();
         }
 
+        /// <summary>
+        /// One generated cloud per scan, in the order asked for. Each cloud after the first stands
+        /// 2 m further along x, as the VIS poses place linked scans.
+        /// </summary>
         public IEnumerable<PointCloud> GetPointClouds(IEnumerable<byte[]> scansInternalUuids, int simplifyDivider, CancellationToken cancellationToken)
         {
-            throw new System.NotImplementedException();
+            var pointClouds = scansInternalUuids.Select(x => CreatePointCloud(x, simplifyDivider, cancellationToken)).ToArray();
+            for (var i = 1; i < pointClouds.Length; i++)
+            {
+                pointClouds[i].Transformation = Matrix4x4.CreateTranslation(2f * i, 0, 0);
+            }
+
+            return pointClouds;
         }
 
         public IEnumerable<ScanItemResponse> GetScans(byte[] projectInternalUuid)
@@ -108,7 +131,9 @@ namespace Services.Mocks.SolbeRio
 
         public ScanItemResponse GetActiveScan()
         {
-            throw new System.NotImplementedException();
+            // The scan the active id points at, or null when no scan is active.
+            var activeScanId = GetActiveScanId();
+            return activeScanId is null ? null : _scans.First(x => x.InternalUuid.SequenceEqual(activeScanId));
         }
 
         public byte[] GetActiveScanId()
@@ -119,11 +144,37 @@ namespace Services.Mocks.SolbeRio
 
         public void DeleteScan(byte[] scanInternalUuid)
         {
-            throw new System.NotImplementedException();
+            // First throws InvalidOperationException when no scan has a matching identity.
+            _scans.Remove(_scans.First(x => x.InternalUuid.SequenceEqual(scanInternalUuid)));
         }
 
         public void RenameScan(byte[] scanInternalUuid, string name)
         {
+        }
+
+        /// <summary>
+        /// 360 points (divided by simplifyDivider) on a 3 m ring around the scanner at three
+        /// heights, coloured from the scan's first identity byte.
+        /// </summary>
+        private static PointCloud CreatePointCloud(byte[] scanInternalUuid, int simplifyDivider, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            var count = 360 / simplifyDivider;
+            var shade = scanInternalUuid[0] / 255f;
+            var coordinates = new float[count * 3];
+            var colors = new float[count * 3];
+            for (var i = 0; i < count; i++)
+            {
+                var angle = 2 * MathF.PI * i / count;
+                coordinates[i * 3] = 3 * MathF.Cos(angle);
+                coordinates[i * 3 + 1] = 3 * MathF.Sin(angle);
+                coordinates[i * 3 + 2] = i % 3 - 1;
+                colors[i * 3] = shade;
+                colors[i * 3 + 1] = (float)i / count;
+                colors[i * 3 + 2] = 1 - shade;
+            }
+
+            return new PointCloud(coordinates, colors);
         }
     }
 }
