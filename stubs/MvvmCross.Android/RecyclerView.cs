@@ -286,7 +286,7 @@ namespace MvvmCross.DroidX.RecyclerView
 
     /// <summary>
     /// A RecyclerView with its own bound adapter (made in the binding context inflating it); the
-    /// item properties go to whichever MvxRecyclerAdapter it has.
+    /// item properties go to whichever MvxRecyclerAdapter it has (SetAdapter may replace it).
     /// </summary>
     public class MvxRecyclerView : AndroidRecyclerView
     {
@@ -297,11 +297,7 @@ namespace MvvmCross.DroidX.RecyclerView
             SetAdapter(new MvxRecyclerAdapter());
         }
 
-        public MvxRecyclerAdapter Adapter
-        {
-            get => GetAdapter() as MvxRecyclerAdapter;
-            set => SetAdapter(value);
-        }
+        private MvxRecyclerAdapter Adapter => GetAdapter() as MvxRecyclerAdapter;
 
         public IEnumerable ItemsSource
         {
