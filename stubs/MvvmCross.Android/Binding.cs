@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross's data binding as the Android head calls it (MvvmCross.Binding,
 // MvvmCross.Binding.BindingContext/Bindings/Extensions, MvvmCross.Platforms.Android.Binding,
-// .Binding.BindingContext, .Binding.Target, .WeakSubscription): fluent binding sets whose bindings
+// .Binding.BindingContext, .Binding.Target, .WeakSubscription; the fluent description itself is in
+// the MvvmCross stand-in): fluent binding sets whose bindings
 // move values from the view model (property paths watched through PropertyChanged, through
 // converters) to view properties or named target bindings, and back for two-way targets; binding
 // contexts with DelayBind; the target binding base classes and the custom target binding registry.
@@ -28,15 +29,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace MvvmCross.Binding
 {
-    public enum MvxBindingMode
-    {
-        Default,
-        TwoWay,
-        OneWay,
-        OneTime,
-        OneWayToSource
-    }
-
     /// <summary>
     /// Errors of the binding layer go to the app's logger (when one is registered); bindings never
     /// throw into the view.
@@ -690,7 +682,7 @@ namespace MvvmCross.Binding.BindingContext
                 _pending.Add(context =>
                 {
                     var binding = MvxFullBinding.Create(context, description.Target, description.TargetPath, description.SourcePath,
-                        description.Converter, description.ConverterParameter, MvxBindingModes.Of(description));
+                        description.Converter, description.ConverterParameter, description.Mode);
                     if (binding != null)
                         context.RegisterBinding(description.Target, binding);
                     return binding;
@@ -716,113 +708,6 @@ namespace MvvmCross.Binding.BindingContext
 
         public void Dispose()
         {
-        }
-    }
-
-    /// <summary>
-    /// The mode chosen for a description (OneWay(), TwoWay(), OneTime()); Default when none is.
-    /// </summary>
-    internal static class MvxBindingModes
-    {
-        private static readonly ConditionalWeakTable<object, StrongBox<MvxBindingMode>> Modes =
-            new ConditionalWeakTable<object, StrongBox<MvxBindingMode>>();
-
-        public static MvxBindingMode Of(object description) =>
-            Modes.TryGetValue(description, out var mode) ? mode.Value : MvxBindingMode.Default;
-
-        public static void Set(object description, MvxBindingMode mode) =>
-            Modes.GetValue(description, _ => new StrongBox<MvxBindingMode>()).Value = mode;
-    }
-
-    public static class MvxFluentBindingDescriptionExtensions
-    {
-        public static MvxFluentBindingDescription<TTarget, TSource> For<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description, string targetPath) where TTarget : class
-        {
-            description.TargetPath = targetPath;
-            return description;
-        }
-
-        /// <summary>
-        /// A property (<c>v => v.Text</c>) or a binding name method (<c>v => v.BindClick()</c>,
-        /// which gives "Click").
-        /// </summary>
-        public static MvxFluentBindingDescription<TTarget, TSource> For<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description, Expression<Func<TTarget, object>> targetProperty)
-            where TTarget : class
-        {
-            var body = targetProperty.Body is UnaryExpression { NodeType: ExpressionType.Convert } unary ? unary.Operand : targetProperty.Body;
-            if (body is MethodCallExpression call)
-            {
-                description.TargetPath = call.Object == null && call.Arguments.Count == 1 && call.Arguments[0] is ParameterExpression
-                    ? (string)call.Method.Invoke(null, new object[] { description.Target })
-                    : call.Method.Name.StartsWith("Bind", StringComparison.Ordinal) ? call.Method.Name.Substring(4) : call.Method.Name;
-                return description;
-            }
-
-            description.TargetPath = MvxFluentBindingDescription<TTarget, TSource>.GetPath(body);
-            return description;
-        }
-
-        public static MvxFluentBindingDescription<TTarget, TSource> OneWay<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description) where TTarget : class =>
-            WithMode(description, MvxBindingMode.OneWay);
-
-        public static MvxFluentBindingDescription<TTarget, TSource> TwoWay<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description) where TTarget : class =>
-            WithMode(description, MvxBindingMode.TwoWay);
-
-        public static MvxFluentBindingDescription<TTarget, TSource> OneTime<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description) where TTarget : class =>
-            WithMode(description, MvxBindingMode.OneTime);
-
-        /// <summary>
-        /// The bound command runs with this parameter; a parameterless delegate is called at each
-        /// execution for the current parameter.
-        /// </summary>
-        public static MvxFluentBindingDescription<TTarget, TSource> CommandParameter<TTarget, TSource>(
-            this MvxFluentBindingDescription<TTarget, TSource> description, object parameter) where TTarget : class =>
-            description.WithConversion(new MvxCommandParameterValueConverter(), parameter);
-
-        private static MvxFluentBindingDescription<TTarget, TSource> WithMode<TTarget, TSource>(
-            MvxFluentBindingDescription<TTarget, TSource> description, MvxBindingMode mode) where TTarget : class
-        {
-            MvxBindingModes.Set(description, mode);
-            return description;
-        }
-    }
-
-    /// <summary>
-    /// Wraps a bound command so it runs with the converter parameter.
-    /// </summary>
-    public class MvxCommandParameterValueConverter : MvxValueConverter<ICommand, ICommand>
-    {
-        protected override ICommand Convert(ICommand value, Type targetType, object parameter, CultureInfo culture) =>
-            value == null ? null : new ParameterCommand(value, parameter);
-
-        private sealed class ParameterCommand : ICommand
-        {
-            private readonly ICommand _command;
-            private readonly object _parameter;
-
-            public ParameterCommand(ICommand command, object parameter)
-            {
-                _command = command;
-                _parameter = parameter;
-            }
-
-            public event EventHandler CanExecuteChanged
-            {
-                add => _command.CanExecuteChanged += value;
-                remove => _command.CanExecuteChanged -= value;
-            }
-
-            public bool CanExecute(object parameter) => _command.CanExecute(Current);
-
-            public void Execute(object parameter) => _command.Execute(Current);
-
-            private object Current =>
-                _parameter is Delegate getter && getter.Method.GetParameters().Length == 0 ? getter.DynamicInvoke() : _parameter;
         }
     }
 

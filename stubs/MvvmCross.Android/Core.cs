@@ -336,43 +336,63 @@ namespace MvvmCross.Platforms.Android.Core
     }
 
     /// <summary>
-    /// The one setup of the process: made and initialized by the first activity that needs it.
+    /// The one setup of the process: made and initialized by the first one that needs it (the
+    /// splash screen, an activity or a service started before any setup ran).
     /// </summary>
-    public static class MvxAndroidSetupSingleton
+    public class MvxAndroidSetupSingleton
     {
         private static readonly object Gate = new object();
+        private static MvxAndroidSetupSingleton _instance;
+        private MvxAndroidSetup _setup;
 
-        public static MvxAndroidSetup Instance { get; private set; }
+        private MvxAndroidSetupSingleton()
+        {
+        }
+
+        public static MvxAndroidSetupSingleton EnsureSingletonAvailable(Context applicationContext)
+        {
+            lock (Gate)
+                return _instance ??= new MvxAndroidSetupSingleton();
+        }
 
         /// <summary>
-        /// Runs the given setup type once (later calls return the first setup).
+        /// Runs the setup class found among the loaded assemblies, once.
         /// </summary>
-        public static MvxAndroidSetup EnsureInitialized(Type setupType)
+        public void EnsureInitialized() => EnsureInitialized(null);
+
+        /// <summary>
+        /// Runs the given setup class (or the one found) once; later calls do nothing.
+        /// </summary>
+        internal void EnsureInitialized(Type setupType)
         {
             lock (Gate)
             {
-                if (Instance != null)
-                    return Instance;
+                if (_setup != null)
+                    return;
 
+                setupType ??= FindSetupType()
+                              ?? throw new InvalidOperationException("No MvxAndroidSetup class with a parameterless constructor is loaded");
                 var setup = (MvxAndroidSetup)Activator.CreateInstance(setupType);
                 setup.Initialize();
-                return Instance = setup;
+                _setup = setup;
             }
         }
 
-        /// <summary>
-        /// For an activity started before any setup ran (an app link, a notification): the setup
-        /// class of the activity's assembly.
-        /// </summary>
-        internal static void EnsureInitialized(Activity activity)
-        {
-            if (Instance != null)
-                return;
-
-            var setupType = activity.GetType().Assembly.GetTypes()
+        private static Type FindSetupType() =>
+            AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => !a.IsDynamic)
+                .SelectMany(a =>
+                {
+                    try
+                    {
+                        return a.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        return e.Types.Where(t => t != null).ToArray();
+                    }
+                })
                 .FirstOrDefault(t => typeof(MvxAndroidSetup).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
-            if (setupType != null)
-                EnsureInitialized(setupType);
-        }
     }
+
 }

@@ -297,55 +297,25 @@ namespace MvvmCross.DroidX.RecyclerView
             SetAdapter(new MvxRecyclerAdapter());
         }
 
-        private MvxRecyclerAdapter Adapter => GetAdapter() as MvxRecyclerAdapter;
+        private MvxRecyclerAdapter BoundAdapter => GetAdapter() as MvxRecyclerAdapter;
 
         public IEnumerable ItemsSource
         {
-            get => Adapter?.ItemsSource;
+            get => BoundAdapter?.ItemsSource;
             set
             {
-                if (Adapter != null)
-                    Adapter.ItemsSource = value;
-            }
-        }
-
-        public int ItemTemplateId
-        {
-            get => Adapter?.ItemTemplateSelector?.ItemTemplateId ?? 0;
-            set
-            {
-                if (Adapter != null)
-                    Adapter.ItemTemplateSelector = new MvxDefaultTemplateSelector(value);
-            }
-        }
-
-        public IMvxTemplateSelector ItemTemplateSelector
-        {
-            get => Adapter?.ItemTemplateSelector;
-            set
-            {
-                if (Adapter != null)
-                    Adapter.ItemTemplateSelector = value;
+                if (BoundAdapter != null)
+                    BoundAdapter.ItemsSource = value;
             }
         }
 
         public ICommand ItemClick
         {
-            get => Adapter?.ItemClick;
+            get => BoundAdapter?.ItemClick;
             set
             {
-                if (Adapter != null)
-                    Adapter.ItemClick = value;
-            }
-        }
-
-        public ICommand ItemLongClick
-        {
-            get => Adapter?.ItemLongClick;
-            set
-            {
-                if (Adapter != null)
-                    Adapter.ItemLongClick = value;
+                if (BoundAdapter != null)
+                    BoundAdapter.ItemClick = value;
             }
         }
     }

@@ -33,6 +33,18 @@ namespace MvvmCross.Platforms.Android.Views
         new TViewModel ViewModel { get; set; }
     }
 
+    public interface IMvxFragmentView : IMvxBindingContextOwner
+    {
+        IMvxViewModel ViewModel { get; set; }
+
+        object DataContext { get; set; }
+    }
+
+    public interface IMvxFragmentView<TViewModel> : IMvxFragmentView where TViewModel : class, IMvxViewModel
+    {
+        new TViewModel ViewModel { get; set; }
+    }
+
     /// <summary>
     /// The requests views are started with: the presenter stores one under a key the intent
     /// carries; the started view takes its view model from it.
@@ -109,9 +121,16 @@ namespace MvvmCross.Platforms.Android.Views
             }
         }
 
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            MvxAndroidSetupSingleton.EnsureInitialized(this);
+            MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized();
             if (Mvx.IoCProvider.TryResolve<MvxAndroidCurrentTopActivity>(out var topActivity))
                 topActivity.Created(this);
 
@@ -183,7 +202,7 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnCreate(Bundle bundle)
         {
-            MvxAndroidSetupSingleton.EnsureInitialized(typeof(TSetup));
+            MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized(typeof(TSetup));
             base.OnCreate(bundle);
 
             if (_resourceId != 0)
@@ -216,18 +235,6 @@ namespace MvvmCross.Platforms.Android.Views
 
 namespace MvvmCross.Platforms.Android.Views.Fragments
 {
-    public interface IMvxFragmentView : IMvxBindingContextOwner
-    {
-        IMvxViewModel ViewModel { get; set; }
-
-        object DataContext { get; set; }
-    }
-
-    public interface IMvxFragmentView<TViewModel> : IMvxFragmentView where TViewModel : class, IMvxViewModel
-    {
-        new TViewModel ViewModel { get; set; }
-    }
-
     public static class MvxFragmentExtensions
     {
         /// <summary>
@@ -297,6 +304,13 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
                 DataContext = value;
             }
         }
+
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -373,6 +387,13 @@ namespace MvvmCross.DroidX.Material
                 DataContext = value;
             }
         }
+
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
 
         public override void OnCreate(Bundle savedInstanceState)
         {

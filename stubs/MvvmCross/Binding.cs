@@ -2,8 +2,22 @@
 // what one binding connects; the platform's binding set creates these and applies them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq.Expressions;
+using System.Windows.Input;
 using MvvmCross.Converters;
+
+namespace MvvmCross.Binding
+{
+    public enum MvxBindingMode
+    {
+        Default,
+        TwoWay,
+        OneWay,
+        OneTime,
+        OneWayToSource
+    }
+}
 
 namespace MvvmCross.Binding.BindingContext
 {
@@ -29,6 +43,55 @@ namespace MvvmCross.Binding.BindingContext
         public IMvxValueConverter Converter { get; set; }
 
         public object ConverterParameter { get; set; }
+
+        /// <summary>
+        /// OneWay(), TwoWay() or OneTime(); Default leaves it to the target.
+        /// </summary>
+        public MvxBindingMode Mode { get; set; }
+
+        public MvxFluentBindingDescription<TTarget, TSource> For(string targetPath)
+        {
+            TargetPath = targetPath;
+            return this;
+        }
+
+        /// <summary>
+        /// A property (<c>v => v.Text</c>) or a binding name method taking the target
+        /// (<c>v => v.BindClick()</c>, which returns the name).
+        /// </summary>
+        public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> targetProperty)
+        {
+            var body = targetProperty.Body is UnaryExpression { NodeType: ExpressionType.Convert } unary ? unary.Operand : targetProperty.Body;
+            TargetPath = body is MethodCallExpression { Object: null, Arguments.Count: 1 } call && call.Arguments[0] is ParameterExpression
+                ? (string)call.Method.Invoke(null, new object[] { Target })
+                : GetPath(body);
+            return this;
+        }
+
+        public MvxFluentBindingDescription<TTarget, TSource> OneWay()
+        {
+            Mode = MvxBindingMode.OneWay;
+            return this;
+        }
+
+        public MvxFluentBindingDescription<TTarget, TSource> TwoWay()
+        {
+            Mode = MvxBindingMode.TwoWay;
+            return this;
+        }
+
+        public MvxFluentBindingDescription<TTarget, TSource> OneTime()
+        {
+            Mode = MvxBindingMode.OneTime;
+            return this;
+        }
+
+        /// <summary>
+        /// The bound command runs with this parameter; a parameterless delegate is called at each
+        /// execution for the current one.
+        /// </summary>
+        public MvxFluentBindingDescription<TTarget, TSource> CommandParameter(object parameter) =>
+            WithConversion(new CommandParameterConverter(), parameter);
 
         public MvxFluentBindingDescription<TTarget, TSource> To(Expression<Func<TSource, object>> sourceProperty)
         {
@@ -72,4 +135,39 @@ namespace MvvmCross.Binding.BindingContext
             }
         }
     }
+
+    /// <summary>
+    /// Wraps a bound command so it runs with the converter parameter.
+    /// </summary>
+    internal sealed class CommandParameterConverter : MvxValueConverter<ICommand, ICommand>
+    {
+        protected override ICommand Convert(ICommand value, Type targetType, object parameter, CultureInfo culture) =>
+            value == null ? null : new ParameterCommand(value, parameter);
+
+        private sealed class ParameterCommand : ICommand
+        {
+            private readonly ICommand _command;
+            private readonly object _parameter;
+
+            public ParameterCommand(ICommand command, object parameter)
+            {
+                _command = command;
+                _parameter = parameter;
+            }
+
+            public event EventHandler CanExecuteChanged
+            {
+                add => _command.CanExecuteChanged += value;
+                remove => _command.CanExecuteChanged -= value;
+            }
+
+            public bool CanExecute(object parameter) => _command.CanExecute(Current);
+
+            public void Execute(object parameter) => _command.Execute(Current);
+
+            private object Current =>
+                _parameter is Delegate getter && getter.Method.GetParameters().Length == 0 ? getter.DynamicInvoke() : _parameter;
+        }
+    }
+
 }
