@@ -2,8 +2,9 @@
 // (MvvmCross.Platforms.Android.Views, .Views.Fragments, MvvmCross.DroidX.Material): activities and
 // dialog fragments typed to a view model, with a binding context whose data context is the view
 // model; the view model comes from the navigation request the view was started with (or is loaded
-// by type for a launcher / link start) and hears ViewCreated, ViewAppeared, ViewDisappeared and
-// ViewDestroy from the view's lifecycle. The splash screen runs the setup once and starts the app.
+// by type for a launcher / link start) and hears the view's lifecycle: ViewCreated (create),
+// ViewAppearing (start), ViewAppeared (resume), ViewDisappearing (pause), ViewDisappeared (stop),
+// ViewDestroy (destroy). The splash screen runs the setup once and starts the app.
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
@@ -150,6 +151,12 @@ namespace MvvmCross.Platforms.Android.Views
                 base.SetContentView(layoutResId);
         }
 
+        protected override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
@@ -158,8 +165,14 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        protected override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         protected override void OnDestroy()
@@ -318,6 +331,12 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
             MvxFragmentLifecycle.Created(this);
         }
 
+        public override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
+        }
+
         public override void OnResume()
         {
             base.OnResume();
@@ -326,8 +345,14 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 
         public override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        public override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         public override void OnDestroy()
@@ -401,6 +426,12 @@ namespace MvvmCross.DroidX.Material
             MvxFragmentLifecycle.Created(this);
         }
 
+        public override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
+        }
+
         public override void OnResume()
         {
             base.OnResume();
@@ -409,8 +440,14 @@ namespace MvvmCross.DroidX.Material
 
         public override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        public override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         public override void OnDestroy()

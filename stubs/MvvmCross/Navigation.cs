@@ -22,7 +22,8 @@ namespace MvvmCross.Presenters
     /// <summary>
     /// Shows and closes views. The platform registers one in the IoC container; navigation hands it
     /// an <see cref="MvxViewModelInstanceRequest"/> whose ViewModelInstance is the loaded view model.
-    /// The view calls the view model's ViewCreated/ViewAppeared/ViewDisappeared/ViewDestroy.
+    /// The view calls the view model's ViewCreated, ViewAppearing/ViewAppeared, ViewDisappearing/
+    /// ViewDisappeared and ViewDestroy.
     /// </summary>
     public interface IMvxViewPresenter
     {

@@ -80,7 +80,11 @@ namespace MvvmCross.ViewModels
 
         void ViewCreated();
 
+        void ViewAppearing();
+
         void ViewAppeared();
+
+        void ViewDisappearing();
 
         void ViewDisappeared();
 
@@ -118,7 +122,15 @@ namespace MvvmCross.ViewModels
         {
         }
 
+        public virtual void ViewAppearing()
+        {
+        }
+
         public virtual void ViewAppeared()
+        {
+        }
+
+        public virtual void ViewDisappearing()
         {
         }
 
