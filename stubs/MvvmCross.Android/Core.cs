@@ -198,6 +198,9 @@ namespace MvvmCross.Platforms.Android
 
         public void OnActivityResumed(Activity activity)
         {
+            if (activity.IsFinishing || activity.IsDestroyed)
+                return;
+
             lock (_activities)
             {
                 // The resumed one is on top.

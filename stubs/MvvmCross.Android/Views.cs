@@ -199,8 +199,8 @@ namespace MvvmCross.Platforms.Android.Views
 
     /// <summary>
     /// The launcher activity: its OnCreate runs the setup (once per process) and shows the layout;
-    /// once it is resumed it starts the app (IMvxAppStart.Start), which navigates to the first
-    /// view model.
+    /// once it is resumed it starts the app (IMvxAppStart.Start, unless already started), which
+    /// navigates to the first view model.
     /// </summary>
     public abstract class MvxSplashScreenActivity<TSetup, TApplication> : MvxActivity
         where TSetup : MvxAndroidSetup<TApplication>, new()
@@ -222,20 +222,25 @@ namespace MvvmCross.Platforms.Android.Views
                 SetContentView(_resourceId);
         }
 
+        /// <summary>
+        /// The start is posted to the main loop, so it runs once this activity's lifecycle call is
+        /// over.
+        /// </summary>
         protected override void OnResume()
         {
             base.OnResume();
 
             var appStart = Mvx.IoCProvider.Resolve<IMvxAppStart>();
             if (!appStart.IsStarted)
-                _ = StartAsync(appStart);
+                new Handler(Looper.MainLooper).Post(() => _ = StartAsync(appStart));
         }
 
         private static async Task StartAsync(IMvxAppStart appStart)
         {
             try
             {
-                await appStart.Start();
+                if (!appStart.IsStarted)
+                    await appStart.Start();
             }
             catch (Exception exception)
             {
