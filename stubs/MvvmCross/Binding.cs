@@ -1,5 +1,6 @@
 // Stand-in for MvvmCross's fluent binding description (MvvmCross.Binding.BindingContext): records
-// what one binding connects; the platform's binding set creates these and applies them.
+// what one binding connects (For, To, WithConversion, the mode, a command parameter); the
+// platform's binding set creates these and applies them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -169,5 +170,4 @@ namespace MvvmCross.Binding.BindingContext
                 _parameter is Delegate getter && getter.Method.GetParameters().Length == 0 ? getter.DynamicInvoke() : _parameter;
         }
     }
-
 }
