@@ -2,8 +2,9 @@
 // (MvvmCross.Platforms.Android.Views, .Views.Fragments, MvvmCross.DroidX.Material): activities and
 // dialog fragments typed to a view model, with a binding context whose data context is the view
 // model; the view model comes from the navigation request the view was started with (or is loaded
-// by type for a launcher / link start) and hears ViewCreated, ViewAppeared, ViewDisappeared and
-// ViewDestroy from the view's lifecycle. The splash screen runs the setup once and starts the app.
+// by type for a launcher / link start) and hears the view's lifecycle: ViewCreated (create),
+// ViewAppearing (start), ViewAppeared (resume), ViewDisappearing (pause), ViewDisappeared (stop),
+// ViewDestroy (destroy). The splash screen runs the setup once and starts the app.
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
@@ -29,6 +30,18 @@ namespace MvvmCross.Platforms.Android.Views
     }
 
     public interface IMvxAndroidView<TViewModel> : IMvxAndroidView where TViewModel : class, IMvxViewModel
+    {
+        new TViewModel ViewModel { get; set; }
+    }
+
+    public interface IMvxFragmentView : IMvxBindingContextOwner
+    {
+        IMvxViewModel ViewModel { get; set; }
+
+        object DataContext { get; set; }
+    }
+
+    public interface IMvxFragmentView<TViewModel> : IMvxFragmentView where TViewModel : class, IMvxViewModel
     {
         new TViewModel ViewModel { get; set; }
     }
@@ -109,9 +122,16 @@ namespace MvvmCross.Platforms.Android.Views
             }
         }
 
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            MvxAndroidSetupSingleton.EnsureInitialized(this);
+            MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized();
             if (Mvx.IoCProvider.TryResolve<MvxAndroidCurrentTopActivity>(out var topActivity))
                 topActivity.Created(this);
 
@@ -131,6 +151,12 @@ namespace MvvmCross.Platforms.Android.Views
                 base.SetContentView(layoutResId);
         }
 
+        protected override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
@@ -139,8 +165,14 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        protected override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         protected override void OnDestroy()
@@ -167,8 +199,8 @@ namespace MvvmCross.Platforms.Android.Views
 
     /// <summary>
     /// The launcher activity: its OnCreate runs the setup (once per process) and shows the layout;
-    /// once it is resumed it starts the app (IMvxAppStart.Start), which navigates to the first
-    /// view model.
+    /// once it is resumed it starts the app (IMvxAppStart.Start, unless already started), which
+    /// navigates to the first view model.
     /// </summary>
     public abstract class MvxSplashScreenActivity<TSetup, TApplication> : MvxActivity
         where TSetup : MvxAndroidSetup<TApplication>, new()
@@ -183,27 +215,32 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnCreate(Bundle bundle)
         {
-            MvxAndroidSetupSingleton.EnsureInitialized(typeof(TSetup));
+            MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized(typeof(TSetup));
             base.OnCreate(bundle);
 
             if (_resourceId != 0)
                 SetContentView(_resourceId);
         }
 
+        /// <summary>
+        /// The start is posted to the main loop, so it runs once this activity's lifecycle call is
+        /// over.
+        /// </summary>
         protected override void OnResume()
         {
             base.OnResume();
 
             var appStart = Mvx.IoCProvider.Resolve<IMvxAppStart>();
             if (!appStart.IsStarted)
-                _ = StartAsync(appStart);
+                new Handler(Looper.MainLooper).Post(() => _ = StartAsync(appStart));
         }
 
         private static async Task StartAsync(IMvxAppStart appStart)
         {
             try
             {
-                await appStart.Start();
+                if (!appStart.IsStarted)
+                    await appStart.Start();
             }
             catch (Exception exception)
             {
@@ -216,18 +253,6 @@ namespace MvvmCross.Platforms.Android.Views
 
 namespace MvvmCross.Platforms.Android.Views.Fragments
 {
-    public interface IMvxFragmentView : IMvxBindingContextOwner
-    {
-        IMvxViewModel ViewModel { get; set; }
-
-        object DataContext { get; set; }
-    }
-
-    public interface IMvxFragmentView<TViewModel> : IMvxFragmentView where TViewModel : class, IMvxViewModel
-    {
-        new TViewModel ViewModel { get; set; }
-    }
-
     public static class MvxFragmentExtensions
     {
         /// <summary>
@@ -298,10 +323,23 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
             }
         }
 
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             MvxFragmentLifecycle.Created(this);
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
         }
 
         public override void OnResume()
@@ -312,8 +350,14 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 
         public override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        public override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         public override void OnDestroy()
@@ -374,10 +418,23 @@ namespace MvvmCross.DroidX.Material
             }
         }
 
+        /// <summary>
+        /// A binding set owned by this view, typed as <typeparamref name="TTarget"/>.
+        /// </summary>
+        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>()
+            where TTarget : class, IMvxBindingContextOwner =>
+            MvxBindingContextOwnerExtensions.CreateBindingSet<TTarget, TSource>(this as TTarget);
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             MvxFragmentLifecycle.Created(this);
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
         }
 
         public override void OnResume()
@@ -388,8 +445,14 @@ namespace MvvmCross.DroidX.Material
 
         public override void OnPause()
         {
-            ViewModel?.ViewDisappeared();
+            ViewModel?.ViewDisappearing();
             base.OnPause();
+        }
+
+        public override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
         }
 
         public override void OnDestroy()
