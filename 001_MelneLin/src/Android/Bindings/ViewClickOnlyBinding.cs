@@ -1,3 +1,4 @@
+using System;
 using Android.Views;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.Target;

@@ -1,3 +1,4 @@
+using System;
 using Android.Views;
 using Google.Android.Material.BottomSheet;
 

@@ -1,3 +1,4 @@
+using System;
 using AndroidX.Activity;
 
 namespace MelneLin.Android.Callbacks;

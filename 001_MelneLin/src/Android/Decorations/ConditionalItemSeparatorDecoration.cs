@@ -1,3 +1,4 @@
+using System;
 using Android.Graphics;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;

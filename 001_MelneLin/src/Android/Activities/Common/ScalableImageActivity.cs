@@ -9,7 +9,7 @@ namespace MelneLin.Android.Activities.Common
     using MvvmCross.Platforms.Android.Presenters.Attributes;
     using Square.Picasso;
     using Views.UiControls;
-    using ViewModels.Common;
+    using MelneLin.ViewModels.Common;
 
     [MvxActivityPresentation]
     [Activity(

@@ -33,8 +33,8 @@ namespace MelneLin.Android.Activities.Home
 
     using Converters;
 
-    using ViewModels.Home;
-    using ViewModels.Studio;
+    using MelneLin.ViewModels.Home;
+    using MelneLin.ViewModels.Studio;
 
     using Android;
     using AndroidX.ConstraintLayout.Helper.Widget;
@@ -57,7 +57,7 @@ namespace MelneLin.Android.Activities.Home
             ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenLayout |
                 ConfigChanges.ScreenSize | ConfigChanges.SmallestScreenSize |
                 ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden)]
-    public class HomeActivity : BaseActivity<ViewModels.Home.HomeViewModel>
+    public class HomeActivity : BaseActivity<MelneLin.ViewModels.Home.HomeViewModel>
     {
         /// <summary>
         /// Kept as a field so the tablet layout code can reattach the same adapter after a
@@ -293,7 +293,7 @@ namespace MelneLin.Android.Activities.Home
                 supportHelpBadge.LayoutParameters = allSupportViewsMargins;
             }
 
-            this.AddSupportLayoutBindings<HomeActivity, ViewModels.Home.HomeViewModel>(
+            this.AddSupportLayoutBindings<HomeActivity, MelneLin.ViewModels.Home.HomeViewModel>(
                 vm => vm.SupportTapCommand, vm => vm.SupportTapCommand);
 
             // The empty placeholder is hidden while scanners are loading, so it does not flash

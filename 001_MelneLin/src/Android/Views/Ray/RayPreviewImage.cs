@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Views.Accessibility;
+using Android.Widget;
 using AndroidX.Core.Content;
 using System;
 using System.Collections.Specialized;
