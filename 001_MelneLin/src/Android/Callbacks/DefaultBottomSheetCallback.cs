@@ -12,7 +12,7 @@ public class DefaultBottomSheetCallback : BottomSheetBehavior.BottomSheetCallbac
 	private readonly Action<float> _onSlide;
 	private readonly Action<int> _onStateChanged;
 
-	public DefaultBottomSheetCallback(Action<float> onSlide, Action<int> onStateChanged)
+	public DefaultBottomSheetCallback(Action<float> onSlide, Action<int> onStateChanged = null)
 	{
 		_onSlide = onSlide;
 		_onStateChanged = onStateChanged;

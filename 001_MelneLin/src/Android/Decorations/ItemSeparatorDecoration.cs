@@ -8,10 +8,13 @@ namespace MelneLin.Android.Decorations;
 /// </summary>
 public class ItemSeparatorDecoration : RecyclerView.ItemDecoration
 {
+	public const int Horizontal = LinearLayoutManager.Horizontal;
+	public const int Vertical = LinearLayoutManager.Vertical;
+
 	private readonly int _distanceBetweenItemsInPx;
 	private readonly int _orientation;
 
-	public ItemSeparatorDecoration(int distanceBetweenItemsInPx, int orientation)
+	public ItemSeparatorDecoration(int distanceBetweenItemsInPx, int orientation = Vertical)
 	{
 		_distanceBetweenItemsInPx = distanceBetweenItemsInPx;
 		_orientation = orientation;

@@ -9,7 +9,7 @@ namespace MelneLin.Android.Views
     /// </summary>
     public class LinearLayoutManagerWrapper : LinearLayoutManager
     {
-        public LinearLayoutManagerWrapper(Context context, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout)
+        public LinearLayoutManagerWrapper(Context context, int orientation = Vertical, bool reverseLayout = false) : base(context, orientation, reverseLayout)
         {
         }
 

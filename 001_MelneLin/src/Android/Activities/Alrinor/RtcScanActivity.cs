@@ -228,7 +228,7 @@ namespace MelneLin.Android.Activities.Alrinor
             bindingSet.Apply();
 
             Subscriptions.AddRange
-            (
+            ([
                 ViewModel.WhenValueChanged(x => x.State).Subscribe
                 (
                     (x) =>
@@ -300,7 +300,7 @@ namespace MelneLin.Android.Activities.Alrinor
                         renderScene.DrawPointClouds(collection.Select(x => new RtcRenderPointCloud(x)));
                     }
                 )
-            );
+            ]);
         }
 
         protected override void OnDestroy()

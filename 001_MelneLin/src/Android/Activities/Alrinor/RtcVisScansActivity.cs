@@ -234,9 +234,9 @@ namespace MelneLin.Android.Activities.Alrinor
 						bool isError = !string.IsNullOrEmpty(x.ErrorTitle);
 
 						errorPanel.Visibility = isError ? ViewStates.Visible : ViewStates.Gone;
-						// The layers button shows only once the page is Initialized and no error
+						// The layers button shows only once the page has its content and no error
 						// title is set, so the scan list can't be opened while loading or failing.
-						layersButton.Visibility = isError || x.State != PageStateType.Initialized ? ViewStates.Gone : ViewStates.Visible;
+						layersButton.Visibility = isError || x.State != PageStateType.Content ? ViewStates.Gone : ViewStates.Visible;
 					}),
 
 			});

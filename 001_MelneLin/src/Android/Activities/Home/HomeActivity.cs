@@ -13,7 +13,7 @@ namespace MelneLin.Android.Activities.Home
     using Helpers;
     using MelneLin.Helpers;
 
-    using Definitions.Types;
+    using MelneLin.Definitions.Types;
 
     using MvvmCross;
     using MvvmCross.DroidX.RecyclerView.ItemTemplates;
@@ -108,7 +108,7 @@ namespace MelneLin.Android.Activities.Home
             scannersCollection.SetLayoutManager(new LinearLayoutManager(this, LinearLayoutManager.Horizontal, false));
             scannersCollection.AddItemDecoration(new ItemSeparatorDecoration(
                 Resources!.GetDimensionPixelSize(Resource.Dimension.home_scanner_item_content_margin_horizontal),
-                horizontalItemSpacing: 0
+                orientation: 0
             ));
 
             // Shows two placeholder rows while the software list is loading; the mediator below
@@ -205,7 +205,7 @@ namespace MelneLin.Android.Activities.Home
                 AdjustViews();
 
                 softwareList.AddItemDecoration(new GridItemSeparatorDecoration(gridSoftwareColumnWidth,
-                    verticalItemSpacing: gridSoftwareColumnWidth, gridLayoutManager));
+                    columnSpacing: gridSoftwareColumnWidth, gridLayoutManager));
                 softwareList.SetLayoutManager(gridLayoutManager);
 
                 // Both helpers run again on every configuration change because view sizes and
@@ -228,7 +228,7 @@ namespace MelneLin.Android.Activities.Home
             {
                 var itemSeparatorDecoration = new ItemSeparatorDecoration(
                     Resources.GetDimensionPixelSize(Resource.Dimension.home_software_compact_item_vertical_spacing),
-                    horizontalOrientation: 1);
+                    orientation: 1);
 
                 softwareList.AddItemDecoration(itemSeparatorDecoration);
                 softwareList.SetLayoutManager(new LinearLayoutManager(this));
@@ -259,7 +259,7 @@ namespace MelneLin.Android.Activities.Home
                 .For("ViewVisibleAnimatedBinding")
                 .To(vm => vm.ScannersCollection)
                 .WithConversion(new AnyExpressionConverter<MvxObservableCollection<ScannerItem>, bool>(
-                    collection => collection.Any(), reverse: false));
+                    collection => collection.Any(), false));
 
             set.Bind(softwareTitle).For(x => x.Text).ToTranslation("Home.Headers.Software");
 
@@ -268,16 +268,16 @@ namespace MelneLin.Android.Activities.Home
             set.Bind(new SkeletonRecyclerViewMediator(softwareList, softwareSkeletonAdapter, softwareItemsAdapter))
                 .For(x => x.IsSkeleton).To(vm => vm.State)
                 .WithConversion(new AnyExpressionConverter<HomeStateType, bool>(x =>
-                    x.HasFlag(HomeStateType.SoftwareLoading), reverse: false));
+                    x.HasFlag(HomeStateType.SoftwareLoading), false));
 
             set.Bind(supportHelpBadge).For(x => x.Count).To(vm => vm.SupportHelpBadgeCount);
 
             set.Bind(supportHelpSkeleton).For(x => x.BindVisible()).To(vm => vm.State)
                 .WithConversion(new AnyExpressionConverter<HomeStateType, bool>(x =>
-                    x.HasFlag(HomeStateType.ZendeskInfoLoading), reverse: false));
+                    x.HasFlag(HomeStateType.ZendeskInfoLoading), false));
             set.Bind(supportIdeaSkeleton).For(x => x.BindVisible()).To(vm => vm.State)
                 .WithConversion(new AnyExpressionConverter<HomeStateType, bool>(x =>
-                    x.HasFlag(HomeStateType.ZendeskInfoLoading), reverse: false));
+                    x.HasFlag(HomeStateType.ZendeskInfoLoading), false));
 
             set.Bind(Toolbar).For(x => x.NavigationIconClickCommand).To(vm => vm.MenuTapCommand);
 

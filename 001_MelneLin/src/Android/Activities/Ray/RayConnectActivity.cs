@@ -450,8 +450,8 @@ public class RayConnectActivity : BaseActivity<RayConnectViewModel>, View.IOnCli
         // The Wi-Fi info and stats blocks are shown and hidden by binding, which changes the
         // height above the info list. The peek height is recomputed whenever either one's
         // visibility changes.
-        _stats.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_stats, onChanged: () => LayoutBottomSheet()));
-        _wifiInfo.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_wifiInfo, onChanged: () => LayoutBottomSheet()));
+        _stats.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_stats, onVisibilityChanged: () => LayoutBottomSheet()));
+        _wifiInfo.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_wifiInfo, onVisibilityChanged: () => LayoutBottomSheet()));
         _subscriptions =
         [
             ViewModel.RayScannerStorage.WhenValueChanged(x => x.IsSdAvailable).Subscribe(_ => UpdateNoSdState()),

@@ -353,10 +353,10 @@ namespace MelneLin.Android.Activities.Ray
                     _transitionAnimatorSets.appear.Start();
                 }
 
-                // At or below the half-expanded band, the SettingsExpanded flags are cleared on
-                // every slide callback, including programmatic settles.
+                // At or below the half-expanded band, the expanded settings flags (advanced and
+                // sensitivity) are cleared on every slide callback, including programmatic settles.
                 ViewModel.TransitToMainStateCommand.ExecuteAsync(() =>
-                    ViewModel.State & ~RayScanViewStateType.SettingsExpanded);
+                    ViewModel.State & ~(RayScanViewStateType.AdvancedSettings | RayScanViewStateType.SensitivitySettings));
             }
 
             // Only user drags and settles after a drag may change the view-model state from here.

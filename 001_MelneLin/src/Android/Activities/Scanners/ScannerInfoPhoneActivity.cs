@@ -59,19 +59,16 @@ public class ScannerInfoPhoneActivity : BaseActivity<ScannerInfoViewModel>, IPho
 
         var certButton = FindViewById<MaterialButton>(Resource.Id.cert_button);
 
-        // Micro and Micro II share one picture, as do the two Micro II Color variants; any type
-        // not listed falls back to the default icon.
+        // Micro and Micro II share one picture; any type not listed falls back to the default
+        // icon.
         scannerImage.SetImageResource(ViewModel.NavigationParameter.ScannerItem.ScannerType switch
         {
-            ScannerType.Brinotro_Micro => Resource.Drawable.micro_icon,
-            ScannerType.Brinotro_Micro_II => Resource.Drawable.micro_icon,
-            ScannerType.Brinotro_Micro_II_Color => Resource.Drawable.micro_2icon,
-            ScannerType.Brinotro_Micro_II_Color_Black => Resource.Drawable.micro_2icon,
-            ScannerType.Brinotro_Leo => Resource.Drawable.leo_icon,
-            ScannerType.Brinotro_Eva => Resource.Drawable.eva_icon,
-            ScannerType.Brinotro_Span => Resource.Drawable.spot_icon,
-            ScannerType.Brinotro_Space_Spider_2 => Resource.Drawable.spider_icon,
-            ScannerType.Brinotro_Lunaa => Resource.Drawable.lunaa,
+            ScannerType.Micro => Resource.Drawable.micro_icon,
+            ScannerType.Micro2 => Resource.Drawable.micro_icon,
+            ScannerType.Leo => Resource.Drawable.leo_icon,
+            ScannerType.Eva => Resource.Drawable.eva_icon,
+            ScannerType.Sp => Resource.Drawable.spot_icon,
+            ScannerType.Spider2 => Resource.Drawable.spider_icon,
             _ => Resource.Drawable.default_icon
         });
 

@@ -51,7 +51,7 @@ namespace MelneLin.Android.Activities.Support
                 ItemTemplateSelector = new MvxDefaultTemplateSelector(Resource.Layout.cell_supportTicket)
             };
             // Predictive item animations are off for this list.
-            var layoutManager = new LinearLayoutManagerWrapper(this, supportsPredictiveItemAnimations: false);
+            var layoutManager = new LinearLayoutManagerWrapper(this);
             ticketsList.SetLayoutManager(layoutManager);
             ticketsList.SetAdapter(ticketsAdapter);
             // Scrolling near the end runs LoadMoreTicketsCommand through this layout manager, so

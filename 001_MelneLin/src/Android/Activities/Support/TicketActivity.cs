@@ -166,10 +166,10 @@ namespace MelneLin.Android.Activities.Support
             bindingSet.Bind(_newTicketInfo).For(x => x.BindVisible()).To(vm => vm.IsNew);
             bindingSet.Bind(_newTicketInfo).For(x => x.Text).ToTranslation("Support.NewTicket.InfoLabel");
             
-            // The editor is hidden only for Deleted or Closed tickets. A null ticket yields a null
+            // The editor is hidden only for Solved or Closed tickets. A null ticket yields a null
             // status, so the editor stays visible.
             bindingSet.Bind(_commentEditView).For(x => x.BindVisible()).To(vm => vm.Ticket)
-                .WithConversion(new AnyExpressionConverter<Business.Definitions.Responses.Zendesk.TicketItemResponse, bool>(x => x?.Status is not (TicketStatusType.Deleted or TicketStatusType.Closed)));
+                .WithConversion(new AnyExpressionConverter<Business.Definitions.Responses.Zendesk.TicketItemResponse, bool>(x => x?.Status is not (TicketStatusType.Solved or TicketStatusType.Closed)));
 
             bindingSet.Bind(_commentEditor).For(x => x.Text).To(vm => vm.Comment);
             bindingSet.Bind(_ticketCommentsAdapter).For(x => x.GroupedItemsSource).To(vm => vm.Comments);
@@ -198,10 +198,10 @@ namespace MelneLin.Android.Activities.Support
                     {
                         // The loader takes priority. Attaching is blocked only while a message is
                         // being sent.
-                        _addAttachment.State = x.IsAddingAttachment ? ButtonState.Loader : x.IsSendingMessage ? ButtonState.Disabled : ButtonState.Enabled;
+                        _addAttachment.State = x.IsAddingAttachment ? ButtonState.Loading : x.IsSendingMessage ? ButtonState.Disabled : ButtonState.Default;
                         // Sending needs non-empty text and no attachment upload in progress. A
                         // send already in flight shows the loader instead of the disabled state.
-                        _sendMessage.State = x.IsSendingMessage ? ButtonState.Loader : x.IsAddingAttachment || string.IsNullOrEmpty(x.Comment) ? ButtonState.Disabled : ButtonState.Enabled;
+                        _sendMessage.State = x.IsSendingMessage ? ButtonState.Loading : x.IsAddingAttachment || string.IsNullOrEmpty(x.Comment) ? ButtonState.Disabled : ButtonState.Default;
                     })
             });
         }

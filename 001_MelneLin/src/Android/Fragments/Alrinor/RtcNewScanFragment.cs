@@ -211,7 +211,7 @@ namespace MelneLin.Android.Fragments.Alrinor
 
          // Everything added here is disposed together, which removes the layout listener and the
          // button listeners added above.
-         SubscriptionsDisposer.AddSubscriptions(
+         SubscriptionsDisposer.AddSubscriptions([
             Disposable.Create(() => scroll.ViewTreeObserver.RemoveOnGlobalLayoutListener(scrollGlobalLayoutListener)),
             ViewModel.Settings.WhenValueChanged(x => x.Resolution, true)
                .Subscribe(x =>
@@ -291,7 +291,7 @@ namespace MelneLin.Android.Fragments.Alrinor
                {
                   buttonGroup.RemoveOnButtonCheckedListener(settingsButtonsGroupsCheckedListener);
                }
-            }));
+            })]);
 
          return v;
       }

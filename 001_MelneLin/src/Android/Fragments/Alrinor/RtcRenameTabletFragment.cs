@@ -106,7 +106,7 @@ public class RtcRenameTabletFragment : FloatingDialogFragment<RtcRenameViewModel
 
         // Everything added here is disposed together: the state subscription, the listener detach,
         // the listener itself and the failure handler.
-        SubscriptionsDisposer.AddSubscriptions(
+        SubscriptionsDisposer.AddSubscriptions([
             ViewModel.WhenAnyValue(x => x.State, x => x.NewName, (State, NewName) => new { State, NewName })
                 .Subscribe(x =>
                 {
@@ -129,7 +129,7 @@ public class RtcRenameTabletFragment : FloatingDialogFragment<RtcRenameViewModel
             Observable
                 .FromEventPattern<MvxValueEventArgs<BaseInteractionResult>>(h => ViewModel.ViewInteraction.RequestedFailure += h,
                                                                             h => ViewModel.ViewInteraction.RequestedFailure -= h)
-                .Subscribe(e => OnViewInteractionFailure(e.EventArgs)));
+                .Subscribe(e => OnViewInteractionFailure(e.EventArgs))]);
 
         // Runs after binding has filled in the current name, so the cursor lands at the end of it.
         // A null text puts the cursor at 0.

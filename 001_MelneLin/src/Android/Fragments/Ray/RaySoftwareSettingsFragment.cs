@@ -87,7 +87,7 @@ namespace MelneLin.Android.Fragments.Ray
             bindingSet.Bind(stateHeader)
                 .For(x => x.BindText())
                 .To(vm => vm.State)
-                .WithConversion(new AnyExpressionConverter<RaySoftwareSettingsStateType, string>(x => x is RaySoftwareSettingsStateType.Initial ? ViewModel.TextProvider.GetText("RaySoftwareSettings.InitialState.Header") : ViewModel.TextProvider.GetText("RaySoftwareSettings.ProcessState.Header"), fallback: false), null);
+                .WithConversion(new AnyExpressionConverter<RaySoftwareSettingsStateType, string>(x => x is RaySoftwareSettingsStateType.Initial ? ViewModel.TextProvider.GetText("RaySoftwareSettings.InitialState.Header") : ViewModel.TextProvider.GetText("RaySoftwareSettings.ProcessState.Header"), false), null);
 
             // Each state maps to its own text key; an unmapped state throws rather than leaving
             // stale text.
@@ -107,7 +107,7 @@ namespace MelneLin.Android.Fragments.Ray
             bindingSet.Bind(progressIndicator)
                 .For(x => x.BindVisible())
                 .To(vm => vm.State)
-                .WithConversion(new AnyExpressionConverter<RaySoftwareSettingsStateType, bool>(x => x is not RaySoftwareSettingsStateType.Initial, fallback: false), null);
+                .WithConversion(new AnyExpressionConverter<RaySoftwareSettingsStateType, bool>(x => x is not RaySoftwareSettingsStateType.Initial, false), null);
 
             // Fixed milestone values for a progress bar out of 100, one per stage, e.g. reaching
             // RestartingScanner shows 60. A new enum member must be added here and to the message

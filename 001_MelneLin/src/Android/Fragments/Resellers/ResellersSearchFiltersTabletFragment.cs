@@ -84,7 +84,7 @@ namespace MelneLin.Android.Fragments.Resellers
             PostShowDividersIfNeeded();
 
             var scrollGlobalLayoutListener =
-                new DefaultGlobalLayoutListener(onGlobalLayoutChanged: PostShowDividersIfNeeded);
+                new DefaultGlobalLayoutListener(onGlobalLayout: PostShowDividersIfNeeded);
 
             // This listener is removed through SubscriptionsDisposer below; without that, the view
             // tree observer would keep the fragment's view alive.
@@ -175,7 +175,7 @@ namespace MelneLin.Android.Fragments.Resellers
                     var certificationViewItem =
                         new SearchFilterParameterItem<CertificationItem>(
                             context: Context!,
-                            value: certificationItem
+                            item: certificationItem
                         )
                         {
                             LayoutParameters = new ConstraintLayout.LayoutParams(
@@ -206,7 +206,7 @@ namespace MelneLin.Android.Fragments.Resellers
                 scannerItem =>
                 {
                     var scannerViewItem =
-                        new SearchFilterParameterItem<ScannerItem>(context: Context!, value: scannerItem)
+                        new SearchFilterParameterItem<ScannerItem>(context: Context!, item: scannerItem)
                         {
                             LayoutParameters = new ConstraintLayout.LayoutParams(
                                 width: ConstraintLayout.LayoutParams.WrapContent,

@@ -102,7 +102,7 @@ namespace MelneLin.Android.Fragments.Support
 
             // Every subscription goes into the composite, which is disposed in OnDestroyView, so
             // handlers on the view model do not outlive the view.
-            SubscriptionsDisposer.AddSubscriptions(
+            SubscriptionsDisposer.AddSubscriptions([
 
                 Observable.FromEventPattern<EventHandler<MvxValueEventArgs<BaseInteractionResult>>, MvxValueEventArgs<BaseInteractionResult>>(
                     h => ViewModel.ViewInteraction.RequestedFailure += h,
@@ -135,7 +135,7 @@ namespace MelneLin.Android.Fragments.Support
                     h => ViewModel.SelectedAttachments.CollectionChanged += h,
                     h => ViewModel.SelectedAttachments.CollectionChanged -= h)
                 .Subscribe(_ => attachments.Visibility = ViewModel.SelectedAttachments.Count > 0
-                    ? ViewStates.Visible : ViewStates.Gone));
+                    ? ViewStates.Visible : ViewStates.Gone)]);
 
             return view;
         }

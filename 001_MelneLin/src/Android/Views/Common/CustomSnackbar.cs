@@ -35,7 +35,7 @@ namespace MelneLin.Android.Views.Common
         /// When the bar is already visible, only the text and icon change, with no transition and
         /// no status bar change.
         /// </summary>
-        public void ShowIfNeeded(string message, int? icon)
+        public void ShowIfNeeded(string message, int? icon = null)
         {
             // Without a ViewGroup parent the bar cannot run a transition, so the call does nothing
             // at all.

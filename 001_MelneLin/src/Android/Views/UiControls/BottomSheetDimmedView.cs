@@ -39,7 +39,7 @@ namespace MelneLin.Android.Views.UiControls
             _animators.Disappear = ObjectAnimatorsFactory.CreateViewDisappearAnimator(this, alpha, v => v.Visibility = ViewStates.Gone, duration);
         }
 
-        public void AttachTo(BottomSheetBehavior behavior, Action onTouchUp)
+        public void AttachTo(BottomSheetBehavior behavior, Action onTouchUp = null)
         {
             _behavior = behavior;
             _onTouchUp = onTouchUp;
