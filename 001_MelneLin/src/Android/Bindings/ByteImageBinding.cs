@@ -1,3 +1,4 @@
+using System;
 using Android.Content;
 using Android.Widget;
 using MelneLin.Android.Helpers;

@@ -1,3 +1,4 @@
+using System;
 using Android.Animation;
 using Android.Graphics;
 using Android.Views;

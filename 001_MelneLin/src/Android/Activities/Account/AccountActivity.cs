@@ -163,7 +163,7 @@ namespace MelneLin.Android.Activities.Account
                 1
             ));
 
-            var set = CreateBindingSet<AccountActivity, AccountViewModel>();
+            var set = this.CreateBindingSet<AccountActivity, AccountViewModel>();
 
             set.Bind(swipeRefreshLayout)
                 .For(x => x.Refreshing)

@@ -5,6 +5,7 @@ using Android.OS;
 using MelneLin.Android.MvxPresentations;
 using MelneLin.ViewModels.Main;
 using MvvmCross;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 using MelneLin.Definitions.Types;
 using MelneLin.Helpers;

@@ -210,21 +210,21 @@ public class RayConnectActivity : BaseActivity<RayConnectViewModel>, View.IOnCli
         bindingSet.Bind(_learningCenter.Counter)
             .For(x => x.Text)
             .To(vm => vm.LearningCenterItems)
-            .WithAnyConversion(x => $"({x.Count})");
+            .WithAnyConversion((MvxObservableCollection<LearningCenterItem> x) => $"({x.Count})");
 
         // The counter is hidden while learning center items load, and the list shows skeleton rows
         // in that time.
         bindingSet.Bind(_learningCenter.Counter)
             .For(x => x.BindVisible())
             .To(vm => vm.State)
-            .WithAnyConversion(x => !x.HasFlag(RayConnectStateType.LoadingLearningCenter));
+            .WithAnyConversion((RayConnectStateType x) => !x.HasFlag(RayConnectStateType.LoadingLearningCenter));
 
         // The mediator starts in skeleton mode to match the skeleton adapter set in OnCreate. The
         // binding then swaps to the real adapter when loading ends.
         bindingSet.Bind(new SkeletonRecyclerViewMediator(_learningCenter.Collection, _learningCenter.CollectionSkeletonAdapter, _learningCenter.CollectionAdapter) { IsSkeleton = true })
             .For(x => x.IsSkeleton)
             .To(vm => vm.State)
-            .WithAnyConversion(x => x.HasFlag(RayConnectStateType.LoadingLearningCenter));
+            .WithAnyConversion((RayConnectStateType x) => x.HasFlag(RayConnectStateType.LoadingLearningCenter));
 
         bindingSet.Bind(_learningCenter.CollectionAdapter)
             .For(x => x.ItemsSource)

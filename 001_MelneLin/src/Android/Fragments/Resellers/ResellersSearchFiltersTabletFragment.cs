@@ -114,7 +114,7 @@ namespace MelneLin.Android.Fragments.Resellers
                 .For("ImageButtonIconResourceBinding")
                 .To(vm => vm.Country)
                 .WithAnyConversion(
-                    x => x == ViewModel.NavigationParameter.CurrentFilters.DefaultCountryFilterValue
+                    (string x) => x == ViewModel.NavigationParameter.CurrentFilters.DefaultCountryFilterValue
                         ? 0
                         : Context!.GetImageForCountryResource(x)
                 );
