@@ -89,19 +89,19 @@ namespace MelneLin.Android.Adapters
 
         /// <summary>
         /// A ticket row (its layout has the date view) shows subject, date and number, and its
-        /// badge; the draft row shows the new ticket title and a loader while the ticket is being
-        /// created. Either row is shown activated while its item is selected.
+        /// badge; the draft row shows the new ticket title and, where its layout has one, a loader
+        /// while the ticket is being created. Either row is shown activated while its item is selected.
         /// </summary>
         public class TicketViewHolder : BaseViewHolder
         {
             public TicketViewHolder(View itemView, IMvxAndroidBindingContext context) : base(itemView, context)
             {
-                var title = itemView.FindViewById<TextView>(Resource.Id.title);
-                var dateAndNumber = itemView.FindViewById<TextView>(Resource.Id.description);
+                var title = itemView.FindViewById<TextView>(Resource.Id.ticket_subject);
+                var dateAndNumber = itemView.FindViewById<TextView>(Resource.Id.ticket_date_and_number);
 
                 if (dateAndNumber != null)
                 {
-                    var badge = itemView.FindViewById<BadgeView>(Resource.Id.badge);
+                    var badge = itemView.FindViewById<BadgeView>(Resource.Id.ticket_badge);
 
                     this.DelayBind(() =>
                     {
@@ -125,7 +125,10 @@ namespace MelneLin.Android.Adapters
                         var set = this.CreateBindingSet<TicketViewHolder, DraftTicketItemViewModel>();
 
                         set.Bind(itemView).For(x => x.Activated).To(vm => vm.IsSelected);
-                        set.Bind(loader).For(x => x.BindVisible()).To(vm => vm.IsCreating);
+                        if (loader != null)
+                        {
+                            set.Bind(loader).For(x => x.BindVisible()).To(vm => vm.IsCreating);
+                        }
 
                         set.Apply();
                     });

@@ -84,9 +84,9 @@ namespace MelneLin.Android.Adapters
         {
             public TicketViewHolder(View itemView, IMvxAndroidBindingContext context) : base(itemView, context)
             {
-                var subject = itemView.FindViewById<TextView>(Resource.Id.title);
-                var dateAndNumber = itemView.FindViewById<TextView>(Resource.Id.description);
-                var badge = itemView.FindViewById<BadgeView>(Resource.Id.badge);
+                var subject = itemView.FindViewById<TextView>(Resource.Id.ticket_subject);
+                var dateAndNumber = itemView.FindViewById<TextView>(Resource.Id.ticket_date_and_number);
+                var badge = itemView.FindViewById<BadgeView>(Resource.Id.ticket_badge);
 
                 this.DelayBind(() =>
                 {

@@ -28,9 +28,9 @@ namespace MelneLin.Android.Views
             _toast = toast;
             _animationDuration = activity.Resources!.GetInteger(Resource.Integer.duration_medium);
 
-            ToastCertCardView = toast.FindViewById<MaterialCardView>(Resource.Id.resellers_detail_certifications_item_card);
-            ToastCertCardViewText = toast.FindViewById<TextView>(Resource.Id.resellers_detail_certifications_item_text);
-            ToastDescription = toast.FindViewById<TextView>(Resource.Id.description);
+            ToastCertCardView = toast.FindViewById<MaterialCardView>(Resource.Id.toastCertCardView);
+            ToastCertCardViewText = toast.FindViewById<TextView>(Resource.Id.toastCertCardViewText);
+            ToastDescription = toast.FindViewById<TextView>(Resource.Id.toastDescription);
 
             _toast.Visibility = ViewStates.Gone;
             _toast.Click += (_, _) => Hide();

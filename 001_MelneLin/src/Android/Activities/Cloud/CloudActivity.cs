@@ -14,6 +14,7 @@ using MelneLin.Converters;
 using MelneLin.Helpers;
 using MelneLin.Android.Helpers;
 using Google.Android.Material.TextField;
+using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Square.Picasso;
 using Xamarin.Essentials;

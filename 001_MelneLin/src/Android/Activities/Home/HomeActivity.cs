@@ -18,6 +18,7 @@ namespace MelneLin.Android.Activities.Home
     using MvvmCross;
     using MvvmCross.DroidX.RecyclerView.ItemTemplates;
     using MvvmCross.Converters;
+    using MvvmCross.Platforms.Android.Binding;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
     using MvvmCross.ViewModels;
 
