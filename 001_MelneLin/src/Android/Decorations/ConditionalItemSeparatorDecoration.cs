@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.Graphics;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;
