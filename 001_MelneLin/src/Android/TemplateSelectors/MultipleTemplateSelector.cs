@@ -4,29 +4,28 @@ using MvvmCross.DroidX.RecyclerView.ItemTemplates;
 namespace MelneLin.Android.TemplateSelectors
 {
     /// <summary>
-    /// Picks an item's layout by the item itself. With one function the layout id serves as the
-    /// view type; with two, the first gives the view type and the second its layout.
+    /// Picks an item's layout by the item itself, either directly or through a kind of item and
+    /// the layout of that kind. The layout id also serves as the row's view type, so adapters that
+    /// inflate the view type get the layout.
     /// </summary>
     public class MultipleTemplateSelector<TItem> : IMvxTemplateSelector
     {
-        private readonly Func<TItem, int> _viewTypeSelector;
-        private readonly Func<int, int> _layoutSelector;
+        private readonly Func<TItem, int> _layoutSelector;
 
         public MultipleTemplateSelector(Func<TItem, int> layoutSelector)
-            : this(layoutSelector, viewType => viewType)
         {
+            _layoutSelector = layoutSelector;
         }
 
-        public MultipleTemplateSelector(Func<TItem, int> viewTypeSelector, Func<int, int> layoutSelector)
+        public MultipleTemplateSelector(Func<TItem, int> itemTypeSelector, Func<int, int> layoutByItemType)
+            : this(item => layoutByItemType(itemTypeSelector(item)))
         {
-            _viewTypeSelector = viewTypeSelector;
-            _layoutSelector = layoutSelector;
         }
 
         public int ItemTemplateId { get; set; }
 
-        public int GetItemViewType(object forItemObject) => _viewTypeSelector((TItem)forItemObject);
+        public int GetItemViewType(object forItemObject) => _layoutSelector((TItem)forItemObject);
 
-        public int GetItemLayoutId(int fromViewType) => _layoutSelector(fromViewType);
+        public int GetItemLayoutId(int fromViewType) => fromViewType;
     }
 }
