@@ -1,3 +1,4 @@
+using System;
 using Android.Views;
 using Google.Android.Material.BottomSheet;
 
@@ -11,7 +12,7 @@ public class DefaultBottomSheetCallback : BottomSheetBehavior.BottomSheetCallbac
 	private readonly Action<float> _onSlide;
 	private readonly Action<int> _onStateChanged;
 
-	public DefaultBottomSheetCallback(Action<float> onSlide, Action<int> onStateChanged)
+	public DefaultBottomSheetCallback(Action<float> onSlide, Action<int> onStateChanged = null)
 	{
 		_onSlide = onSlide;
 		_onStateChanged = onStateChanged;

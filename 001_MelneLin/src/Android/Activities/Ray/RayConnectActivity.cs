@@ -210,21 +210,21 @@ public class RayConnectActivity : BaseActivity<RayConnectViewModel>, View.IOnCli
         bindingSet.Bind(_learningCenter.Counter)
             .For(x => x.Text)
             .To(vm => vm.LearningCenterItems)
-            .WithAnyConversion(x => $"({x.Count})");
+            .WithAnyConversion((MvxObservableCollection<LearningCenterItem> x) => $"({x.Count})");
 
         // The counter is hidden while learning center items load, and the list shows skeleton rows
         // in that time.
         bindingSet.Bind(_learningCenter.Counter)
             .For(x => x.BindVisible())
             .To(vm => vm.State)
-            .WithAnyConversion(x => !x.HasFlag(RayConnectStateType.LoadingLearningCenter));
+            .WithAnyConversion((RayConnectStateType x) => !x.HasFlag(RayConnectStateType.LoadingLearningCenter));
 
         // The mediator starts in skeleton mode to match the skeleton adapter set in OnCreate. The
         // binding then swaps to the real adapter when loading ends.
         bindingSet.Bind(new SkeletonRecyclerViewMediator(_learningCenter.Collection, _learningCenter.CollectionSkeletonAdapter, _learningCenter.CollectionAdapter) { IsSkeleton = true })
             .For(x => x.IsSkeleton)
             .To(vm => vm.State)
-            .WithAnyConversion(x => x.HasFlag(RayConnectStateType.LoadingLearningCenter));
+            .WithAnyConversion((RayConnectStateType x) => x.HasFlag(RayConnectStateType.LoadingLearningCenter));
 
         bindingSet.Bind(_learningCenter.CollectionAdapter)
             .For(x => x.ItemsSource)
@@ -450,8 +450,8 @@ public class RayConnectActivity : BaseActivity<RayConnectViewModel>, View.IOnCli
         // The Wi-Fi info and stats blocks are shown and hidden by binding, which changes the
         // height above the info list. The peek height is recomputed whenever either one's
         // visibility changes.
-        _stats.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_stats, onChanged: () => LayoutBottomSheet()));
-        _wifiInfo.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_wifiInfo, onChanged: () => LayoutBottomSheet()));
+        _stats.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_stats, onVisibilityChanged: () => LayoutBottomSheet()));
+        _wifiInfo.ViewTreeObserver.AddOnGlobalLayoutListener(new VisibilityLayoutListener(_wifiInfo, onVisibilityChanged: () => LayoutBottomSheet()));
         _subscriptions =
         [
             ViewModel.RayScannerStorage.WhenValueChanged(x => x.IsSdAvailable).Subscribe(_ => UpdateNoSdState()),
