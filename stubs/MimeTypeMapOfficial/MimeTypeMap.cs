@@ -24,6 +24,11 @@ namespace MimeTypes
         /// unknown type throws ArgumentException, or gives an empty string when throwErrorOnFail is
         /// false.
         /// </summary>
+        public static string GetMimeType(string fileName) => MimeTypes.GetMimeType(fileName);
+
+        /// <summary>
+        /// The extension, see above.
+        /// </summary>
         public static string GetExtension(string mimeType, bool throwErrorOnFail = true)
         {
             if (mimeType == null)

@@ -742,6 +742,10 @@ namespace Android.Views
     {
         /// <summary>Sets layout params without a layout request (used by AddView).</summary>
         internal ViewGroup.LayoutParams LayoutParametersInternal { set => _layoutParams = value; }
+        /// <summary>The window's token while attached (nothing is drawn, so it is only a marker).</summary>
+        public Android.App.IBinder WindowToken => null;
+        public bool WillNotDraw { get; private set; }
+        public void SetWillNotDraw(bool willNotDraw) => WillNotDraw = willNotDraw;
     }
 
     /// <summary>

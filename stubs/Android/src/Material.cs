@@ -147,6 +147,9 @@ namespace Google.Android.Material.Button
         public class ButtonCheckedEventArgs : EventArgs
         {
             public ButtonCheckedEventArgs(MaterialButtonToggleGroup group, int checkedId, bool isChecked) { Group = group; CheckedId = checkedId; IsChecked = isChecked; }
+            /// <summary>The generated binding's names of the checked id and the checked flag.</summary>
+            public int P1 => CheckedId;
+            public bool P2 => IsChecked;
             public MaterialButtonToggleGroup Group { get; }
             public int CheckedId { get; }
             public bool IsChecked { get; }
