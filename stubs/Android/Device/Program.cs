@@ -165,7 +165,12 @@ namespace Device
                     if (args.Length > 3 && args[2] == "tap") FindIn(holder.ItemView, args[3]).PerformClick();
                     else holder.ItemView.PerformClick();
                     break;
-                case "back": DeviceScreen.Back(); break;
+                case "back":
+                    // A window that takes no focus (the head's toasts) gets no key: Back goes past it.
+                    var dialog = DeviceScreen.Dialogs.LastOrDefault(d => !d.Window.Attributes.Flags.HasFlag(WindowManagerFlags.NotFocusable));
+                    if (dialog != null) dialog.OnBackPressed();
+                    else DeviceScreen.Current?.HostBackPressed();
+                    break;
                 case "dialog":
                     if (!DeviceScreen.AnswerDialog(rest)) throw Fail("no dialog answers " + rest);
                     break;
@@ -241,7 +246,8 @@ namespace Device
         /// <summary>The shown windows, top first: dialogs, then the current activity.</summary>
         private static IEnumerable<(string title, AView root)> Windows()
         {
-            foreach (var d in DeviceScreen.Dialogs.Reverse()) yield return (d.GetType().Name, d.Window.DecorView);
+            foreach (var d in DeviceScreen.Dialogs.Reverse().Where(d => !d.Window.Attributes.Flags.HasFlag(WindowManagerFlags.NotTouchable)))
+                yield return (d.GetType().Name, d.Window.DecorView);
             if (DeviceScreen.Current is { } a) yield return (a.GetType().Name, a.Window.DecorView);
         }
 
@@ -308,6 +314,9 @@ namespace Device
             }
             foreach (var d in DeviceScreen.Dialogs)
             {
+                var body = new StringBuilder();
+                PrintView(body, d.Window.DecorView, 1);
+                if (body.Length == 0 && !(d is AlertDialog)) continue; // nothing of it is shown
                 o.Append("dialog: " + (d.OwnerFragment?.GetType().Name ?? d.GetType().Name));
                 if (!string.IsNullOrEmpty(d.Title)) o.Append($" \"{d.Title}\"");
                 if (d is AlertDialog ad)
@@ -317,8 +326,7 @@ namespace Device
                         if (ad.GetButton(which) is { } b) o.Append($" [{label} \"{b.Text}\"]");
                     if (ad.Items != null) o.Append(" items " + string.Join(", ", ad.Items.Select((x, i) => $"{i} \"{x}\"")));
                 }
-                o.AppendLine();
-                PrintView(o, d.Window.DecorView, 1);
+                o.AppendLine().Append(body);
             }
             var messages = DeviceScreen.Messages;
             for (; _messagesShown < messages.Count; _messagesShown++) o.AppendLine(messages[_messagesShown].ToString());
@@ -384,6 +392,7 @@ namespace Device
         private static string Describe(AView view)
         {
             var name = view.Id > 0 ? ResourceTable.NameOf(view.Id) : null;
+            if (name?.StartsWith("android:") == true) name = null;
             var parts = new List<string>();
             switch (view)
             {
@@ -397,8 +406,8 @@ namespace Device
                     if (!string.IsNullOrEmpty(l.Error)) parts.Add($"error \"{l.Error}\"");
                     break;
                 case TextView tv:
-                    if (!string.IsNullOrEmpty(tv.Text) || tv is EditText) parts.Add($"\"{tv.Text}\"");
-                    if (!string.IsNullOrEmpty(tv.Hint)) parts.Add($"hint \"{tv.Hint}\"");
+                    if (!string.IsNullOrEmpty(tv.Text) || tv is EditText) parts.Add(Quote(tv.Text));
+                    if (!string.IsNullOrEmpty(tv.Hint)) parts.Add("hint " + Quote(tv.Hint));
                     break;
                 case SwipeRefreshLayout s when s.Refreshing:
                     parts.Add("refreshing");
@@ -411,6 +420,12 @@ namespace Device
             if (!view.Enabled) parts.Add("disabled");
             if (name == null && parts.Count == 0) return null;
             return (name != null ? "#" + name + " " : string.Empty) + view.GetType().Name + (parts.Count > 0 ? " " + string.Join(" ", parts) : string.Empty);
+        }
+        /// <summary>A text on one line, long ones cut.</summary>
+        private static string Quote(string text)
+        {
+            text = text.Replace("\r", string.Empty).Replace("\n", "\\n");
+            return "\"" + (text.Length > 120 ? text.Substring(0, 120) + "\"... (" + text.Length + " chars)" : text + "\"");
         }
         #endregion
 
