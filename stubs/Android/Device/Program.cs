@@ -204,9 +204,15 @@ namespace Device
             Task.Run(() => _messaging.OnMessageReceived(message)).ContinueWith(t => Errors.Enqueue(t.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
         }
 
-        /// <summary>An app link: ACTION_VIEW to the activity whose intent filter takes the URL; also the web sign-in's callback.</summary>
+        /// <summary>An app link: ACTION_VIEW to the activity whose intent filter takes the URL; also the web sign-in's callback (or its page).</summary>
         private static void Open(string url)
         {
+            // The waiting sign-in page itself: the browser loads it and follows its redirect.
+            if (DeviceHost.PendingAuthenticationUrl is { } page && page.ToString() == url)
+            {
+                using var browser = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
+                url = browser.GetAsync(page).GetAwaiter().GetResult().Headers.Location?.ToString() ?? throw Fail("the sign-in page sent no redirect");
+            }
             var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
             var handled = false;
             if (DeviceScreen.ResolveActivity(intent) != null)
@@ -341,12 +347,14 @@ namespace Device
             if (DeviceHost.PendingPick != null) o.AppendLine("pick waiting: " + DeviceHost.PendingPick);
             lock (Android.Util.Log.Lines)
             {
-                foreach (var l in Android.Util.Log.Lines.Where(l => l.StartsWith("E/"))) o.AppendLine("! log " + l);
+                // Errors the main loop caught are printed below; other error lines by their first line.
+                foreach (var l in Android.Util.Log.Lines.Where(l => l.StartsWith("E/") && !l.StartsWith("E/Looper"))) o.AppendLine("! log " + l.Split('\n')[0]);
                 Android.Util.Log.Lines.Clear();
             }
             while (Errors.TryDequeue(out var e))
             {
-                o.AppendLine($"! error: {e.GetType().Name}: {e.Message} {e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()}");
+                var inner = e.GetBaseException();
+                o.AppendLine($"! error: {inner.GetType().Name}: {inner.Message} {inner.StackTrace?.Split('\n').FirstOrDefault()?.Trim()}");
                 Console.Error.WriteLine(e);
             }
             Console.Write(o.ToString());
