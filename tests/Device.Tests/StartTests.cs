@@ -89,7 +89,10 @@ namespace Device.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = AppContext.BaseDirectory
             };
-            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), "--data", data, "--server", _servers.BaseUrl })
+            // The device runs on this folder's runtime settings: its libraries come from the same
+            // frameworks as the servers' (ASP.NET Core's shared framework).
+            foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
+                         "Device.dll", "--data", data, "--server", _servers.BaseUrl })
             {
                 start.ArgumentList.Add(arg);
             }
@@ -100,6 +103,7 @@ namespace Device.Tests
             device.StandardInput.Close();
             var output = await device.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(2));
             await device.WaitForExitAsync();
+            Directory.Delete(data, true);
             return output + await error;
         }
     }
