@@ -37,7 +37,7 @@ namespace Device
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
 
         private static readonly BlockingCollection<string> Input = new BlockingCollection<string>();
         private static readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
@@ -178,6 +178,9 @@ namespace Device
                     if (!(rest == "cancel" ? DeviceHost.AnswerPick() : DeviceHost.AnswerPick(args.Select(x => Path.GetFullPath(x, _startFolder)).ToArray()))) throw Fail("no pick is waiting");
                     break;
                 case "push": Push(rest); break;
+                case "notification":
+                    if (!DeviceScreen.TapNotification(int.Parse(rest))) throw Fail("no notification " + rest);
+                    break;
                 case "open": Open(rest); break;
                 case "refresh":
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
