@@ -39,6 +39,8 @@ namespace Device
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
             "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
 
+        /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
+        private static TextWriter Screen;
         private static readonly BlockingCollection<string> Input = new BlockingCollection<string>();
         private static readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
         private static readonly ConditionalWeakTable<Activity, Menu> OptionsMenus = new ConditionalWeakTable<Activity, Menu>();
@@ -50,6 +52,8 @@ namespace Device
 
         public static int Main(string[] args)
         {
+            Screen = Console.Out;
+            Console.SetOut(Console.Error);
             string data = null, server = null;
             _startFolder = Directory.GetCurrentDirectory();
             for (var i = 0; i < args.Length; i++)
@@ -60,7 +64,7 @@ namespace Device
                     case "--server": server = args[++i]; break;
                     case "--tablet": _tablet = true; break;
                     case "--log": Android.Util.Log.Echo = true; break;
-                    default: Console.WriteLine(Usage); return 2;
+                    default: Screen.WriteLine(Usage); return 2;
                 }
             }
 
@@ -95,9 +99,9 @@ namespace Device
             SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
             Looper.UnhandledException += e => Errors.Enqueue(e);
             DeviceHost.Changed += (s, e) => _changed = true;
-            AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine("! crash: " + e.ExceptionObject);
+            AppDomain.CurrentDomain.UnhandledException += (s, e) => Screen.WriteLine("! crash: " + e.ExceptionObject);
 
-            Console.WriteLine($"device: {(_tablet ? "tablet" : "phone")}, data {data}{(firstLaunch ? " (first launch)" : string.Empty)}");
+            Screen.WriteLine($"device: {(_tablet ? "tablet" : "phone")}, data {data}{(firstLaunch ? " (first launch)" : string.Empty)}");
             Run(() =>
             {
                 var launcher = DeviceScreen.MainLauncher ?? throw new InvalidOperationException("no [Activity(MainLauncher = true)] in the head");
@@ -125,7 +129,7 @@ namespace Device
 
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
-                Console.WriteLine("> " + line);
+                Screen.WriteLine("> " + line);
                 var parts = line.Split(' ', 2);
                 var rest = parts.Length > 1 ? parts[1].Trim() : string.Empty;
                 switch (parts[0])
@@ -360,8 +364,8 @@ namespace Device
                 o.AppendLine($"! error: {inner.GetType().Name}: {inner.Message} {inner.StackTrace?.Split('\n').FirstOrDefault()?.Trim()}");
                 Console.Error.WriteLine(e);
             }
-            Console.Write(o.ToString());
-            Console.Out.Flush();
+            Screen.Write(o.ToString());
+            Screen.Flush();
         }
 
         private static IEnumerable<string> Fragments(FragmentManager manager)
