@@ -136,7 +136,9 @@ namespace Device
                 {
                     case "quit": return 0;
                     case "screen": break;
-                    case "wait": Settle((int)(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) * 1000), int.MaxValue); break;
+                    case "wait":
+                        Settle(double.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds) ? (int)(seconds * 1000) : 1000, int.MaxValue);
+                        break;
                     default: Run(() => Command(parts[0], rest)); Settle(8000); break;
                 }
                 Print();
