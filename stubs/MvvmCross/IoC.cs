@@ -113,8 +113,11 @@ namespace MvvmCross.IoC
                     var arguments = parameters
                         .Select(p => TryGetResolver(p.ParameterType, out var resolver) ? resolver() : p.DefaultValue)
                         .ToArray();
-                    var instance = constructor.Invoke(arguments);
+                    // [MvxInject] properties are filled before the constructor body runs: the
+                    // view models' constructors already use them (e.g. TextProvider).
+                    var instance = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                     InjectProperties(instance);
+                    constructor.Invoke(instance, arguments);
                     return instance;
                 }
 
