@@ -245,8 +245,20 @@ namespace MvvmCross.Platforms.Android.Core
     {
         public Task ExecuteOnMainThreadAsync(Action action)
         {
-            action();
-            return Task.CompletedTask;
+            if (global::Android.OS.Looper.IsMainThread)
+            {
+                action();
+                return Task.CompletedTask;
+            }
+
+            // From another thread the action waits in the main thread's queue.
+            var done = new TaskCompletionSource<bool>();
+            new global::Android.OS.Handler(global::Android.OS.Looper.MainLooper).Post(() =>
+            {
+                try { action(); done.SetResult(true); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return done.Task;
         }
     }
 

@@ -213,6 +213,9 @@ namespace Android.OS
         [ThreadStatic] private static bool _draining;
 
         public static Looper MainLooper => _main;
+        private static int? _mainThreadId;
+        /// <summary>True on the thread that drains the queue (the device's main thread), or before any drain.</summary>
+        public static bool IsMainThread => _mainThreadId == null || _mainThreadId == System.Environment.CurrentManagedThreadId;
         public static Looper MyLooper() => _main;
         public static void Prepare() { }
         public Java.Lang.Thread Thread => null;
@@ -239,6 +242,7 @@ namespace Android.OS
         /// <summary>Runs every posted action that is due (and those they post that are due), in order.</summary>
         public static int RunPending()
         {
+            _mainThreadId ??= System.Environment.CurrentManagedThreadId;
             if (_draining) return 0;
             _draining = true;
             var ran = 0;
