@@ -327,7 +327,13 @@ namespace Android.Views
         #endregion
 
         #region listeners and events
-        public event EventHandler Click;
+        /// <summary>As on Android, the Click event and SetOnClickListener share the one click listener: the later one wins.</summary>
+        public event EventHandler Click
+        {
+            add { if (!(_clickListener is ClickListener c)) SetOnClickListener(c = new ClickListener()); c.Handler += value; }
+            remove { if (_clickListener is ClickListener c) c.Handler -= value; }
+        }
+        private sealed class ClickListener : Java.Lang.Object, IOnClickListener { public EventHandler Handler; public void OnClick(View v) => Handler?.Invoke(v, EventArgs.Empty); }
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
@@ -360,16 +366,15 @@ namespace Android.Views
         public void RequestApplyInsets() => Handler.Post(() => DispatchApplyWindowInsets(new WindowInsets()));
         public WindowInsets RootWindowInsets => new WindowInsets();
 
-        internal bool HasClickHandlers => _clickListener != null || Click != null;
+        internal bool HasClickHandlers => _clickListener != null;
         internal bool HasLongClickHandlers => _longClickListener != null || LongClick != null;
 
-        /// <summary>A tap: the click listener and the Click event handlers run.</summary>
+        /// <summary>A tap: the click listener (which holds the Click event handlers) runs.</summary>
         public virtual bool PerformClick()
         {
-            var handled = false;
-            if (_clickListener != null) { _clickListener.OnClick(this); handled = true; }
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
-            return handled;
+            if (_clickListener == null) return false;
+            _clickListener.OnClick(this);
+            return true;
         }
 
         public bool CallOnClick() => PerformClick();
