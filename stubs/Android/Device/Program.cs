@@ -155,6 +155,7 @@ namespace Device
                     if (rest == "snackbar") { (DeviceScreen.Messages.LastOrDefault(m => m.Action != null) ?? throw Fail("no snackbar action")).Tap(); break; }
                     var view = Find(rest);
                     if (view is Toolbar toolbar) toolbar.PerformNavigationClick();
+                    else if (!view.Enabled) throw Fail(rest + " is disabled");
                     else view.PerformClick();
                     break;
                 case "type":
