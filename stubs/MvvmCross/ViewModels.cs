@@ -278,7 +278,7 @@ namespace MvvmCross.ViewModels
 
     #region Collections and interactions
     /// <summary>
-    /// Observable collection with range operations that raise a single Reset.
+    /// Observable collection with range operations: AddRange raises a single Add, ReplaceWith a single Reset.
     /// </summary>
     public class MvxObservableCollection<T> : ObservableCollection<T>
     {
@@ -296,10 +296,15 @@ namespace MvvmCross.ViewModels
                 throw new ArgumentNullException(nameof(items));
 
             CheckReentrancy();
-            foreach (var item in items.ToList())
+            var newItems = items.ToList();
+            var startIndex = Count;
+            foreach (var item in newItems)
                 Items.Add(item);
 
-            RaiseReset();
+            // One Add carrying all added items at their starting index.
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newItems, startIndex));
         }
 
         public virtual void ReplaceWith(IEnumerable<T> items)
