@@ -155,7 +155,7 @@ namespace Device
                     if (rest == "snackbar") { (DeviceScreen.Messages.LastOrDefault(m => m.Action != null) ?? throw Fail("no snackbar action")).Tap(); break; }
                     var view = Find(rest);
                     if (view is Toolbar toolbar) toolbar.PerformNavigationClick();
-                    else view.PerformClick();
+                    else Touch(view);
                     break;
                 case "type":
                     var field = Find(args[0]);
@@ -168,7 +168,7 @@ namespace Device
                     var holders = list.Holders.Count > 0 ? list.Holders : list.LayoutItems();
                     var n = int.Parse(args[1]);
                     var holder = holders.FirstOrDefault(h => h.AdapterPosition == n) ?? throw Fail($"{args[0]} has no item {n}");
-                    if (args.Length > 3 && args[2] == "tap") FindIn(holder.ItemView, args[3]).PerformClick();
+                    if (args.Length > 3 && args[2] == "tap") Touch(FindIn(holder.ItemView, args[3]));
                     else holder.ItemView.PerformClick();
                     break;
                 case "back":
@@ -285,6 +285,12 @@ namespace Device
         {
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
             return Walk(root).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown in the item");
+        }
+
+        /// <summary>A touch: a view that takes no click passes it to its parent, as on a phone.</summary>
+        private static void Touch(AView view)
+        {
+            for (var v = view; v != null && !v.PerformClick(); v = v.Parent as AView) { }
         }
 
         private static Exception Fail(string message) => new InvalidOperationException(message);
