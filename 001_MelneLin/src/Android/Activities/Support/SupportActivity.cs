@@ -274,7 +274,7 @@ namespace MelneLin.Android.Activities.Support
                 // Toggles which layout is shown, select conversation or open conversation
                 ViewModel.WhenAnyValue(x => x.Detail.State, x => x.Detail.DetailState)
                     .Subscribe(_ =>
-                        selectConversationLayout.Visibility = ViewModel.Detail is { DetailState: SupportDetailState.TicketSelected, State: not PageStateType.Loading }
+                        selectConversationLayout.Visibility = ViewModel.Detail is { DetailState: SupportDetailState.NoTicketSelected, State: not PageStateType.Loading }
                             ? ViewStates.Visible
                             : ViewStates.Gone),
 
