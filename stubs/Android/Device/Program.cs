@@ -287,10 +287,11 @@ namespace Device
             return Walk(root).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown in the item");
         }
 
-        /// <summary>A touch: a view that takes no click passes it to its parent, as on a phone.</summary>
+        /// <summary>A touch: a view that takes no touch passes it to its parent, and a disabled one takes it without a click, as on a phone.</summary>
         private static void Touch(AView view)
         {
-            for (var v = view; v != null && !v.PerformClick(); v = v.Parent as AView) { }
+            var up = Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Up, 0, 0, 0);
+            for (var v = view; v != null && !v.DispatchTouchEvent(up); v = v.Parent as AView) { }
         }
 
         private static Exception Fail(string message) => new InvalidOperationException(message);
