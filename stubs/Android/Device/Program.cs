@@ -158,7 +158,7 @@ namespace Device
                     else Touch(view);
                     break;
                 case "type":
-                    var field = Find(args[0]);
+                    var field = Find(args[0], v => v is EditText || v is TextInputLayout);
                     var edit = field as EditText ?? (field as TextInputLayout)?.EditText ?? throw Fail(args[0] + " is no text field");
                     edit.RequestFocus();
                     edit.Text = rest.Length > args[0].Length ? rest.Substring(args[0].Length + 1) : string.Empty;
@@ -278,10 +278,12 @@ namespace Device
                     foreach (var v in Walk(c)) yield return v;
         }
 
-        private static AView Find(string name)
+        /// <summary>The first shown view with this id (that fits, when an id names views of more than one kind).</summary>
+        private static AView Find(string name, Func<AView, bool> fits = null)
         {
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
-            return Windows().SelectMany(w => Walk(w.root)).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown");
+            var views = Windows().SelectMany(w => Walk(w.root)).Where(v => v.Id == id).ToList();
+            return views.FirstOrDefault(v => fits?.Invoke(v) ?? true) ?? views.FirstOrDefault() ?? throw Fail(name + " is not shown");
         }
 
         private static AView FindIn(AView root, string name)
