@@ -36,7 +36,7 @@ namespace Device
     {
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
-            "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
+            "commands: tap <id> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
             "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
@@ -155,6 +155,7 @@ namespace Device
                     if (rest == "snackbar") { (DeviceScreen.Messages.LastOrDefault(m => m.Action != null) ?? throw Fail("no snackbar action")).Tap(); break; }
                     var view = Find(rest);
                     if (view is Toolbar toolbar) toolbar.PerformNavigationClick();
+                    else if (view is TextInputLayout field0 && field0.PerformEndIconClick()) { }
                     else Touch(view);
                     break;
                 case "type":
