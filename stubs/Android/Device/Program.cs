@@ -36,8 +36,8 @@ namespace Device
     {
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
-            "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
+            "commands: tap <id> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -155,11 +155,11 @@ namespace Device
                     if (rest == "snackbar") { (DeviceScreen.Messages.LastOrDefault(m => m.Action != null) ?? throw Fail("no snackbar action")).Tap(); break; }
                     var view = Find(rest);
                     if (view is Toolbar toolbar) toolbar.PerformNavigationClick();
-                    else if (!view.Enabled) throw Fail(rest + " is disabled");
-                    else view.PerformClick();
+                    else if (view is TextInputLayout field0 && field0.PerformEndIconClick()) { }
+                    else Touch(view);
                     break;
                 case "type":
-                    var field = Find(args[0]);
+                    var field = Find(args[0], v => v is EditText || v is TextInputLayout);
                     var edit = field as EditText ?? (field as TextInputLayout)?.EditText ?? throw Fail(args[0] + " is no text field");
                     edit.RequestFocus();
                     edit.Text = rest.Length > args[0].Length ? rest.Substring(args[0].Length + 1) : string.Empty;
@@ -169,7 +169,7 @@ namespace Device
                     var holders = list.Holders.Count > 0 ? list.Holders : list.LayoutItems();
                     var n = int.Parse(args[1]);
                     var holder = holders.FirstOrDefault(h => h.AdapterPosition == n) ?? throw Fail($"{args[0]} has no item {n}");
-                    if (args.Length > 3 && args[2] == "tap") FindIn(holder.ItemView, args[3]).PerformClick();
+                    if (args.Length > 3 && args[2] == "tap") Touch(FindIn(holder.ItemView, args[3]));
                     else holder.ItemView.PerformClick();
                     break;
                 case "back":
@@ -193,6 +193,9 @@ namespace Device
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
                 case "menu": TapMenu(rest); break;
+                case "scroll":
+                    (Find(rest) as RecyclerView ?? throw Fail(rest + " is no list")).ScrollToEnd();
+                    break;
                 default: throw Fail("unknown command; " + Usage);
             }
         }
@@ -276,16 +279,25 @@ namespace Device
                     foreach (var v in Walk(c)) yield return v;
         }
 
-        private static AView Find(string name)
+        /// <summary>The first shown view with this id (that fits, when an id names views of more than one kind).</summary>
+        private static AView Find(string name, Func<AView, bool> fits = null)
         {
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
-            return Windows().SelectMany(w => Walk(w.root)).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown");
+            var views = Windows().SelectMany(w => Walk(w.root)).Where(v => v.Id == id).ToList();
+            return views.FirstOrDefault(v => fits?.Invoke(v) ?? true) ?? views.FirstOrDefault() ?? throw Fail(name + " is not shown");
         }
 
         private static AView FindIn(AView root, string name)
         {
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
             return Walk(root).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown in the item");
+        }
+
+        /// <summary>A touch: a view that takes no touch passes it to its parent, and a disabled one takes it without a click, as on a phone.</summary>
+        private static void Touch(AView view)
+        {
+            var up = Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Up, 0, 0, 0);
+            for (var v = view; v != null && !v.DispatchTouchEvent(up); v = v.Parent as AView) { }
         }
 
         private static Exception Fail(string message) => new InvalidOperationException(message);
