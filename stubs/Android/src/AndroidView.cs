@@ -938,7 +938,7 @@ namespace Android.Views
         {
             var s = javaOrClr.Replace('$', '.').Replace('+', '.').Replace('/', '.').ToLowerInvariant();
             if (s.StartsWith("com.google.android.material.", StringComparison.Ordinal)) s = s.Substring(4);
-            else if (s.StartsWith("com.google.android.gms.", StringComparison.Ordinal)) s = s.Substring(15);
+            else if (s.StartsWith("com.google.android.gms.", StringComparison.Ordinal)) s = s.Substring(11);
             return s;
         }
 
