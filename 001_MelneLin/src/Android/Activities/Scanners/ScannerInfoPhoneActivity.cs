@@ -1,3 +1,4 @@
+using System;
 using System.Linq.Expressions;
 using Android.Animation;
 using Android.App;
@@ -139,6 +140,7 @@ public class ScannerInfoPhoneActivity : BaseActivity<ScannerInfoViewModel>, IPho
         this.AddOneWayBinding(adapter, x => x.ItemsSource, vm => vm.InfoCollection);
         
         this.BindClick(certButton, vm => vm.OpenCertificateCommand);
+        Subscriptions.Add(System.Reactive.Linq.Observable.FromEventPattern<MvvmCross.Base.MvxValueEventArgs<MelneLin.Definitions.Interactions.BaseInteractionResult>>(h => ViewModel.ViewInteraction.RequestedFailure += h, h => ViewModel.ViewInteraction.RequestedFailure -= h).Subscribe(e => OnViewInteractionFailure(e.EventArgs)));
         
         // Shown only when the link is neither null nor empty.
         this.BindVisible(certButton, vm => vm.NavigationParameter.ScannerItem.CertificateLink)

@@ -1,3 +1,4 @@
+using System;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -80,6 +81,7 @@ public class ScannerInfoTabletFragment : FloatingDialogFragment<ScannerInfoViewM
 		set.Bind(materialButtonOk)
 				.For(x => x.BindClick())
 				.To(vm => vm.OpenCertificateCommand);
+		SubscriptionsDisposer.Add(System.Reactive.Linq.Observable.FromEventPattern<MvvmCross.Base.MvxValueEventArgs<MelneLin.Definitions.Interactions.BaseInteractionResult>>(h => ViewModel.ViewInteraction.RequestedFailure += h, h => ViewModel.ViewInteraction.RequestedFailure -= h).Subscribe(e => OnViewInteractionFailure(e.EventArgs)));
 
 		// The button shows only when there is a certificate link. If the conversion cannot run,
 		// the fallback false keeps it hidden.
