@@ -37,7 +37,7 @@ namespace Device
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -192,6 +192,11 @@ namespace Device
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
                 case "menu": TapMenu(rest); break;
+                case "marker":
+                    var map = (Walk(Find(args[0])).OfType<Android.Gms.Maps.MapView>().FirstOrDefault() ?? throw Fail(args[0] + " holds no map")).Map;
+                    var marker = map.Markers.ElementAtOrDefault(int.Parse(args[1])) ?? throw Fail($"{args[0]} has no marker {args[1]}");
+                    map.PerformMarkerClick(marker);
+                    break;
                 default: throw Fail("unknown command; " + Usage);
             }
         }
@@ -431,6 +436,9 @@ namespace Device
                     break;
                 case RecyclerView r:
                     parts.Add(r.Holders.Count + " items");
+                    break;
+                case Android.Gms.Maps.MapView m:
+                    parts.Add(m.Map.Markers.Count + " markers" + string.Concat(m.Map.Markers.Select((x, i) => $" [{i}] {x.Title} ({x.Position.Latitude:0.####}, {x.Position.Longitude:0.####})")));
                     break;
             }
             if (view is ICheckable c && (view is CompoundButton || view is MaterialButton { Checkable: true })) parts.Add(c.Checked ? "checked" : "unchecked");

@@ -201,6 +201,7 @@ namespace Android.Gms.Maps
     public class MapView : FrameLayout
     {
         private readonly GoogleMap _map = new GoogleMap();
+        internal MapView(Context context, GoogleMap map) : base(context) { _map = map; }
         public MapView(Context context) : base(context) { }
         public MapView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public MapView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
@@ -221,7 +222,7 @@ namespace Android.Gms.Maps
         private readonly GoogleMap _map = new GoogleMap();
         public static SupportMapFragment NewInstance() => new SupportMapFragment();
         public GoogleMap Map => _map;
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new FrameLayout(inflater.Context);
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new MapView(inflater.Context, _map);
         public void GetMapAsync(IOnMapReadyCallback callback) => new Handler().Post(() => callback?.OnMapReady(_map));
     }
 }

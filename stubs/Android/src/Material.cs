@@ -277,7 +277,9 @@ namespace Google.Android.Material.BottomSheet
         public int PeekHeight { get; set; }
         public void SetPeekHeight(int peekHeight) => PeekHeight = peekHeight;
         public void SetPeekHeight(int peekHeight, bool animate) => PeekHeight = peekHeight;
-        public bool Hideable { get; set; }
+        private bool _hideable;
+        /// <summary>A hidden sheet that may no longer hide collapses.</summary>
+        public bool Hideable { get => _hideable; set { _hideable = value; if (!value && _state == StateHidden) State = StateCollapsed; } }
         public bool SkipCollapsed { get; set; }
         public bool FitToContents { get; set; } = true;
         public float HalfExpandedRatio { get; set; } = 0.5f;
