@@ -387,6 +387,9 @@ namespace MvvmCross.Binding.Bindings
 
         private static IMvxTargetBinding CreateTargetBinding(object target, string targetName)
         {
+            // A text view's (and button's) default binding property is its text.
+            if (string.IsNullOrEmpty(targetName) && target is TextView)
+                targetName = "Text";
             if (string.IsNullOrEmpty(targetName))
                 return null;
 
