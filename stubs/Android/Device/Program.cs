@@ -36,7 +36,7 @@ namespace Device
     {
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
-            "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
+            "commands: tap <id|\"text\"> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
             "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
@@ -282,6 +282,9 @@ namespace Device
 
         private static AView Find(string name)
         {
+            // A view without an id name is found by its quoted text (the topmost one).
+            if (name.Length > 1 && name[0] == '"')
+                return Windows().SelectMany(w => Walk(w.root)).LastOrDefault(v => v is TextView t && t.Text == name.Trim('"')) ?? throw Fail(name + " is not shown");
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
             return Windows().SelectMany(w => Walk(w.root)).FirstOrDefault(v => v.Id == id) ?? throw Fail(name + " is not shown");
         }

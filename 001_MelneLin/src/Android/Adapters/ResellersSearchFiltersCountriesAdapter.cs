@@ -38,11 +38,13 @@ namespace MelneLin.Android.Adapters
             {
                 var icon = itemView.FindViewById<ImageView>(Resource.Id.resellers_country_item_icon);
                 var text = itemView.FindViewById<TextView>(Resource.Id.resellers_country_item_text);
-                // Only the icon is set here; the text view is looked up but never bound, so the
-                // country string is not shown by this holder.
+                // The icon is set here; the text shows the country string itself.
                 this.DelayBind(() =>
                 {
                     icon.SetImageResource(Resource.Drawable.select_scanner_none_icon);
+                    var bindingSet = CreateBindingSet();
+                    bindingSet.Bind(text).For(x => x.Text).To(vm => vm);
+                    bindingSet.Apply();
                 });
             }
         }
