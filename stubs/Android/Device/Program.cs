@@ -36,8 +36,8 @@ namespace Device
     {
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
-            "commands: tap <id> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | wait <seconds> | screen | quit";
+            "commands: tap <id|\"text\"> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -196,6 +196,11 @@ namespace Device
                 case "scroll":
                     (Find(rest) as RecyclerView ?? throw Fail(rest + " is no list")).ScrollToEnd();
                     break;
+                case "marker":
+                    var map = (Walk(Find(args[0])).OfType<Android.Gms.Maps.MapView>().FirstOrDefault() ?? throw Fail(args[0] + " holds no map")).Map;
+                    var marker = map.Markers.ElementAtOrDefault(int.Parse(args[1])) ?? throw Fail($"{args[0]} has no marker {args[1]}");
+                    map.PerformMarkerClick(marker);
+                    break;
                 default: throw Fail("unknown command; " + Usage);
             }
         }
@@ -282,6 +287,9 @@ namespace Device
         /// <summary>The first shown view with this id (that fits, when an id names views of more than one kind).</summary>
         private static AView Find(string name, Func<AView, bool> fits = null)
         {
+            // A view without an id name is found by its quoted text (the topmost one).
+            if (name.Length > 1 && name[0] == '"')
+                return Windows().SelectMany(w => Walk(w.root)).LastOrDefault(v => v is TextView t && t.Text == name.Trim('"')) ?? throw Fail(name + " is not shown");
             var id = ResourceTable.IdOf("id", name) ?? throw Fail("no id " + name);
             var views = Windows().SelectMany(w => Walk(w.root)).Where(v => v.Id == id).ToList();
             return views.FirstOrDefault(v => fits?.Invoke(v) ?? true) ?? views.FirstOrDefault() ?? throw Fail(name + " is not shown");
@@ -444,6 +452,9 @@ namespace Device
                     break;
                 case RecyclerView r:
                     parts.Add(r.Holders.Count + " items");
+                    break;
+                case Android.Gms.Maps.MapView m:
+                    parts.Add(m.Map.Markers.Count + " markers" + string.Concat(m.Map.Markers.Select((x, i) => $" [{i}] {x.Title} ({x.Position.Latitude:0.####}, {x.Position.Longitude:0.####})")));
                     break;
             }
             if (view is ICheckable c && (view is CompoundButton || view is MaterialButton { Checkable: true })) parts.Add(c.Checked ? "checked" : "unchecked");
