@@ -425,9 +425,9 @@ public class RtcConnectActivity : BaseActivity<RtcConnectViewModel>
         _manualWifiInfo.GoToSettings.SetOnClickListener(new DefaultClickListener(
             _ => StartActivity(new Intent(Settings.ActionWifiSettings))));
 
-        // The 16-character limit is applied before the regex handler, so a pasted value longer
-        // than 16 is cut first and then checked against the pattern.
-        _autoWifiInfo.WifiSsidText.SetFilters(new IInputFilter[] { new InputFilterLengthFilter(16) });
+        // The 19-character limit (prefix + seven digits) is applied before the regex handler, so a
+        // pasted value longer than 19 is cut first and then checked against the pattern.
+        _autoWifiInfo.WifiSsidText.SetFilters(new IInputFilter[] { new InputFilterLengthFilter(19) });
         // Whitespace is filtered out of the password as it is typed; the length is capped at 32
         // characters.
         _autoWifiInfo.WifiPasswordText.SetFilters(new IInputFilter[]
