@@ -37,7 +37,7 @@ namespace Device
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | wait <seconds> | screen | quit";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -190,6 +190,9 @@ namespace Device
                 case "open": Open(rest); break;
                 case "refresh":
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
+                    break;
+                case "scroll":
+                    (Find(rest) as RecyclerView ?? throw Fail(rest + " is no list")).ScrollToEnd();
                     break;
                 case "menu": TapMenu(rest); break;
                 default: throw Fail("unknown command; " + Usage);
