@@ -271,12 +271,15 @@ namespace Device
 
         private static IEnumerable<AView> Walk(AView view)
         {
-            if (view == null || view.Visibility != ViewStates.Visible) yield break;
+            if (!Shown(view)) yield break;
             yield return view;
             if (view is ViewGroup g)
                 foreach (var c in Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).ToList())
                     foreach (var v in Walk(c)) yield return v;
         }
+
+        /// <summary>Visible, and not slid down out of its place by its whole height (a window hidden by translation).</summary>
+        private static bool Shown(AView view) => view != null && view.Visibility == ViewStates.Visible && !(view.Height > 0 && view.TranslationY >= view.Height);
 
         private static AView Find(string name)
         {
@@ -389,7 +392,7 @@ namespace Device
         /// <summary>Each shown view with an id or text, by its id name, with its text, hint and state; list items under their list.</summary>
         private static void PrintView(StringBuilder o, AView view, int depth)
         {
-            if (view == null || view.Visibility != ViewStates.Visible) return;
+            if (!Shown(view)) return;
             var line = Describe(view);
             if (line != null)
             {
