@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using MelneLin.Android.ViewModels.Alrinor;
+using MelneLin.Definitions.Types;
+using MelneLin.Helpers;
+using MelneLin.Services;
+using MelneLin.Services.Interfaces;
 using MelneLin.ViewModels.Alrinor;
 using MelneLin.ViewModels.Common;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -57,6 +62,41 @@ namespace MelneLin.Tests
             public void DeleteProject(byte[] projectInternalUuid) => Deleted.Add(projectInternalUuid);
             public void RenameProject(byte[] projectInternalUuid, string name) => throw new NotSupportedException();
             public void DeleteScan(byte[] scanInternalUuid) => throw new NotSupportedException();
+        }
+
+        private sealed class Battery : ISystemService
+        {
+            public BatteryResponse Status;
+            public BatteryResponse GetBatteryStatus() => Status;
+            public MemoryResponse GetMemoryStatus() => throw new NotSupportedException();
+        }
+
+        private sealed class ScanSettings : IRtcScanSettingsProvider
+        {
+            public RtcScanSettings Settings { get; set; } = new RtcScanSettings { Resolution = RtcResolutionType.High };
+        }
+
+        [Theory]
+        [InlineData(true, 50, 50, true)]
+        [InlineData(false, 50, 50, false)]
+        [InlineData(true, 0, 50, false)]
+        [InlineData(true, 50, 0, false)]
+        public async Task ScanStartsOnlyWithBatteryOnBothSides(bool present, double lowSide, double highSide, bool started)
+        {
+            var scanService = new MockAlrinorRtcScanService(new MockAlrinorRtcEventsService());
+            var navigation = new Navigation();
+            var viewModel = new RtcNewScanViewModel(new IdleFacade(), scanService,
+                new Battery { Status = new BatteryResponse { IsPresented = present, LowSidePercent = lowSide, HighSidePercent = highSide } },
+                new ScanSettings(), new TimeSpanService(), new AndroidDevice(), null, null, new MockScansService(), null, navigation,
+                new MvxMessengerHub(), NullLogger<RtcNewScanViewModel>.Instance) { TextProvider = new KeyTextProvider() };
+            viewModel.Prepare(new RtcNewScanViewModel.NavParameter(new byte[] { 1 }));
+
+            await viewModel.ScanCommand.ExecuteAsync();
+            var scanning = scanService.GetState().IsScanning();
+            scanService.Stop();
+
+            Assert.Equal(started, scanning);
+            Assert.Equal(!started, navigation.Shown.Contains(typeof(InfoDialogViewModel)));
         }
 
         [Theory]
