@@ -192,10 +192,10 @@ namespace Device
                 case "refresh":
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
-                case "menu": TapMenu(rest); break;
                 case "scroll":
                     (Find(rest) as RecyclerView ?? throw Fail(rest + " is no list")).ScrollToEnd();
                     break;
+                case "menu": TapMenu(rest); break;
                 case "marker":
                     var map = (Walk(Find(args[0])).OfType<Android.Gms.Maps.MapView>().FirstOrDefault() ?? throw Fail(args[0] + " holds no map")).Map;
                     var marker = map.Markers.ElementAtOrDefault(int.Parse(args[1])) ?? throw Fail($"{args[0]} has no marker {args[1]}");
@@ -277,12 +277,15 @@ namespace Device
 
         private static IEnumerable<AView> Walk(AView view)
         {
-            if (view == null || view.Visibility != ViewStates.Visible) yield break;
+            if (!Shown(view)) yield break;
             yield return view;
             if (view is ViewGroup g)
                 foreach (var c in Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).ToList())
                     foreach (var v in Walk(c)) yield return v;
         }
+
+        /// <summary>Visible, and not slid down out of its place by its whole height (a window hidden by translation).</summary>
+        private static bool Shown(AView view) => view != null && view.Visibility == ViewStates.Visible && !(view.Height > 0 && view.TranslationY >= view.Height);
 
         /// <summary>The first shown view with this id (that fits, when an id names views of more than one kind).</summary>
         private static AView Find(string name, Func<AView, bool> fits = null)
@@ -407,7 +410,7 @@ namespace Device
         /// <summary>Each shown view with an id or text, by its id name, with its text, hint and state; list items under their list.</summary>
         private static void PrintView(StringBuilder o, AView view, int depth)
         {
-            if (view == null || view.Visibility != ViewStates.Visible) return;
+            if (!Shown(view)) return;
             var line = Describe(view);
             if (line != null)
             {
