@@ -37,7 +37,8 @@ namespace Device
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit";
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit\n" +
+            "          wifi on|off | wifi add <ssid> [password] | location on|off | permission <name> <granted|denied>";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -192,6 +193,12 @@ namespace Device
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
                 case "menu": TapMenu(rest); break;
+                case "wifi":
+                    if (args.Length > 1 && args[0] == "add") { lock (Android.Net.Wifi.WifiEnvironment.Networks) Android.Net.Wifi.WifiEnvironment.Networks.Add((args[1], args.Length > 2 ? args[2] : null)); }
+                    else Android.Net.Wifi.WifiEnvironment.Enabled = rest == "on";
+                    break;
+                case "location": Android.Locations.LocationEnvironment.Enabled = rest == "on"; break;
+                case "permission": DeviceHost.SetPermission(args[0], Enum.Parse<PermissionStatus>(args[1], true)); break;
                 default: throw Fail("unknown command; " + Usage);
             }
         }
