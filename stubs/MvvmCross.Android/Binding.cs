@@ -432,10 +432,13 @@ namespace MvvmCross.Binding.Bindings
                     return;
 
                 Unwatch();
-                if (!TryResolve(_mode != MvxBindingMode.OneTime, out var value) || _mode == MvxBindingMode.OneWayToSource)
+                if (!TryResolve(_mode != MvxBindingMode.OneTime, out var value, out var broken) || _mode == MvxBindingMode.OneWayToSource)
                     return;
 
-                if (_converter != null)
+                // A null part way along the path gives the target its type's default, unconverted.
+                if (broken)
+                    value = _targetBinding.TargetValueType is { IsValueType: true } type ? Activator.CreateInstance(type) : null;
+                else if (_converter != null)
                 {
                     try
                     {
@@ -464,8 +467,9 @@ namespace MvvmCross.Binding.Bindings
             }
         }
 
-        private bool TryResolve(bool watch, out object value)
+        private bool TryResolve(bool watch, out object value, out bool broken)
         {
+            broken = false;
             value = _context.DataContext;
             _leafOwner = null;
             _leafProperty = null;
@@ -475,7 +479,10 @@ namespace MvvmCross.Binding.Bindings
             for (var i = 0; i < _path.Length; i++)
             {
                 if (value == null)
-                    return false;
+                {
+                    _leafOwner = null;
+                    return broken = true;
+                }
 
                 if (watch && value is INotifyPropertyChanged notifying)
                 {
