@@ -162,12 +162,9 @@ namespace MvvmCross.Binding.BindingContext
                 remove => _command.CanExecuteChanged -= value;
             }
 
-            public bool CanExecute(object parameter) => _command.CanExecute(Current);
+            public bool CanExecute(object parameter) => _command.CanExecute(_parameter);
 
-            public void Execute(object parameter) => _command.Execute(Current);
-
-            private object Current =>
-                _parameter is Delegate getter && getter.Method.GetParameters().Length == 0 ? getter.DynamicInvoke() : _parameter;
+            public void Execute(object parameter) => _command.Execute(_parameter);
         }
     }
 }
