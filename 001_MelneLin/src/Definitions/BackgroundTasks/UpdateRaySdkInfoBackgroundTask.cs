@@ -42,11 +42,17 @@ namespace MelneLin.Definitions.BackgroundTasks
         /// </summary>
         public async Task RunAsync(CancellationToken token)
         {
-            var stateDetails = await _spcModelService.GetStateDetailsAsync(0, string.Empty, token);
-            _storage.SdkScannerDetails = stateDetails;
+            // Repeats once a second while connected; the disconnect cancels the token.
+            while (!token.IsCancellationRequested)
+            {
+                var stateDetails = await _spcModelService.GetStateDetailsAsync(0, string.Empty, token);
+                _storage.SdkScannerDetails = stateDetails;
 
-            var raySpaceSize = await _spcMediaService.GetFreeSpaceAsync(token);
-            _storage.SdFreeSpace = raySpaceSize;
+                var raySpaceSize = await _spcMediaService.GetFreeSpaceAsync(token);
+                _storage.SdFreeSpace = raySpaceSize;
+
+                await Task.Delay(TimeSpan.FromSeconds(1), token);
+            }
         }
     }
 }
