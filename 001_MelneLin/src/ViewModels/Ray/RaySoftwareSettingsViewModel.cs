@@ -207,7 +207,7 @@ namespace MelneLin.ViewModels.Ray
                                 await Task.Delay(TimeSpan.FromSeconds(10), CancellationToken);
 
                                 // Connect to previous wifi using polling mechanism
-                                var isSuccess = await _policyRegistry.Get<Polly.IAsyncPolicy>(PolicyType.ReconnectToRayWifi.ToString()).ExecuteAsync(async (taskToken) =>
+                                var isSuccess = await _policyRegistry.Get<Polly.IAsyncPolicy<bool>>(PolicyType.ReconnectToRayWifi.ToString()).ExecuteAsync(async (taskToken) =>
                                     await _platformNetworkService.ConnectToWifiAsync(new[] {_rayScannerStorage.WifiSsid}, _rayScannerStorage.WifiPassword, taskToken), CancellationToken);
                                 if (!isSuccess)
                                 {
