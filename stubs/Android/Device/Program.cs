@@ -38,7 +38,7 @@ namespace Device
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id> | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
             "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | menu <id> | wait <seconds> | screen | quit\n" +
-            "          wifi on|off | wifi add <ssid> [password] | location on|off | permission <name> <granted|denied>";
+            "          scroll <list id> <n> | wifi on|off | wifi add <ssid> [password] | location on|off | permission <name> <granted|denied>";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -193,6 +193,7 @@ namespace Device
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
                 case "menu": TapMenu(rest); break;
+                case "scroll": (Find(args[0]) as RecyclerView ?? throw Fail(args[0] + " is no list")).ScrollToPosition(int.Parse(args[1])); break;
                 case "wifi":
                     if (args.Length > 1 && args[0] == "add") { lock (Android.Net.Wifi.WifiEnvironment.Networks) Android.Net.Wifi.WifiEnvironment.Networks.Add((args[1], args.Length > 2 ? args[2] : null)); }
                     else Android.Net.Wifi.WifiEnvironment.Enabled = rest == "on";
