@@ -362,6 +362,7 @@ namespace Device
             while (DeviceHost.DialedNumbers.TryDequeue(out var number)) o.AppendLine("dialed: " + number);
             if (DeviceHost.PendingAuthenticationUrl != null) o.AppendLine("sign-in page waiting: " + DeviceHost.PendingAuthenticationUrl);
             if (DeviceHost.PendingPick != null) o.AppendLine("pick waiting: " + DeviceHost.PendingPick);
+            if (DeviceHost.ClipboardText != null) o.AppendLine($"clipboard: \"{DeviceHost.ClipboardText}\"");
             lock (Android.Util.Log.Lines)
             {
                 // Errors the main loop caught are printed below; other error lines by their first line.
