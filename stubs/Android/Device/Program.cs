@@ -37,7 +37,8 @@ namespace Device
         private const string Usage =
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id|\"text\"> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
-            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit";
+            "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> [n] | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit\n" +
+            "          wifi on|off | wifi add <ssid> [password] | location on|off | permission <name> <granted|denied>";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -193,7 +194,10 @@ namespace Device
                     (Find(rest) as SwipeRefreshLayout ?? throw Fail(rest + " is no pull-to-refresh")).PerformRefresh();
                     break;
                 case "scroll":
-                    (Find(rest) as RecyclerView ?? throw Fail(rest + " is no list")).ScrollToEnd();
+                    // To the end (load-more listeners hear it), or to rest on item n.
+                    var list = Find(args[0]) as RecyclerView ?? throw Fail(args[0] + " is no list");
+                    if (args.Length > 1) list.ScrollToPosition(int.Parse(args[1]));
+                    else list.ScrollToEnd();
                     break;
                 case "menu": TapMenu(rest); break;
                 case "marker":
@@ -201,6 +205,12 @@ namespace Device
                     var marker = map.Markers.ElementAtOrDefault(int.Parse(args[1])) ?? throw Fail($"{args[0]} has no marker {args[1]}");
                     map.PerformMarkerClick(marker);
                     break;
+                case "wifi":
+                    if (args.Length > 1 && args[0] == "add") { lock (Android.Net.Wifi.WifiEnvironment.Networks) Android.Net.Wifi.WifiEnvironment.Networks.Add((args[1], args.Length > 2 ? args[2] : null)); }
+                    else Android.Net.Wifi.WifiEnvironment.Enabled = rest == "on";
+                    break;
+                case "location": Android.Locations.LocationEnvironment.Enabled = rest == "on"; break;
+                case "permission": DeviceHost.SetPermission(args[0], Enum.Parse<PermissionStatus>(args[1], true)); break;
                 default: throw Fail("unknown command; " + Usage);
             }
         }
@@ -378,6 +388,7 @@ namespace Device
             while (DeviceHost.DialedNumbers.TryDequeue(out var number)) o.AppendLine("dialed: " + number);
             if (DeviceHost.PendingAuthenticationUrl != null) o.AppendLine("sign-in page waiting: " + DeviceHost.PendingAuthenticationUrl);
             if (DeviceHost.PendingPick != null) o.AppendLine("pick waiting: " + DeviceHost.PendingPick);
+            if (DeviceHost.ClipboardText != null) o.AppendLine($"clipboard: \"{DeviceHost.ClipboardText}\"");
             lock (Android.Util.Log.Lines)
             {
                 // Errors the main loop caught are printed below; other error lines by their first line.
