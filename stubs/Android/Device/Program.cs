@@ -195,9 +195,9 @@ namespace Device
                     break;
                 case "scroll":
                     // To the end (load-more listeners hear it), or to rest on item n.
-                    var list = Find(args[0]) as RecyclerView ?? throw Fail(args[0] + " is no list");
-                    if (args.Length > 1) list.ScrollToPosition(int.Parse(args[1]));
-                    else list.ScrollToEnd();
+                    var scrolled = Find(args[0]) as RecyclerView ?? throw Fail(args[0] + " is no list");
+                    if (args.Length > 1) scrolled.ScrollToPosition(int.Parse(args[1]));
+                    else scrolled.ScrollToEnd();
                     break;
                 case "menu": TapMenu(rest); break;
                 case "marker":
