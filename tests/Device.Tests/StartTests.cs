@@ -33,6 +33,49 @@ namespace Device.Tests
         {
             await App.DisposeAsync();
         }
+
+        public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Runs the device in a new data folder against the servers, feeding it the commands, and
+        /// returns what it printed.
+        /// </summary>
+        public Task<string> RunDeviceAsync(params string[] commands) => RunDeviceInAsync(NewDataFolder(), commands);
+
+        /// <summary>
+        /// Runs the device on the data folder against the servers, feeding it the commands, and
+        /// returns what it printed (the screens, then the app's log).
+        /// </summary>
+        public async Task<string> RunDeviceInAsync(string data, params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            // The device runs on this folder's runtime settings: its libraries come from the same
+            // frameworks as the servers' (ASP.NET Core's shared framework).
+            foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
+                         "Device.dll", "--data", data, "--server", BaseUrl })
+            {
+                start.ArgumentList.Add(arg);
+            }
+
+            using var device = Process.Start(start);
+            var error = device.StandardError.ReadToEndAsync();
+            foreach (var command in commands)
+            {
+                await device.StandardInput.WriteLineAsync(command);
+            }
+            await device.StandardInput.WriteLineAsync("quit");
+            device.StandardInput.Close();
+            var output = await device.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(2));
+            await device.WaitForExitAsync();
+            Directory.Delete(data, true);
+            return output + await error;
+        }
     }
 
     /// <summary>
@@ -51,7 +94,7 @@ namespace Device.Tests
         [Fact]
         public async Task FirstLaunchShowsMain()
         {
-            var screen = await RunDeviceAsync(NewDataFolder());
+            var screen = await _servers.RunDeviceAsync();
 
             Assert.Contains("=== MainPhoneActivity", screen);
         }
@@ -59,7 +102,7 @@ namespace Device.Tests
         [Fact]
         public async Task StoredSignedInUserShowsHome()
         {
-            var data = NewDataFolder();
+            var data = ServersFixture.NewDataFolder();
             DeviceHost.AppDataDirectory = data;
             // An earlier launch of the app on this phone, then a sign-in kept in its secure storage.
             Assert.True(VersionTracking.IsFirstLaunchEver);
@@ -70,41 +113,11 @@ namespace Device.Tests
             await new UserContext(new SecureStorageService(new XamarinEssentialsWrapper()))
                 .StoreAsync(new MyBrinotroUser { Email = "anna.meyer@example.com", Name = "Anna Meyer", AuthToken = token });
 
-            var screen = await RunDeviceAsync(data);
+            var screen = await _servers.RunDeviceInAsync(data);
 
             Assert.Contains("=== HomeActivity", screen);
         }
 
         private static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
-
-        /// <summary>
-        /// Runs the device on the data folder against the servers and returns what it printed.
-        /// </summary>
-        private async Task<string> RunDeviceAsync(string data)
-        {
-            var start = new ProcessStartInfo("dotnet")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory
-            };
-            // The device runs on this folder's runtime settings: its libraries come from the same
-            // frameworks as the servers' (ASP.NET Core's shared framework).
-            foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
-                         "Device.dll", "--data", data, "--server", _servers.BaseUrl })
-            {
-                start.ArgumentList.Add(arg);
-            }
-
-            using var device = Process.Start(start);
-            var error = device.StandardError.ReadToEndAsync();
-            await device.StandardInput.WriteLineAsync("quit");
-            device.StandardInput.Close();
-            var output = await device.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(2));
-            await device.WaitForExitAsync();
-            Directory.Delete(data, true);
-            return output + await error;
-        }
     }
 }

@@ -22,7 +22,7 @@ namespace Device.Tests
         public async Task OpenedTicketShowsItsComments()
         {
             // The list is sorted by the last update: №502, №501, №503.
-            var screen = await RunDeviceAsync(
+            var screen = await _servers.RunDeviceAsync(
                 "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
                 "tap loginButton", "wait 3", "tap support_help", "wait 2", "item ticketsList 1", "wait 2");
 
@@ -30,40 +30,6 @@ namespace Device.Tests
             Assert.Contains("\"№501\"", ticket);
             Assert.Contains("RecyclerView 2 items", ticket);
             Assert.Contains("Please turn location on and try again.", ticket);
-        }
-
-        /// <summary>
-        /// Runs the device in a new data folder against the servers, feeding it the commands, and
-        /// returns what it printed.
-        /// </summary>
-        private async Task<string> RunDeviceAsync(params string[] commands)
-        {
-            var data = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory
-            };
-            foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
-                         "Device.dll", "--data", data, "--server", _servers.BaseUrl })
-            {
-                start.ArgumentList.Add(arg);
-            }
-
-            using var device = Process.Start(start);
-            var error = device.StandardError.ReadToEndAsync();
-            foreach (var command in commands)
-            {
-                await device.StandardInput.WriteLineAsync(command);
-            }
-            await device.StandardInput.WriteLineAsync("quit");
-            device.StandardInput.Close();
-            var output = await device.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(2));
-            await device.WaitForExitAsync();
-            Directory.Delete(data, true);
-            return output + await error;
         }
     }
 }
