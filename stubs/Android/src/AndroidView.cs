@@ -397,7 +397,7 @@ namespace Android.Views
         public virtual bool OnTouchEvent(MotionEvent e)
         {
             if (!Enabled) return Clickable || LongClickable;
-            if ((Clickable || HasClickHandlers) && e.ActionMasked == MotionEventActions.Up) { PerformClick(); return true; }
+            if (Clickable && e.ActionMasked == MotionEventActions.Up) { PerformClick(); return true; }
             return Clickable || LongClickable;
         }
 
