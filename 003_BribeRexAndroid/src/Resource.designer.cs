@@ -2365,6 +2365,9 @@ namespace MelneLin.Android {
 			// aapt resource value: 0x7f0c0059
 			public const int widget_rtc_allvisscalns = 0x7f0c0059;
 			
+			// aapt resource value: 0x7f0c005a
+			public const int activity_ma_reseller_map = 0x7f0c005a;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
