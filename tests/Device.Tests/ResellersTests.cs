@@ -8,7 +8,7 @@ namespace Device.Tests
 {
     /// <summary>
     /// Resellers on the device: from Account to the reseller map, where tapping an office's marker
-    /// opens its details sheet.
+    /// opens its details sheet, and from Account's own reseller to the map of its offices.
     /// </summary>
     public class ResellersTests : IClassFixture<ServersFixture>
     {
@@ -28,6 +28,21 @@ namespace Device.Tests
 
             Assert.Contains("#resellersRecyclerView MvxRecyclerView 1 items", screen);
             Assert.Contains("#officeName TextView \"Nordscan GmbH\"", screen);
+        }
+
+        [Fact]
+        public async Task OwnResellerMarkerChoosesOfficeToOpenAndCall()
+        {
+            var screen = await _servers.RunDeviceAsync(
+                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123", "tap loginButton", "wait 3",
+                "tap toolbar", "wait 1", "item resellersRecyclerView 0", "marker map_fragment 1", "tap address", "tap phone", "dialog 0");
+
+            // Nordscan's Munich office has no coordinates, so only Hamburg (the default) and Bremen show.
+            Assert.Contains("MapView 2 markers [0]  (53.5436, 9.9872) [1]  (53.0758, 8.8072)", screen);
+            Assert.Contains("#address MaterialButton \"Hamburg\\nGermany\\nAm Hafen 3\"", screen);
+            Assert.Contains("#address MaterialButton \"Bremen\\nGermany\\nAm Wall 120\"", screen);
+            Assert.Contains("geo:0,0?q=53.0758,8.8072(Nordscan GmbH)", screen);
+            Assert.Contains("dialed: +49 421 555300", screen);
         }
     }
 }
