@@ -11,6 +11,5 @@ namespace SelteDex.Interfaces
         Task<long> GetFreeSpaceAsync(CancellationToken token);
         Task<bool> IsMediaPresentAsync(CancellationToken token);
         Task<bool> IsMediaReadyAsync(CancellationToken token);
-        Task<long> GetTotalSizeAsync(CancellationToken token);
     }
 }

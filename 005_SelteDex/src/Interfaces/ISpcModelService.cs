@@ -13,7 +13,6 @@ namespace SelteDex.Interfaces
     /// </summary>
     public interface ISpcModelService
     {
-        Task<SPCState> GetStateAsync(CancellationToken token);
         Task<int> GetScannerId(CancellationToken token);
         Task StopAsync(CancellationToken token);
         Task<double[]> ConvertPixelsToRegionsAsync(IEnumerable<Rectangle> rectangles, string pixelsConverter, CancellationToken token);

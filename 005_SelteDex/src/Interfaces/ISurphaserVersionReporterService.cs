@@ -1,13 +1,9 @@
-using System.Threading;
-using System.Threading.Tasks;
-
 namespace SelteDex.Interfaces
 {
     /// <summary>
-    /// Version of the scanner's service interface.
+    /// Version of the scanner's service interface; the app calls none of its operations.
     /// </summary>
     public interface ISurphaserVersionReporterService
     {
-        Task<int> GetInterfaceVersionAsync(CancellationToken token);
     }
 }

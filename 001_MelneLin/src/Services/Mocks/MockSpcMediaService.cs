@@ -25,14 +25,6 @@ namespace MelneLin.Services.Mocks
         {
             return Task.FromResult(true);
         }
-
-        /// <summary>
-        /// A 32 GB card (29.7 GiB usable).
-        /// </summary>
-        public Task<long> GetTotalSizeAsync(CancellationToken token)
-        {
-            return Task.FromResult(31914983424);
-        }
         #endregion
     }
 }

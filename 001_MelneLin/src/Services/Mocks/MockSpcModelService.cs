@@ -19,11 +19,6 @@ namespace MelneLin.Services.Mocks
         }
 
         #region ISpcModelServiceClient implementation
-        public Task<SPCState> GetStateAsync(CancellationToken token)
-        {
-            return Task.FromResult(_state);
-        }
-
         public Task<int> GetScannerId(CancellationToken token)
         {
             return Task.FromResult(123456);
