@@ -9,5 +9,6 @@ namespace MelneLin.Definitions.Types
         Loading,
         Disabled,
         Selected,
+        Warning,
     }
 }

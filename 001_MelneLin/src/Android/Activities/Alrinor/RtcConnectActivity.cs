@@ -259,12 +259,13 @@ public class RtcConnectActivity : BaseActivity<RtcConnectViewModel>
                     x => x.IsValidForm)
                 .Subscribe(x =>
                 {
-                    // The button state is decided in priority order. When connected, the button
-                    // stays usable even if the form is invalid (a missing memory card is reported
-                    // by its own failure message). When not connected, an invalid form gives
-                    // Disabled before Connecting is checked.
+                    // The button state is decided in priority order. When connected, a missing
+                    // memory card gives Warning even if the form is invalid. When not connected,
+                    // an invalid form gives Disabled before Connecting is checked.
                     if (x.Item1.HasFlag(AlrinorRtcConnectState.Connected))
-                        _scannerInteractionButton.State = MelneLin.Definitions.Types.ButtonState.Default;
+                        _scannerInteractionButton.State = x.Item2?.IsAttached == true ?
+                            MelneLin.Definitions.Types.ButtonState.Default :
+                            MelneLin.Definitions.Types.ButtonState.Warning;
                     else if (!x.Item3)
                         _scannerInteractionButton.State = MelneLin.Definitions.Types.ButtonState.Disabled;
                     else
