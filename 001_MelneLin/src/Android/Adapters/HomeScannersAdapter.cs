@@ -73,17 +73,35 @@ namespace MelneLin.Android.Adapters
 
             var vh = (ScannerViewHolder)holder;
             var vm = (ScannerItem)vh.DataContext;
-            // The Ray II is the Alrinor RTC; any type not listed falls back to a generic logo.
+            // Several bundle types share their base model's logo; any type not listed falls back
+            // to a generic logo.
             switch (vm.Item.ScannerType)
             {
                 case ScannerType.Ray2:
+                case ScannerType.AlrinorRtcBundle:
                     Picasso.Get().Load(Resource.Drawable.sens_logo_alrinor_small).Into(vh.Image);
+                    break;
+                case ScannerType.Mephisto:
+                case ScannerType.MephistoBundle:
+                    Picasso.Get().Load(Resource.Drawable.sens_logo_mephisto_small).Into(vh.Image);
+                    break;
+                case ScannerType.Mephisto2:
+                    Picasso.Get().Load(Resource.Drawable.sens_logo_mephisto2_small).Into(vh.Image);
                     break;
                 case ScannerType.Ray:
                     Picasso.Get().Load(Resource.Drawable.sens_logo_ray_small).Into(vh.Image);
                     break;
+                case ScannerType.RaySupportBundle:
+                    Picasso.Get().Load(Resource.Drawable.sens_logo_ray_support_small).Into(vh.Image);
+                    break;
+                case ScannerType.RayTurntable:
+                    Picasso.Get().Load(Resource.Drawable.sens_logo_ray_turntable_small).Into(vh.Image);
+                    break;
                 case ScannerType.Spider2:
                     Picasso.Get().Load(Resource.Drawable.sens_logo_spider_small).Into(vh.Image);
+                    break;
+                case ScannerType.SpiderStation:
+                    Picasso.Get().Load(Resource.Drawable.sens_logo_spider_station_small).Into(vh.Image);
                     break;
                 default:
                     // The fallback is set directly rather than through Picasso.

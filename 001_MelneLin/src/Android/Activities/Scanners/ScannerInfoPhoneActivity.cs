@@ -60,16 +60,19 @@ public class ScannerInfoPhoneActivity : BaseActivity<ScannerInfoViewModel>, IPho
 
         var certButton = FindViewById<MaterialButton>(Resource.Id.cert_button);
 
-        // Micro and Micro II share one picture; any type not listed falls back to the default
-        // icon.
+        // Micro and Micro II share one picture, as do the two Micro II Color variants; any type
+        // not listed falls back to the default icon.
         scannerImage.SetImageResource(ViewModel.NavigationParameter.ScannerItem.ScannerType switch
         {
             ScannerType.Micro => Resource.Drawable.micro_icon,
             ScannerType.Micro2 => Resource.Drawable.micro_icon,
+            ScannerType.Micro2Color => Resource.Drawable.micro_2icon,
+            ScannerType.Micro2ColorBlack => Resource.Drawable.micro_2icon,
             ScannerType.Leo => Resource.Drawable.leo_icon,
             ScannerType.Eva => Resource.Drawable.eva_icon,
             ScannerType.Sp => Resource.Drawable.spot_icon,
             ScannerType.Spider2 => Resource.Drawable.spider_icon,
+            ScannerType.Lunaa => Resource.Drawable.lunaa,
             _ => Resource.Drawable.default_icon
         });
 

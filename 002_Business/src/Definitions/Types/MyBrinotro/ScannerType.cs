@@ -64,5 +64,33 @@ namespace Business.Definitions.Types.MyBrinotro
 
         [Description("Spider II")]
         Spider2,
+
+        [Description("Ray II bundle")]
+        AlrinorRtcBundle,
+
+        Mephisto,
+
+        [Description("Mephisto bundle")]
+        MephistoBundle,
+
+        [Description("Mephisto II")]
+        Mephisto2,
+
+        [Description("Ray support bundle")]
+        RaySupportBundle,
+
+        [Description("Ray turntable")]
+        RayTurntable,
+
+        [Description("Spider station")]
+        SpiderStation,
+
+        [Description("Micro II Color")]
+        Micro2Color,
+
+        [Description("Micro II Color Black")]
+        Micro2ColorBlack,
+
+        Lunaa,
     }
 }
