@@ -31,5 +31,21 @@ namespace Device.Tests
             Assert.Contains("RecyclerView 2 items", ticket);
             Assert.Contains("Please turn location on and try again.", ticket);
         }
+
+        /// <summary>
+        /// A new request is sent as a ticket (job 18); Send gets its label back once sent.
+        /// </summary>
+        [Fact]
+        public async Task SentRequestBecomesATicketAndSendKeepsItsLabel()
+        {
+            var screen = await _servers.RunDeviceAsync(
+                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
+                "tap loginButton", "wait 3", "tap support_help", "wait 2", "tap newRequestButton",
+                "type layout_ticket_commentEdit The Leo certificate link does not open.", "tap layout_ticket_sendMessage", "wait 2");
+
+            var ticket = screen.Substring(screen.LastIndexOf("=== TicketActivity", StringComparison.Ordinal));
+            Assert.Contains("#comment TextView \"The Leo certificate link does not open.\"", ticket);
+            Assert.Contains("#layout_ticket_sendMessage ExtendedButton \"Send\" disabled", ticket);
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace MelneLin.Android.Views.UiControls
                     return;
                 }
 
+                var previousState = _state;
                 _state = value;
 
                 switch (_state)
@@ -66,9 +67,12 @@ namespace MelneLin.Android.Views.UiControls
                     case ButtonState.Disabled:
                         Enabled = false;
                         Clickable = false;
-                        // Disabled brings back a saved icon but leaves the text as it is. If the
-                        // button was loading, the placeholder " " stays.
+                        // Disabled brings back a saved icon but leaves the text as it is.
                         Icon ??= _icon;
+                        if (previousState == ButtonState.Loading)
+                        {
+                            Text = _textSource;
+                        }
                         if (Loader != null)
                         {
                             Loader.Visibility = ViewStates.Gone;
