@@ -10,7 +10,11 @@ using MelneLin.Definitions.Types;
 using MelneLin.Localization;
 using MelneLin.Services;
 using MelneLin.Services.Interfaces;
+using MelneLin.Services.Mocks;
 using MelneLin.ViewModels.Ray;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
 namespace MelneLin.Tests
@@ -60,6 +64,27 @@ namespace MelneLin.Tests
             Assert.Contains(zones, x => x.Code == "Asia/Kolkata" && x.Offset == new TimeSpan(5, 30, 0));
             Assert.Contains(zones, x => x.Code == "America/St_Johns" && x.Offset == -new TimeSpan(3, 30, 0));
             Assert.Equal(zones.Count, zones.Select(x => x.Code).Distinct().Count());
+        }
+
+        /// <summary>
+        /// The zone set on the Ray is preselected when the page opens again, not an earlier entry
+        /// with the same offset (job 32).
+        /// </summary>
+        [Fact]
+        public async Task ScannersZoneIsPreselectedByItsCode()
+        {
+            var scanner = new MockMaintenanceOperationsService();
+            await scanner.SetTimeZoneAsync("Europe/Berlin", CancellationToken.None);
+            var viewModel = new RayTimeZoneSettingsViewModel(new RayScannerStorage(null, new ConfigurationBuilder().Build()), _files, scanner,
+                new MemoryCache(new MemoryCacheOptions()), null, NullLogger<RayTimeZoneSettingsViewModel>.Instance) { TextProvider = new KeyTextProvider() };
+
+            viewModel.ViewCreated();
+            while (viewModel.TimeZonesCollection.Count == 0 || viewModel.State.HasFlag(RayTimeZoneSettingsStateType.TimeZonesLoading))
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal("Europe/Berlin", viewModel.TimeZonesCollection[viewModel.CurrentTimeZoneIndex].Code);
         }
 
         /// <summary>

@@ -100,9 +100,10 @@ namespace MelneLin.ViewModels.Ray
                                 TimeZonesCollection.AddRange(timeZonesFromFile.Select(x => new TimeZoneItem(x.Offset, x.Cities, x.Code)).ToList());
 
                                 var scannerTimeZone = await _maintenanceOperationsService.GetTimeZoneAsync(CancellationToken);
-                                // Matches the zone code ignoring case, or else the same offset;
-                                // the first hit wins, and with none the first entry is selected.
-                                var currentTimeZone = TimeZonesCollection.FirstOrDefault(x => x.Code.Equals(scannerTimeZone.Zone, StringComparison.OrdinalIgnoreCase) || x.Offset == scannerTimeZone.Gmt);
+                                // Matches the zone code ignoring case, or else the first entry
+                                // with the same offset; with neither the first entry is selected.
+                                var currentTimeZone = TimeZonesCollection.FirstOrDefault(x => x.Code.Equals(scannerTimeZone.Zone, StringComparison.OrdinalIgnoreCase))
+                                    ?? TimeZonesCollection.FirstOrDefault(x => x.Offset == scannerTimeZone.Gmt);
                                 CurrentTimeZoneIndex = currentTimeZone != null
                                     ? TimeZonesCollection.IndexOf(currentTimeZone)
                                     : 0;
