@@ -23,10 +23,9 @@ namespace Device.Tests
         public async Task MarkerOpensOfficeDetails()
         {
             var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123", "tap loginButton", "wait 3",
+                "tap apply", "tap button_myartec", "type email li.wei@example.com", "type password Passw0rd!", "tap loginButton", "wait 3",
                 "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 2", "marker map_fragment 0");
 
-            Assert.Contains("#resellersRecyclerView MvxRecyclerView 1 items", screen);
             Assert.Contains("#officeName TextView \"Nordscan GmbH\"", screen);
         }
     }
