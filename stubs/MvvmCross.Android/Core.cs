@@ -239,7 +239,8 @@ namespace MvvmCross.Platforms.Android.Core
     using MvvmCross.Platforms.Android;
 
     /// <summary>
-    /// Runs actions on the calling thread (the device runs the app on one loop).
+    /// Runs actions on the main thread: at once when called on it, else from its queue. An
+    /// exception of the action is logged, and the caller goes on.
     /// </summary>
     public class MvxAndroidMainThreadDispatcher : IMvxMainThreadAsyncDispatcher
     {
@@ -247,7 +248,7 @@ namespace MvvmCross.Platforms.Android.Core
         {
             if (global::Android.OS.Looper.IsMainThread)
             {
-                action();
+                Run(action);
                 return Task.CompletedTask;
             }
 
@@ -255,10 +256,23 @@ namespace MvvmCross.Platforms.Android.Core
             var done = new TaskCompletionSource<bool>();
             new global::Android.OS.Handler(global::Android.OS.Looper.MainLooper).Post(() =>
             {
-                try { action(); done.SetResult(true); }
-                catch (Exception e) { done.SetException(e); }
+                Run(action);
+                done.SetResult(true);
             });
             return done.Task;
+        }
+
+        private static void Run(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception exception)
+            {
+                if (Mvx.IoCProvider.TryResolve<ILoggerFactory>(out var factory))
+                    factory.CreateLogger("MvvmCross").LogError(exception, "Exception masked in an action on the main thread");
+            }
         }
     }
 
