@@ -174,13 +174,15 @@ namespace MvvmCross.Binding.Bindings.Target
     /// <summary>
     /// Binds a public property of the target by reflection. A two-way binding listens to the
     /// target's "{Name}Changed" or "{Name}Change" event; the default mode is two-way only for the
-    /// values a user edits (an EditText's Text, a checkable's Checked, a SeekBar's Progress).
+    /// values a user edits (an EditText's Text, a checkable's Checked, a SeekBar's Progress). The
+    /// first value is set even when the property already holds it.
     /// </summary>
     internal sealed class MvxPropertyTargetBinding : MvxConvertingTargetBinding
     {
         private readonly PropertyInfo _property;
         private EventInfo _changeEvent;
         private Delegate _changeHandler;
+        private bool _valueSet;
 
         public MvxPropertyTargetBinding(object target, PropertyInfo property) : base(target)
         {
@@ -239,9 +241,10 @@ namespace MvvmCross.Binding.Bindings.Target
                 return;
 
             var coerced = MvxValueCoercion.Coerce(value, _property.PropertyType);
-            if (_property.CanRead && Equals(_property.GetValue(target), coerced))
+            if (_valueSet && _property.CanRead && Equals(_property.GetValue(target), coerced))
                 return;
 
+            _valueSet = true;
             _property.SetValue(target, coerced);
         }
 

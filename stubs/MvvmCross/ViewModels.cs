@@ -279,6 +279,7 @@ namespace MvvmCross.ViewModels
     #region Collections and interactions
     /// <summary>
     /// Observable collection with range operations: AddRange raises a single Add, ReplaceWith a single Reset.
+    /// Its change events reach their handlers on the main thread.
     /// </summary>
     public class MvxObservableCollection<T> : ObservableCollection<T>
     {
@@ -320,6 +321,9 @@ namespace MvvmCross.ViewModels
 
             RaiseReset();
         }
+
+        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) =>
+            MvxMainThread.ExecuteOnMainThreadAsync(() => base.OnCollectionChanged(e));
 
         private void RaiseReset()
         {
