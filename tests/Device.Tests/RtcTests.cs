@@ -22,6 +22,7 @@ namespace Device.Tests
         public async Task TypedWifiConnectsToTheScanner()
         {
             var screen = await _servers.RunDeviceAsync(
+                "wifi add BrinotroRay-1234567 secret123",
                 "tap connectToScannerButton",
                 "item rv_new_connection 1",
                 "type wifi_ssid_text BrinotroRay-1234567",

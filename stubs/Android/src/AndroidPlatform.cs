@@ -156,16 +156,11 @@ namespace Android.Net.Wifi
         public static bool HasInternet { get; set; } = true;
         public static string ConnectedSsid { get; set; }
         public static readonly List<(string ssid, string password)> Networks = new List<(string, string)>();
-        /// <summary>When true (the default) any SSID and password joins.</summary>
-        public static bool AcceptAny { get; set; } = true;
+        /// <summary>Only a network in reach joins, with its password.</summary>
         internal static bool Accepts(string ssid, string password)
         {
             if (!Enabled) return false;
-            lock (Networks)
-            {
-                if (Networks.Any(n => n.ssid == ssid)) return Networks.Any(n => n.ssid == ssid && (n.password == null || n.password == password));
-            }
-            return AcceptAny;
+            lock (Networks) return Networks.Any(n => n.ssid == ssid && (n.password == null || n.password == password));
         }
     }
 
