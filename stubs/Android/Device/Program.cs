@@ -38,7 +38,7 @@ namespace Device
             "usage: Device [--data DIR] [--tablet] [--server URL] [--log]\n" +
             "commands: tap <id|\"text\"> (a text field's id: its end icon) | type <id> <text> | item <list id> <n> [tap <id>] | back | dialog <button|positive|negative|n>\n" +
             "          pick <path>... | pick cancel | push <json> | notification <n> | open <url> | refresh <id> | scroll <list id> [n] | menu <id> | marker <map id> <n> | wait <seconds> | screen | quit\n" +
-            "          wifi on|off | wifi add <ssid> [password] | location on|off | permission <name> <granted|denied>";
+            "          wifi on|off | wifi add <ssid> [password] | network on|off | location on|off | permission <name> <granted|denied>";
 
         /// <summary>Standard output is the screen; what the app writes to the console goes to standard error (its logcat).</summary>
         private static TextWriter Screen;
@@ -209,6 +209,7 @@ namespace Device
                     if (args.Length > 1 && args[0] == "add") { lock (Android.Net.Wifi.WifiEnvironment.Networks) Android.Net.Wifi.WifiEnvironment.Networks.Add((args[1], args.Length > 2 ? args[2] : null)); }
                     else Android.Net.Wifi.WifiEnvironment.Enabled = rest == "on";
                     break;
+                case "network": DeviceHost.NetworkAccess = rest == "on" ? NetworkAccess.Internet : NetworkAccess.None; break;
                 case "location": Android.Locations.LocationEnvironment.Enabled = rest == "on"; break;
                 case "permission": DeviceHost.SetPermission(args[0], Enum.Parse<PermissionStatus>(args[1], true)); break;
                 default: throw Fail("unknown command; " + Usage);
