@@ -7,8 +7,8 @@ using Xunit;
 namespace Device.Tests
 {
     /// <summary>
-    /// Resellers on the device: from Account to the reseller map, where tapping an office's marker
-    /// opens its details sheet, and from Account's own reseller to the map of its offices.
+    /// Resellers on the device: from Account to the reseller map, its filters, an office's details
+    /// with its contacts and certifications, and from Account's own reseller to the map of its offices.
     /// </summary>
     public class ResellersTests : IClassFixture<ServersFixture>
     {
@@ -19,16 +19,39 @@ namespace Device.Tests
             _servers = servers;
         }
 
+        /// <summary>
+        /// Job 12: a country found by its search text narrows the map to that country's located
+        /// offices (the reseller's New York office has no coordinates).
+        /// </summary>
+        [Fact]
+        public async Task CountryFilterShowsOnlyItsLocatedOffices()
+        {
+            var screen = await _servers.RunDeviceAsync(
+                "tap apply", "tap button_myartec", "type email li.wei@example.com", "type password Passw0rd!", "tap loginButton", "wait 3",
+                "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 1", "tap filters", "tap MapSearchFiltersFilterCountryButton",
+                "type searchTextInput states", "item recyclerView 0", "tap MapSearchFiltersFilterApply");
+
+            Assert.Contains("MapView 1 markers [0]  (37.7936, -122.396)", screen);
+        }
+
+        /// <summary>
+        /// Job 13: a marker opens its office's details, whose e-mail is composed to its reseller.
+        /// </summary>
         [Fact]
         public async Task MarkerOpensOfficeDetails()
         {
             var screen = await _servers.RunDeviceAsync(
                 "tap apply", "tap button_myartec", "type email li.wei@example.com", "type password Passw0rd!", "tap loginButton", "wait 3",
-                "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 2", "marker map_fragment 0");
+                "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 2", "marker map_fragment 0", "tap officeEmail", "dialog 0");
 
             Assert.Contains("#officeName TextView \"Nordscan GmbH\"", screen);
+            Assert.Contains("e-mail to info@nordscan.example: \"Request from Li Wei\"", screen);
         }
 
+        /// <summary>
+        /// Job 14: the own reseller's map shows its located offices; a marker chooses the office to
+        /// open in the map app and to call.
+        /// </summary>
         [Fact]
         public async Task OwnResellerMarkerChoosesOfficeToOpenAndCall()
         {
@@ -42,6 +65,20 @@ namespace Device.Tests
             Assert.Contains("#address MaterialButton \"Bremen\\nGermany\\nAm Wall 120\"", screen);
             Assert.Contains("geo:0,0?q=53.0758,8.8072(Nordscan GmbH)", screen);
             Assert.Contains("dialed: +49 421 555300", screen);
+        }
+
+        /// <summary>
+        /// Job 15: tapping an office's certification explains that certification.
+        /// </summary>
+        [Fact]
+        public async Task CertificationTapExplainsIt()
+        {
+            var screen = await _servers.RunDeviceAsync(
+                "tap apply", "tap button_myartec", "type email li.wei@example.com", "type password Passw0rd!", "tap loginButton", "wait 3",
+                "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 1", "marker map_fragment 0", "item officeCertifications 1");
+
+            Assert.Contains("#toastCertCardViewText TextView \"Ambassador\"", screen);
+            Assert.Contains("#toastDescription TextView \"Ambassadors are experienced users who share their knowledge of the products.\"", screen);
         }
     }
 }
