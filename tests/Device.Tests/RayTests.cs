@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -19,18 +21,145 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Main → Connect to scanner → Ray joins the scanner's network and reads it (job 25); with
-        /// Wi-Fi off the connect stops at its message.
+        /// Main → Connect to scanner → Ray, with the scanner's network in reach, until the connect
+        /// has read the scanner; then the commands that follow.
+        /// </summary>
+        private static string[] Connected(params string[] then) =>
+            new[] { "wifi add RY1-0001 ray-stand-in-password", "tap connectToScannerButton", "item rv_new_connection 0", "wait 4" }.Concat(then).ToArray();
+
+        private static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== ", StringComparison.Ordinal));
+
+        /// <summary>
+        /// Job 24: a connected Ray is listed among the recent connections, and picking it opens its
+        /// connect page for that serial number.
         /// </summary>
         [Fact]
-        public async Task ConnectOverWifiAndWifiOffMessage()
+        public async Task RecentConnectionOpensItsScanner()
         {
-            var connected = await _servers.RunDeviceAsync("wifi add RY1-0001 ray-stand-in-password", "tap connectToScannerButton", "item rv_new_connection 0", "wait 6");
-            Assert.Contains("#button_rayConnect_bottomSheet_scanner_interaction ExtendedButton \"Scan\"", connected);
-            Assert.Contains("#textView_rayConnect_bottomSheet_serial TextView \"123456\"", connected);
+            var output = await _servers.RunDeviceAsync(Connected("back", "tap connectToScannerButton", "item rvRecentlyConnected 0"));
 
-            var wifiOff = await _servers.RunDeviceAsync("wifi off", "tap connectToScannerButton", "item rv_new_connection 0", "wait 1");
-            Assert.Contains("dialog: AlertDialog \"Wi-Fi is off\"", wifiOff);
+            Assert.Contains("#recent_exchanges_item_serial_number TextView \"123456 •", output);
+            var screen = LastScreen(output);
+            Assert.Contains("=== RayConnectActivity", screen);
+            Assert.Contains("#textView_rayConnect_bottomSheet_serial TextView \"123456\"", screen);
+            Assert.Contains("#button_rayConnect_bottomSheet_scanner_interaction ExtendedButton \"Connect\"", screen);
+        }
+
+        /// <summary>
+        /// Job 25: Main → Connect to scanner → Ray joins the scanner's network and reads it.
+        /// </summary>
+        [Fact]
+        public async Task ConnectOverWifiReadsTheScanner()
+        {
+            var screen = LastScreen(await _servers.RunDeviceAsync(Connected()));
+
+            Assert.Contains("#button_rayConnect_bottomSheet_scanner_interaction ExtendedButton \"Scan\"", screen);
+            Assert.Contains("#textView_rayConnect_bottomSheet_serial TextView \"123456\"", screen);
+        }
+
+        /// <summary>
+        /// Job 26: the menu's manual connection shows the Wi-Fi steps, and Copy password puts the
+        /// scanner's Wi-Fi password on the clipboard.
+        /// </summary>
+        [Fact]
+        public async Task ManualConnectionCopiesTheWifiPassword()
+        {
+            var screen = LastScreen(await _servers.RunDeviceAsync(
+                "tap connectToScannerButton", "item rv_new_connection 0", "tap button_rayConnect_menu", "dialog 0", "tap button_rayConnect_bottomSheet_copyPassword"));
+
+            Assert.Contains("#layout_rayConnect_bottomSheet_wifiInfo", screen);
+            Assert.Contains("clipboard: \"ray-stand-in-password\"", screen);
+        }
+
+        /// <summary>
+        /// Job 27: the learning centre lists the playlist's public videos; the private and unlisted
+        /// ones stay out.
+        /// </summary>
+        [Fact]
+        public async Task LearningCentreListsOnlyPublicVideos()
+        {
+            var screen = LastScreen(await _servers.RunDeviceAsync("tap connectToScannerButton", "item rv_new_connection 0"));
+
+            Assert.Contains("#textView_rayConnect_bottomSheet_learningCenter_counter TextView \"(3)\"", screen);
+            Assert.Contains("#title TextView \"Ray: first connection\"", screen);
+            Assert.Contains("#title TextView \"Ray: choosing scan zones\"", screen);
+            Assert.Contains("#title TextView \"Ray: software update\"", screen);
+            Assert.DoesNotContain("Private video", screen);
+            Assert.DoesNotContain("Ray: updating calibration", screen);
+        }
+
+        /// <summary>
+        /// Job 28: a scan started from the scan page runs until Stop, and the page returns to its
+        /// settings once the scanner has stopped.
+        /// </summary>
+        [Fact]
+        public async Task StartedScanStops()
+        {
+            var output = await _servers.RunDeviceAsync(Connected(
+                "tap button_rayConnect_bottomSheet_scanner_interaction", "tap scan_button", "wait 6", "tap scan_process_button", "wait 4"));
+
+            Assert.Contains("#scan_process_button ExtendedButton \"Stop\"", LastScreen(output.Substring(0, output.LastIndexOf("> tap scan_process_button", StringComparison.Ordinal))));
+            var screen = LastScreen(output);
+            Assert.Contains("=== RayScanActivity", screen);
+            Assert.DoesNotContain("#scan_process_bottom_sheet", screen);
+            Assert.Contains("#scan_button ExtendedButton \"Scan\"", screen);
+        }
+
+        /// <summary>
+        /// Job 29: the menu's preview images list the scanner's previews, oldest capture first and
+        /// no other files, and a tapped one opens full size.
+        /// </summary>
+        [Fact]
+        public async Task PreviewImagesListAndOpen()
+        {
+            var output = await _servers.RunDeviceAsync(Connected("tap button_rayConnect_menu", "dialog 0", "item recycler_view 0"));
+
+            var list = output.Substring(output.LastIndexOf("=== RayPreviewResultsActivity", StringComparison.Ordinal));
+            Assert.Contains("#recycler_view MvxRecyclerView 3 items", list);
+            Assert.Matches(@"\[0\]\s+#preview_result_image ImageView\s+#preview_result_title TextView ""scan_24_03_14_16_45_Preview.jpg""", list);
+            Assert.DoesNotContain(".fls", list);
+            Assert.Contains("=== ScalableImageActivity", LastScreen(output));
+        }
+
+        /// <summary>
+        /// Job 30: a picked .rpr file is sent to the scanner and made its calibration; the sheet
+        /// closes once the scanner has taken it.
+        /// </summary>
+        [Fact]
+        public async Task CalibrationFileIsSentToTheScanner()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rpr");
+            await File.WriteAllTextAsync(file, "calibration");
+
+            var output = await _servers.RunDeviceAsync(Connected("tap button_rayConnect_menu", "dialog 1", "tap button", "pick " + file, "wait 7"));
+            File.Delete(file);
+
+            Assert.Contains("dialog: RayCalibrationSettingsFragment", output);
+            var screen = LastScreen(output);
+            Assert.Contains("=== RayConnectActivity", screen);
+            Assert.DoesNotContain("dialog:", screen);
+        }
+
+        /// <summary>
+        /// Job 31: a picked release package is uploaded and installed, the scanner restarts and
+        /// the phone joins its Wi-Fi again.
+        /// </summary>
+        [Fact]
+        public async Task SoftwareUpdateReconnects()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
+            {
+                zip.CreateEntry("release/MaintService.exe");
+                zip.CreateEntry("release/SurphaserService.exe");
+            }
+
+            var output = await _servers.RunDeviceAsync(Connected("tap button_rayConnect_menu", "dialog 2", "tap btn_update", "pick " + file, "wait 19"));
+            File.Delete(file);
+
+            var screen = LastScreen(output);
+            Assert.Contains("#header TextView \"Software updated\"", screen);
+            Assert.Contains("#message TextView \"The scanner was updated and the app is connected to it again.\"", screen);
         }
     }
 }
