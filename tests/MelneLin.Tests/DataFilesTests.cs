@@ -67,8 +67,8 @@ namespace MelneLin.Tests
         }
 
         /// <summary>
-        /// The zone set on the Ray is preselected when the page opens again, not an earlier entry
-        /// with the same offset (job 32).
+        /// Job 32: the zone set on the Ray is preselected when the page opens again, not an earlier
+        /// entry with the same offset.
         /// </summary>
         [Fact]
         public async Task ScannersZoneIsPreselectedByItsCode()

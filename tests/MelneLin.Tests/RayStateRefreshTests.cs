@@ -1,10 +1,17 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using LiteDB;
 using MelneLin.Definitions.BackgroundTasks;
 using MelneLin.Services;
 using MelneLin.Services.Mocks;
+using MelneLin.States;
+using MelneLin.States.Contexts;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging.Abstractions;
+using MvvmCross.IoC;
+using Storage;
 using Xunit;
 
 namespace MelneLin.Tests
@@ -12,11 +19,11 @@ namespace MelneLin.Tests
     public class RayStateRefreshTests
     {
         /// <summary>
-        /// While connected the Ray state is read again and again, and the disconnect's cancel ends
-        /// it (job 33); a preview waits on that refresh to see the scanner busy (job 28).
+        /// Job 33: the connect starts the Ray state refresh through the background task service,
+        /// which reads the state again and again, and the disconnect cancels it.
         /// </summary>
         [Fact]
-        public async Task StateIsRefreshedUntilCancelled()
+        public async Task StateIsRefreshedFromConnectUntilDisconnect()
         {
             var storage = new RayScannerStorage(null, new ConfigurationBuilder().Build());
             var refreshes = 0;
@@ -27,15 +34,25 @@ namespace MelneLin.Tests
                     Interlocked.Increment(ref refreshes);
                 }
             };
-            var task = new UpdateRaySdkInfoBackgroundTask(storage, new MockSpcModelService(), new MockSpcMediaService(), null, null);
-            using var cts = new CancellationTokenSource();
+            // The task and the state machine's strategies as App registers them, on the mocks.
+            MvxIoCProvider.Initialize().RegisterSingleton(new UpdateRaySdkInfoBackgroundTask(storage, new MockSpcModelService(), new MockSpcMediaService(), null, null));
+            var tasks = new BackgroundTaskService();
+            using var db = new LiteDatabase(new MemoryStream());
+            var machine = new RayScannerStateMachine(
+                new RayScannerConnectedStateStrategy(storage, new RayScannerRepository(db, NullLogger<RayScannerRepository>.Instance), tasks, null),
+                new RayScannerDisconnectedStateStrategy(tasks, storage),
+                new RayScannerStateStrategy<RayScannerReconnectedStateContext>(),
+                new RayScannerStateStrategy<RayScannerReconnectingStateContext>(),
+                NullLogger<RayScannerStateMachine>.Instance);
 
-            var run = task.RunAsync(cts.Token);
-            await Task.Delay(TimeSpan.FromSeconds(2.5));
-            cts.Cancel();
+            await machine.TransitToAsync(new RayScannerConnectedStateContext("RY1-0001", "123456"), CancellationToken.None);
+            await Task.Delay(TimeSpan.FromSeconds(1.5));
+            await machine.TransitToAsync(new RayScannerDisconnectedStateContext(), CancellationToken.None);
+            var whileConnected = refreshes;
+            await Task.Delay(TimeSpan.FromSeconds(1.5));
 
-            Assert.True(refreshes >= 2, $"{refreshes} refreshes");
-            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run);
+            Assert.True(whileConnected >= 2, $"{whileConnected} refreshes");
+            Assert.Equal(whileConnected, refreshes);
         }
     }
 }
