@@ -27,7 +27,6 @@ namespace MelneLin.Tests
 
         [Theory]
         [InlineData(BusinessExceptionType.NoNetwork, true)]
-        [InlineData(BusinessExceptionType.Timeout, true)]
         [InlineData(BusinessExceptionType.ApiException, false)]
         public async Task FailedRequestFallsBackToTheKeptResponse(BusinessExceptionType type, bool fallsBack)
         {

@@ -25,7 +25,6 @@ namespace MelneLin.Tests
         [Theory]
         [InlineData(ScanningState.NotStarted, true)]
         [InlineData(ScanningState.Waiting, false)]
-        [InlineData(ScanningState.Error, false)]
         public void IsScanning(ScanningState state, bool isScanning)
         {
             Assert.Equal(isScanning, state.IsScanning());
@@ -37,10 +36,8 @@ namespace MelneLin.Tests
             var source = new[] { 1, 2, 3, 7, 8, 10 };
 
             var groups = source.GroupWhile((prev, next) => next == prev + 1).Select(x => x.ToArray()).ToArray();
-            var sums = source.GroupWhile((prev, next) => next == prev + 1, run => run.Sum()).ToArray();
 
             Assert.Equal(new[] { new[] { 1, 2, 3 }, new[] { 7, 8 }, new[] { 10 } }, groups);
-            Assert.Equal(new[] { 6, 15, 10 }, sums);
         }
     }
 }

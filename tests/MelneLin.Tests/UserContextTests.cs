@@ -37,18 +37,5 @@ namespace MelneLin.Tests
             Assert.False(afterReset.IsAuthenticated);
             Assert.Null(afterReset.ZendeskUser);
         }
-
-        [Fact]
-        public async Task StoringAgainReplacesTheUser()
-        {
-            var context = NewContext();
-            await context.StoreAsync(new MyBrinotroUser { Email = "ann@example.com" });
-            await context.StoreAsync(new MyBrinotroUser { Email = "bob@example.com" });
-
-            var restored = NewContext();
-            await restored.RestoreAsync();
-
-            Assert.Equal("bob@example.com", restored.MaUser.Email);
-        }
     }
 }

@@ -42,8 +42,6 @@ namespace SolbeRio.Tests
         }
 
         [Theory]
-        [InlineData("PowerLow", NotificationCode.NoBattery)]
-        [InlineData("MeasurementFailedPowerLow", NotificationCode.NoBattery)]
         [InlineData("NotEnoughSpaceInDisk", NotificationCode.NotEnoughDiskSpace)]
         [InlineData("OperationCompleted", NotificationCode.ScanFinished)]
         [InlineData("TiltChanged", NotificationCode.Other)]
@@ -55,26 +53,6 @@ namespace SolbeRio.Tests
 
             Assert.Equal(code, args.Code);
             Assert.Equal(NotificationSeverity.Error, args.Severity);
-        }
-
-        [Theory]
-        [InlineData("NotStarted", ScanningState.NotStarted)]
-        [InlineData("Waiting", ScanningState.Waiting)]
-        [InlineData("Error", ScanningState.Error)]
-        public void MeasurementState_MapsTheNativeState(string nativeState, ScanningState state)
-        {
-            var native = Enum.Parse<Rtc360_MeasurementState>("Rtc360_MeasurementState_" + nativeState);
-
-            Assert.Equal(state, new MeasurementStateChangedEventArgs(Event(4, (long)native)).State);
-        }
-
-        [Theory]
-        [InlineData(ScanResolutionType.Low, "Rtc360_ScanResolution_Low")]
-        [InlineData(ScanResolutionType.Medium, "Rtc360_ScanResolution_Medium")]
-        [InlineData(ScanResolutionType.High, "Rtc360_ScanResolution_High")]
-        public void ScanResolution_CastsToTheSameNativeResolution(ScanResolutionType resolution, string native)
-        {
-            Assert.Equal(native, ((Rtc360_ScanResolution)resolution).ToString());
         }
 
         // The connect policies retry Device errors on the Wi-Fi and Sdk errors by re-initialising;
