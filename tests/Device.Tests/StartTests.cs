@@ -2,14 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json.Nodes;
 using System.Threading.Tasks;
-using MelneLin.Definitions.Models;
-using MelneLin.Services;
 using Microsoft.AspNetCore.Builder;
-using Xamarin.Essentials;
 using Xunit;
 
 namespace Device.Tests
@@ -38,13 +32,19 @@ namespace Device.Tests
 
         /// <summary>
         /// Runs the device in a new data folder against the servers, feeding it the commands, and
-        /// returns what it printed.
+        /// returns what it printed; the folder is deleted afterwards.
         /// </summary>
-        public Task<string> RunDeviceAsync(params string[] commands) => RunDeviceInAsync(NewDataFolder(), commands);
+        public async Task<string> RunDeviceAsync(params string[] commands)
+        {
+            var data = NewDataFolder();
+            var output = await RunDeviceInAsync(data, commands);
+            Directory.Delete(data, true);
+            return output;
+        }
 
         /// <summary>
         /// Runs the device on the data folder against the servers, feeding it the commands, and
-        /// returns what it printed (the screens, then the app's log).
+        /// returns what it printed (the screens, then the app's log); the folder is kept.
         /// </summary>
         public async Task<string> RunDeviceInAsync(string data, params string[] commands)
         {
@@ -73,7 +73,6 @@ namespace Device.Tests
             device.StandardInput.Close();
             var output = await device.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(2));
             await device.WaitForExitAsync();
-            Directory.Delete(data, true);
             return output + await error;
         }
     }
@@ -99,25 +98,19 @@ namespace Device.Tests
             Assert.Contains("=== MainPhoneActivity", screen);
         }
 
+        /// <summary>
+        /// A user who signed in at one launch sees Home at the next.
+        /// </summary>
         [Fact]
         public async Task StoredSignedInUserShowsHome()
         {
             var data = ServersFixture.NewDataFolder();
-            DeviceHost.AppDataDirectory = data;
-            // An earlier launch of the app on this phone, then a sign-in kept in its secure storage.
-            Assert.True(VersionTracking.IsFirstLaunchEver);
-            using var http = new HttpClient();
-            var login = await http.PostAsync(_servers.BaseUrl + "mybrinotro/api/v1/login.json", new StringContent(
-                "{\"user\":{\"email\":\"anna.meyer@example.com\",\"password\":\"Secret123\"}}", Encoding.UTF8, "application/json"));
-            var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["auth_token"];
-            await new UserContext(new SecureStorageService(new XamarinEssentialsWrapper()))
-                .StoreAsync(new MyBrinotroUser { Email = "anna.meyer@example.com", Name = "Anna Meyer", AuthToken = token });
+            await _servers.RunDeviceInAsync(data, AccountTests.SignIn);
 
             var screen = await _servers.RunDeviceInAsync(data);
+            Directory.Delete(data, true);
 
             Assert.Contains("=== HomeActivity", screen);
         }
-
-        private static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
     }
 }
