@@ -803,8 +803,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     {
         IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
 
-        View BindingInflate(int resourceId, ViewGroup viewGroup);
-
         View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
     }
 
@@ -832,8 +830,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         /// The context inflating on this thread, if any.
         /// </summary>
         internal static IMvxAndroidBindingContext Current => _inflating is { Count: > 0 } ? _inflating.Peek() : null;
-
-        public View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
@@ -864,9 +860,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         /// </summary>
         public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot) =>
             ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
-
-        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup) =>
-            ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup);
     }
 }
 

@@ -222,10 +222,6 @@ namespace MvvmCross.Platforms.Android
             }
         }
 
-        public void OnActivitySaveInstanceState(Activity activity, Bundle outState)
-        {
-        }
-
         public void OnActivityDestroyed(Activity activity)
         {
             lock (_activities)

@@ -81,12 +81,6 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
-        public MvxFluentBindingDescription<TTarget, TSource> OneTime()
-        {
-            Mode = MvxBindingMode.OneTime;
-            return this;
-        }
-
         /// <summary>
         /// The bound command runs with this parameter; a parameterless delegate is called at each
         /// execution for the current one.

@@ -22,7 +22,6 @@ namespace MvvmCross.IoC
     public interface IMvxIoCProvider
     {
         bool CanResolve(Type type);
-        bool CanResolve<T>() where T : class;
         object Resolve(Type type);
         T Resolve<T>() where T : class;
         bool TryResolve(Type type, out object resolved);
@@ -67,8 +66,6 @@ namespace MvvmCross.IoC
         }
 
         public bool CanResolve(Type type) => TryGetResolver(type, out _);
-
-        public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
 
         public object Resolve(Type type)
         {

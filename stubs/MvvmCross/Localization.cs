@@ -71,15 +71,9 @@ namespace MvvmCross.Plugin.Json
 {
     public interface IMvxJsonConverter
     {
-        string SerializeObject(object toSerialise);
-
-        T DeserializeObject<T>(string inputText);
     }
 
     public class MvxJsonConverter : IMvxJsonConverter
     {
-        public string SerializeObject(object toSerialise) => JsonConvert.SerializeObject(toSerialise);
-
-        public T DeserializeObject<T>(string inputText) => JsonConvert.DeserializeObject<T>(inputText);
     }
 }

@@ -341,8 +341,6 @@ namespace MvvmCross.ViewModels
     public class MvxInteraction<T> : IMvxInteraction<T>
     {
         public event EventHandler<MvxValueEventArgs<T>> Requested;
-
-        public void Raise(T request) => Requested.Raise(this, request);
     }
     #endregion
 }

@@ -138,7 +138,6 @@ namespace Xamarin.Essentials
         Unknown,
         None,
         Local,
-        ConstrainedInternet,
         Internet
     }
 

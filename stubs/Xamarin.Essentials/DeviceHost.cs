@@ -135,23 +135,6 @@ namespace Xamarin.Essentials
         }
 
         /// <summary>
-        /// The user closed the sign-in page: the app's call ends with a TaskCanceledException.
-        /// </summary>
-        public static void CancelAuthentication()
-        {
-            TaskCompletionSource<WebAuthenticatorResult> authentication;
-            lock (Sync)
-            {
-                authentication = _authentication;
-                _authentication = null;
-                PendingAuthenticationUrl = null;
-            }
-
-            authentication?.TrySetCanceled();
-            RaiseChanged();
-        }
-
-        /// <summary>
         /// Answers the waiting pick with the chosen files' paths; no paths cancels it (the app gets
         /// null). Returns false when no pick waits.
         /// </summary>

@@ -10,7 +10,7 @@ using Android.Views;
 
 namespace Android.Animation
 {
-    public interface ITimeInterpolator : Android.Runtime.IJavaObject { float GetInterpolation(float input); }
+    public interface ITimeInterpolator : Android.Runtime.IJavaObject { }
 
     public enum ValueAnimatorRepeatMode { Restart = 1, Reverse = 2 }
 
@@ -22,16 +22,8 @@ namespace Android.Animation
         public event EventHandler AnimationCancel;
 
         public virtual long Duration { get; set; } = 300;
-        public virtual long StartDelay { get; set; }
         public ITimeInterpolator Interpolator { get; set; }
         public bool IsRunning { get; protected set; }
-        public bool IsStarted => IsRunning;
-        public virtual Animator SetDuration(long duration) { Duration = duration; return this; }
-        public void SetInterpolator(ITimeInterpolator value) => Interpolator = value;
-        public void AddListener(IAnimatorListener listener) => _listeners.Add(listener);
-        public void RemoveListener(IAnimatorListener listener) => _listeners.Remove(listener);
-        public void RemoveAllListeners() => _listeners.Clear();
-        public void SetTarget(Java.Lang.Object target) => Target = target;
         public Java.Lang.Object Target { get; protected set; }
 
         public virtual void Start()
@@ -61,27 +53,14 @@ namespace Android.Animation
             AnimationCancel?.Invoke(this, EventArgs.Empty);
             Finish();
         }
-
-        public virtual void End() { if (IsRunning) { ApplyEnd(); Finish(); } }
         private protected virtual void ApplyEnd() { }
-        public void Pause() { }
-        public void Resume() { }
 
         public interface IAnimatorListener : Android.Runtime.IJavaObject
         {
             void OnAnimationCancel(Animator animation);
             void OnAnimationEnd(Animator animation);
-            void OnAnimationRepeat(Animator animation);
             void OnAnimationStart(Animator animation);
         }
-    }
-
-    public abstract class AnimatorListenerAdapter : Java.Lang.Object, Animator.IAnimatorListener
-    {
-        public virtual void OnAnimationCancel(Animator animation) { }
-        public virtual void OnAnimationEnd(Animator animation) { }
-        public virtual void OnAnimationRepeat(Animator animation) { }
-        public virtual void OnAnimationStart(Animator animation) { }
     }
 
     /// <summary>Animates numbers: Start reports the final value once to update listeners.</summary>
@@ -97,15 +76,7 @@ namespace Android.Animation
         public ValueAnimatorRepeatMode RepeatMode { get; set; } = ValueAnimatorRepeatMode.Restart;
         public Java.Lang.Object AnimatedValue { get; private set; }
         public float AnimatedFraction { get; private set; }
-        public long CurrentPlayTime { get; set; }
-
-        public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { _floats = values };
-        public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { _ints = values };
         public void SetFloatValues(params float[] values) => _floats = values;
-        public void SetIntValues(params int[] values) => _ints = values;
-        public new ValueAnimator SetDuration(long duration) { Duration = duration; return this; }
-        public void AddUpdateListener(IAnimatorUpdateListener l) => _updateListeners.Add(l);
-        public void RemoveAllUpdateListeners() => _updateListeners.Clear();
 
         protected override bool EndsByItself => RepeatCount != Infinite;
 
@@ -149,8 +120,6 @@ namespace Android.Animation
             a.SetFloatValues(values);
             return a;
         }
-
-        public string PropertyName { get => _property; set => _property = value; }
         public new ObjectAnimator SetDuration(long duration) { Duration = duration; return this; }
 
         private protected override void OnValue()
@@ -166,11 +135,7 @@ namespace Android.Animation
     public sealed class AnimatorSet : Animator
     {
         private readonly List<Animator> _items = new List<Animator>();
-        public IList<Animator> ChildAnimations => _items;
         public void PlayTogether(params Animator[] items) { _items.Clear(); _items.AddRange(items.Where(x => x != null)); }
-        public void PlayTogether(ICollection<Animator> items) => PlayTogether(items.ToArray());
-        public void PlaySequentially(params Animator[] items) => PlayTogether(items);
-        public new AnimatorSet SetDuration(long duration) { Duration = duration; foreach (var a in _items) a.Duration = duration; return this; }
         private protected override void Run() { foreach (var a in _items) a.Start(); }
         public override void Cancel() { foreach (var a in _items) a.Cancel(); base.Cancel(); }
         public Builder Play(Animator anim) { _items.Add(anim); return new Builder(this); }
@@ -178,23 +143,8 @@ namespace Android.Animation
         {
             private readonly AnimatorSet _set;
             internal Builder(AnimatorSet set) { _set = set; }
-            public Builder With(Animator anim) { _set._items.Add(anim); return this; }
-            public Builder Before(Animator anim) { _set._items.Add(anim); return this; }
-            public Builder After(Animator anim) { _set._items.Add(anim); return this; }
         }
     }
-
-    public class LayoutTransition : Java.Lang.Object
-    {
-        public void EnableTransitionType(LayoutTransitionType type) { }
-        public void SetDuration(long duration) { }
-    }
-
-    public enum LayoutTransitionType { ChangeAppearing = 0, ChangeDisappearing = 1, Appearing = 2, Disappearing = 3, Changing = 4 }
-
-    public class StateListAnimator : Java.Lang.Object { }
-
-    public class ArgbEvaluator : Java.Lang.Object { }
 }
 
 namespace Android.Views
@@ -218,28 +168,12 @@ namespace Android.Views
         }
 
         public ViewPropertyAnimator Alpha(float value) => Add(() => _view.Alpha = value);
-        public ViewPropertyAnimator AlphaBy(float value) => Add(() => _view.Alpha += value);
         public ViewPropertyAnimator TranslationX(float value) => Add(() => _view.TranslationX = value);
         public ViewPropertyAnimator TranslationY(float value) => Add(() => _view.TranslationY = value);
-        public ViewPropertyAnimator TranslationXBy(float value) => Add(() => _view.TranslationX += value);
-        public ViewPropertyAnimator TranslationYBy(float value) => Add(() => _view.TranslationY += value);
-        public ViewPropertyAnimator TranslationZ(float value) => Add(() => _view.TranslationZ = value);
-        public ViewPropertyAnimator ScaleX(float value) => Add(() => _view.ScaleX = value);
-        public ViewPropertyAnimator ScaleY(float value) => Add(() => _view.ScaleY = value);
-        public ViewPropertyAnimator Rotation(float value) => Add(() => _view.Rotation = value);
-        public ViewPropertyAnimator RotationBy(float value) => Add(() => _view.Rotation += value);
-        public ViewPropertyAnimator X(float value) => Add(() => _view.X = value);
-        public ViewPropertyAnimator Y(float value) => Add(() => _view.Y = value);
         public ViewPropertyAnimator SetDuration(long duration) => this;
-        public ViewPropertyAnimator SetStartDelay(long delay) => this;
         public ViewPropertyAnimator SetInterpolator(Android.Animation.ITimeInterpolator interpolator) => this;
-        public ViewPropertyAnimator SetListener(Android.Animation.Animator.IAnimatorListener listener) { _listener = listener; return this; }
-        public ViewPropertyAnimator SetUpdateListener(Android.Animation.ValueAnimator.IAnimatorUpdateListener listener) => this;
         public ViewPropertyAnimator WithStartAction(Java.Lang.IRunnable runnable) { _start = runnable.Run; return this; }
         public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { _end = runnable.Run; return this; }
-        public ViewPropertyAnimator WithStartAction(Action action) { _start = action; return this; }
-        public ViewPropertyAnimator WithEndAction(Action action) { _end = action; return this; }
-        public ViewPropertyAnimator WithLayer() => this;
 
         public void Start()
         {
@@ -269,17 +203,10 @@ namespace Android.Views.Animations
 {
     public interface IInterpolator : Android.Animation.ITimeInterpolator { }
 
-    public class BaseInterpolator : Java.Lang.Object, IInterpolator { public virtual float GetInterpolation(float input) => input; }
+    public class BaseInterpolator : Java.Lang.Object, IInterpolator { }
     public class LinearInterpolator : BaseInterpolator { }
-    public class AccelerateInterpolator : BaseInterpolator { public AccelerateInterpolator() { } public AccelerateInterpolator(float factor) { } }
-    public class DecelerateInterpolator : BaseInterpolator { public DecelerateInterpolator() { } public DecelerateInterpolator(float factor) { } }
-    public class AccelerateDecelerateInterpolator : BaseInterpolator { }
-    public class OvershootInterpolator : BaseInterpolator { public OvershootInterpolator() { } public OvershootInterpolator(float tension) { } }
-    public class BounceInterpolator : BaseInterpolator { }
 
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
-
-    public enum RepeatMode { Restart = 1, Reverse = 2 }
+    public enum Dimension { RelativeToSelf = 1 }
 
     /// <summary>A view animation: started, it ends at once (an endless one runs until cleared).</summary>
     public class Animation : Java.Lang.Object
@@ -290,15 +217,11 @@ namespace Android.Views.Animations
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 
         public long Duration { get; set; }
-        public long StartOffset { get; set; }
         public int RepeatCount { get; set; }
-        public RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
         public bool FillAfter { get; set; }
-        public bool FillBefore { get; set; } = true;
         public IInterpolator Interpolator { get; set; }
         public bool HasStarted { get; private set; }
         public bool HasEnded { get; private set; }
-        public void SetAnimationListener(IAnimationListener listener) => _listener = listener;
         public void Reset() { HasStarted = HasEnded = false; }
 
         internal void RunOn(View view)
@@ -322,75 +245,34 @@ namespace Android.Views.Animations
         public interface IAnimationListener : Android.Runtime.IJavaObject
         {
             void OnAnimationEnd(Animation animation);
-            void OnAnimationRepeat(Animation animation);
             void OnAnimationStart(Animation animation);
         }
 
         public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
     }
-
-    public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
     public class RotateAnimation : Animation
     {
-        public RotateAnimation(float fromDegrees, float toDegrees) { }
-        public RotateAnimation(float fromDegrees, float toDegrees, float pivotX, float pivotY) { }
         public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-    }
-    public class TranslateAnimation : Animation { public TranslateAnimation(float fromX, float toX, float fromY, float toY) { } }
-    public class ScaleAnimation : Animation { public ScaleAnimation(float fromX, float toX, float fromY, float toY) { } }
-    public class AnimationSet : Animation
-    {
-        private readonly List<Animation> _items = new List<Animation>();
-        public AnimationSet(bool shareInterpolator) { }
-        public void AddAnimation(Animation a) => _items.Add(a);
-    }
-
-    public static class AnimationUtils
-    {
-        public static Animation LoadAnimation(Android.Content.Context context, int id) => new Animation();
     }
 }
 
 namespace Android.Views.InputMethods
 {
-    [Flags] public enum ShowFlags { None = 0, Implicit = 1, Forced = 2 }
-    [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
-
-    public enum ImeFlags { NoExtractUi = 268435456, NoFullscreen = 33554432 }
+    [Flags] public enum ShowFlags { Implicit = 1 }
+    [Flags] public enum HideSoftInputFlags { None = 0 }
 
     /// <summary>The soft keyboard: only whether it is shown.</summary>
     public class InputMethodManager : Java.Lang.Object
     {
-        public bool IsActive => WindowInsets.ImeVisible;
-        public bool IsAcceptingText => WindowInsets.ImeVisible;
         public bool ShowSoftInput(View view, ShowFlags flags) { WindowInsets.ImeVisible = true; view?.RequestFocus(); return true; }
-        public bool HideSoftInputFromWindow(IBinderToken windowToken, HideSoftInputFlags flags) { WindowInsets.ImeVisible = false; return true; }
         public bool HideSoftInputFromWindow(Android.App.IBinder windowToken, HideSoftInputFlags flags) { WindowInsets.ImeVisible = false; return true; }
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => WindowInsets.ImeVisible = !WindowInsets.ImeVisible;
-    }
-
-    public interface IBinderToken : Android.Runtime.IJavaObject { }
-
-    public class EditorInfo : Java.Lang.Object
-    {
-        public ImeAction ImeOptions { get; set; }
     }
 }
 
 namespace Android.Views.Accessibility
 {
-    public class AccessibilityDelegate : Java.Lang.Object
-    {
-        public virtual void OnInitializeAccessibilityNodeInfo(View host, AccessibilityNodeInfo info) { }
-    }
-
     public class AccessibilityNodeInfo : Java.Lang.Object
     {
-        public string ClassName { get; set; }
-        public bool Clickable { get; set; }
-        public string ContentDescription { get; set; }
     }
-
-    public enum EventTypes { ViewClicked = 1, ViewFocused = 8, Announcement = 16384 }
 }

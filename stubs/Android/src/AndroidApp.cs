@@ -21,20 +21,14 @@ namespace Android.App
     {
         public string Label { get; set; }
         public string Name { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public bool Exported { get; set; }
-        public bool AlwaysRetainTaskState { get; set; }
-        public bool ExcludeFromRecents { get; set; }
-        public bool ResizeableActivity { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
         public ConfigChanges ConfigurationChanges { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
         public Type ParentActivity { get; set; }
-        public string TaskAffinity { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -42,18 +36,7 @@ namespace Android.App
     {
         public string Name { get; set; }
         public bool Exported { get; set; }
-        public bool Enabled { get; set; } = true;
         public string Permission { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
-    public sealed class ApplicationAttribute : Attribute
-    {
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
@@ -69,34 +52,8 @@ namespace Android.App
         public string DataPath { get; set; }
         public string DataPathPrefix { get; set; }
         public string[] DataPathPrefixes { get; set; }
-        public string DataMimeType { get; set; }
         public bool AutoVerify { get; set; }
-        public int Priority { get; set; }
         public string Label { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true, Inherited = false)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
-    public sealed class BroadcastReceiverAttribute : Attribute
-    {
-        public string Name { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Exported { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class UsesPermissionAttribute : Attribute
-    {
-        public UsesPermissionAttribute(string name) { Name = name; }
-        public string Name { get; }
     }
     #endregion
 
@@ -107,12 +64,8 @@ namespace Android.App
         private static string _dataDirectory;
 
         public Application() { }
-        public Application(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         public static Context Context => _current ??= new Application();
-
-        /// <summary>Installs the app's own Application object (the device does this at start).</summary>
-        public static void SetCurrent(Application application) => _current = application;
 
         public static string PackageNameValue { get; set; } = "com.brinotro3d.BrinotroRemote";
 
@@ -127,11 +80,7 @@ namespace Android.App
         public static void RegisterResources(Type resourceClass, string resourcesFolder, string assetsFolder = null)
             => ResourceTable.Register(resourceClass, resourcesFolder, assetsFolder);
 
-        public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
-
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => DeviceScreen.LifecycleCallbacks.Add(callback);
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => DeviceScreen.LifecycleCallbacks.Remove(callback);
 
         public interface IActivityLifecycleCallbacks
         {
@@ -140,12 +89,11 @@ namespace Android.App
             void OnActivityResumed(Activity activity);
             void OnActivityPaused(Activity activity);
             void OnActivityStopped(Activity activity);
-            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
             void OnActivityDestroyed(Activity activity);
         }
     }
 
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     /// <summary>
     /// An activity: its window holds the content view; lifecycle calls come from the device screen.
@@ -157,10 +105,8 @@ namespace Android.App
         private LayoutInflater _inflater;
 
         public Activity() { }
-        public Activity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         public override Context ApplicationContext => Application.Context;
-        public Application Application => Application.Context as Application;
 
         public Window Window => _window ??= new Window(this);
         public IWindowManager WindowManager => (IWindowManager)GetSystemService(WindowService);
@@ -171,15 +117,10 @@ namespace Android.App
         public virtual ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed { get; private set; }
-        public bool IsChangingConfigurations => false;
-        public Activity Parent => null;
         public string Title { get => _title; set { _title = value; OnTitleChanged(value); } }
         private string _title;
         protected virtual void OnTitleChanged(string title) { }
-        public ComponentName ComponentName => new ComponentName(this, GetType());
-        public ComponentName CallingActivity { get; internal set; }
         public View CurrentFocus => Window.DecorView.FindFocus();
-        public bool HasWindowFocus => DeviceScreen.Current == this;
 
         /// <summary>Which lifecycle step the activity is at (for the device's screen print).</summary>
         public string LifecycleState { get; internal set; } = "initialized";
@@ -198,32 +139,21 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
-        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
-        protected virtual void OnUserLeaveHint() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnAttachedToWindow() { }
-        public virtual void OnDetachedFromWindow() { }
         public virtual void OnBackPressed() => DeviceScreen.DefaultBack(this);
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual bool OnCreateOptionsMenu(IMenu menu) => false;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
         public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
         public virtual bool OnTouchEvent(MotionEvent e) => false;
-        public virtual void OnLowMemory() { }
-        public virtual void OnTrimMemory(TrimMemory level) { }
 
         public virtual bool DispatchTouchEvent(MotionEvent ev)
         {
             if (Window.DecorView.DispatchTouchEvent(ev)) return true;
             return OnTouchEvent(ev);
         }
-
-        public virtual bool DispatchKeyEvent(KeyEvent e) => e.Action == KeyEventActions.Up ? OnKeyUp(e.KeyCode, e) : OnKeyDown(e.KeyCode, e);
 
         public void HostCreate(Bundle savedInstanceState)
         {
@@ -270,28 +200,12 @@ namespace Android.App
             OnContentChanged();
         }
 
-        public virtual void SetContentView(View view)
-        {
-            var content = Window.ContentParent;
-            content.RemoveAllViews();
-            if (view != null) content.AddView(view);
-            OnContentChanged();
-        }
-
-        public virtual void SetContentView(View view, ViewGroup.LayoutParams @params)
-        {
-            if (view != null) view.LayoutParameters = @params;
-            SetContentView(view);
-        }
-
         public virtual void OnContentChanged() { }
 
         public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById(id) as T;
-        public T RequireViewById<T>(int id) where T : View => FindViewById<T>(id);
 
         public void RunOnUiThread(Action action) => action?.Invoke();
-        public void RunOnUiThread(Java.Lang.IRunnable action) => action?.Run();
 
         public virtual void Finish()
         {
@@ -305,31 +219,14 @@ namespace Android.App
             foreach (var a in DeviceScreen.Activities.ToList()) a.Finish();
         }
 
-        public void FinishAndRemoveTask() => Finish();
-        public bool MoveTaskToBack(bool nonRoot) => true;
-        public void Recreate() => DeviceScreen.Recreate(this);
-
-        public void SetResult(Result resultCode) { ResultCode = (int)resultCode; }
-        public void SetResult(Result resultCode, Intent data) { ResultCode = (int)resultCode; ResultData = data; }
-
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => DeviceScreen.StartActivity(this, intent, null, requestCode);
-        public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
-
         public void RequestPermissions(string[] permissions, int requestCode) => DeviceScreen.RequestPermissions(this, permissions, requestCode);
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
 
-        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
-        public void InvalidateOptionsMenu() { }
-        public void OpenOptionsMenu() { }
-
         internal int ResultCodeValue => ResultCode;
         internal Intent ResultDataValue => ResultData;
-        internal bool FinishingFlag { set => IsFinishing = value; }
 
         public override string ToString() => GetType().Name;
     }
-
-    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
 
     /// <summary>A dialog window: shown dialogs are listed by the device screen.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface, Window.ICallback
@@ -350,7 +247,6 @@ namespace Android.App
         public Window Window => _window ??= new Window(Context);
         public bool IsShowing { get; private set; }
         public bool Cancelable { get; private set; } = true;
-        public bool CanceledOnTouchOutside { get; private set; } = true;
         public LayoutInflater LayoutInflater => LayoutInflater.FromContext(Context);
 
         /// <summary>The dialog fragment that owns this dialog, if any (for the screen print).</summary>
@@ -364,10 +260,6 @@ namespace Android.App
         protected virtual void OnStart() { }
         protected virtual void OnStop() { }
         public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
-        public virtual void OnAttachedToWindow() { }
-        public virtual void OnDetachedFromWindow() { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual bool DispatchTouchEvent(MotionEvent ev) => Window.DecorView.DispatchTouchEvent(ev);
 
         public void Create() { if (_created) return; _created = true; OnCreate(null); }
 
@@ -399,8 +291,6 @@ namespace Android.App
             Dismiss();
         }
 
-        public void Hide() { }
-
         public virtual void SetContentView(View view)
         {
             var content = Window.ContentParent;
@@ -411,20 +301,8 @@ namespace Android.App
                 content.AddView(view);
             }
         }
-
-        public virtual void SetContentView(int layoutResId)
-        {
-            var content = Window.ContentParent;
-            content.RemoveAllViews();
-            LayoutInflater.Inflate(layoutResId, content, true);
-        }
-
-        public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById(id) as T;
         public virtual void SetCancelable(bool flag) => Cancelable = flag;
-        public virtual void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
-        public virtual void SetTitle(string title) => Title = title;
-        public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
         public string Title { get; set; }
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => _showListener = listener;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { if (listener != null) _dismissListeners.Add(listener); }
@@ -445,12 +323,7 @@ namespace Android.App
         public string[] Items { get; internal set; }
         internal Action<IDialogInterface, int> ItemHandler { get; set; }
         public View CustomView { get; internal set; }
-
-        public void SetMessage(string message) => Message = message;
         public void SetView(View view) { CustomView = view; SetContentView(view); }
-
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
-            => Buttons[whichButton] = (text, (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)));
 
         /// <summary>The button's view; a click runs its handler and closes the dialog.</summary>
         public Button GetButton(int whichButton)
@@ -501,27 +374,13 @@ namespace Android.App
             public Context Context => _context;
 
             public Builder SetTitle(string title) { _title = title; return this; }
-            public Builder SetTitle(int titleId) { _title = _context.GetString(titleId); return this; }
             public Builder SetMessage(string message) { _message = message; return this; }
-            public Builder SetMessage(int messageId) { _message = _context.GetString(messageId); return this; }
-            public Builder SetView(View view) { _view = view; return this; }
-            public Builder SetView(int layoutResId) { _view = LayoutInflater.FromContext(_context).Inflate(layoutResId, null); return this; }
-            public Builder SetCancelable(bool cancelable) { _cancelable = cancelable; return this; }
-            public Builder SetIcon(int iconId) => this;
             public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { _dismiss = l; return this; }
-            public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener l) { _cancel = l; return this; }
 
             private Builder Button(int which, string text, Action<IDialogInterface, int> handler) { _buttons[which] = (text, handler); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, text, (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)));
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNegative, text, (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)));
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNeutral, text, (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)));
-            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener l) => Button(DialogInterface.ButtonPositive, text, (d, w) => l?.OnClick(d, w));
-            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener l) => Button(DialogInterface.ButtonNegative, text, (d, w) => l?.OnClick(d, w));
-            public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener l) => Button(DialogInterface.ButtonNeutral, text, (d, w) => l?.OnClick(d, w));
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(_context.GetString(textId), handler);
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(_context.GetString(textId), handler);
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _items = items; _itemHandler = (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)); return this; }
-            public Builder SetItems(string[] items, IDialogInterfaceOnClickListener l) { _items = items; _itemHandler = (d, w) => l?.OnClick(d, w); return this; }
 
             public AlertDialog Create()
             {
@@ -538,20 +397,11 @@ namespace Android.App
         }
     }
 
-    public class ProgressDialog : AlertDialog
-    {
-        public ProgressDialog(Context context) : base(context) { }
-        public void SetMessage(int id) => Message = Context.GetString(id);
-    }
-
     #region notifications and services
-    public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationImportance { Low = 2, High = 4, Max = 5 }
 
     [Flags]
-    public enum NotificationDefaults { All = -1, Sound = 1, Vibrate = 2, Lights = 4 }
-
-    [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864, Mutable = 33554432 }
+    public enum PendingIntentFlags { OneShot = 1073741824, Immutable = 67108864 }
 
     public class NotificationChannel : Java.Lang.Object
     {
@@ -560,16 +410,11 @@ namespace Android.App
         public string Name { get; }
         public NotificationImportance Importance { get; }
         public string Description { get; set; }
-        public void EnableVibration(bool v) { }
-        public void EnableLights(bool v) { }
-        public void SetShowBadge(bool v) { }
     }
 
     public class Notification : Java.Lang.Object
     {
         public const int PriorityMax = 2;
-        public const int PriorityHigh = 1;
-        public const int PriorityDefault = 0;
         public string ChannelId { get; set; }
         public string Title { get; set; }
         public string Text { get; set; }
@@ -587,8 +432,6 @@ namespace Android.App
         public IReadOnlyList<Intent> Intents { get; }
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, new[] { intent });
         public static PendingIntent GetActivities(Context context, int requestCode, Intent[] intents, PendingIntentFlags flags) => new PendingIntent(context, intents);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, new[] { intent });
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, new[] { intent });
         public void Send() { foreach (var i in Intents) DeviceScreen.StartActivity(Context ?? Application.Context, i, null); }
     }
 
@@ -596,14 +439,11 @@ namespace Android.App
     public class NotificationManager : Java.Lang.Object
     {
         private readonly List<NotificationChannel> _channels = new List<NotificationChannel>();
-        public IReadOnlyList<NotificationChannel> NotificationChannels => _channels;
         public void CreateNotificationChannel(NotificationChannel channel) { if (_channels.All(c => c.Id != channel.Id)) _channels.Add(channel); }
-        public void Notify(int id, Notification notification) => Notify(null, id, notification);
         public void Notify(string tag, int id, Notification notification) => DeviceScreen.PostNotification(tag, id, notification);
         public void Cancel(int id) => DeviceScreen.CancelNotification(null, id);
         public void Cancel(string tag, int id) => DeviceScreen.CancelNotification(tag, id);
         public void CancelAll() => DeviceScreen.CancelAllNotifications();
-        public bool AreNotificationsEnabled() => true;
     }
 
     public class ActivityManager : Java.Lang.Object
@@ -616,25 +456,13 @@ namespace Android.App
         }
     }
 
-    public enum Importance { Foreground = 100, Visible = 200, Service = 300, Background = 400, Gone = 1000 }
-
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
+    public enum Importance { Foreground = 100, Visible = 200, Service = 300, Background = 400 }
 
     public abstract class Service : ContextWrapper
     {
         protected Service() { }
-        protected Service(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
         public virtual void OnCreate() { }
-        public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.NotSticky;
-        public virtual void OnDestroy() { }
-        public virtual IBinder OnBind(Intent intent) => null;
-        public void StopSelf() => OnDestroy();
-        public void StartForeground(int id, Notification notification) => DeviceScreen.PostNotification("foreground", id, notification);
-        public void StopForeground(bool removeNotification) { }
     }
-
-    [Flags]
-    public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
 
     public interface IBinder : Android.Runtime.IJavaObject { }
     #endregion
@@ -648,8 +476,6 @@ namespace Android.App
         public string Action { get; }
         public DateTime At { get; }
         private Action _actionHandler;
-        /// <summary>Sets what a tap on the message's action does.</summary>
-        public void SetAction(Action handler) => _actionHandler = handler;
         /// <summary>Runs the snackbar's action (the device's tap on it).</summary>
         public void Tap() => _actionHandler?.Invoke();
         public override string ToString() => Kind + ": " + Text + (Action != null ? " [" + Action + "]" : string.Empty);
@@ -667,7 +493,6 @@ namespace Android.App
         private static readonly List<ShownMessage> _messages = new List<ShownMessage>();
         private static readonly List<Intent> _external = new List<Intent>();
         private static readonly List<(string tag, int id, Notification n)> _notifications = new List<(string, int, Notification)>();
-        private static readonly List<(Activity activity, string[] permissions, int code)> _permissionRequests = new List<(Activity, string[], int)>();
         internal static readonly List<Application.IActivityLifecycleCallbacks> LifecycleCallbacks = new List<Application.IActivityLifecycleCallbacks>();
 
         public static IReadOnlyList<Activity> Activities { get { lock (_activities) return _activities.ToList(); } }
@@ -679,16 +504,10 @@ namespace Android.App
 
         /// <summary>Raised on every activity lifecycle step (activity, step name).</summary>
         public static event Action<Activity, string> Lifecycle;
-        /// <summary>Raised when a service is started (the device may run it).</summary>
-        public static event Action<Context, Intent> ServiceStarted;
         /// <summary>Asked when the app requests permissions; returns the answers (default: all granted).</summary>
         public static Func<string[], Permission[]> PermissionAnswer { get; set; }
-
-        public static void ClearMessages() { lock (_messages) _messages.Clear(); }
-        public static void ClearExternalIntents() { lock (_external) _external.Clear(); }
         /// <summary>Records a toast or snackbar (the head's own toast views may call this too).</summary>
         public static void AddMessage(ShownMessage m) { lock (_messages) _messages.Add(m); }
-        public static void RemoveMessage(ShownMessage m) { lock (_messages) _messages.Remove(m); }
 
         internal static void NotifyLifecycle(Activity a, string step)
         {
@@ -846,21 +665,6 @@ namespace Android.App
             if (!activity.IsDestroyed) activity.HostDestroy();
         }
 
-        internal static void Recreate(Activity activity)
-        {
-            var intent = activity.Intent;
-            activity.Finish();
-            StartActivity(Application.Context, intent, null);
-        }
-
-        /// <summary>The Back key: the top dialog if one is shown, else the top activity.</summary>
-        public static void Back()
-        {
-            var dialog = Dialogs.LastOrDefault();
-            if (dialog != null) { dialog.OnBackPressed(); return; }
-            Current?.HostBackPressed();
-        }
-
         internal static void DefaultBack(Activity activity) => activity.Finish();
 
         /// <summary>Presses a button of the top dialog by its text (or positive/negative/neutral), or an item by index.</summary>
@@ -903,11 +707,6 @@ namespace Android.App
             if (item.n.AutoCancel) CancelNotification(item.tag, item.id);
             item.n.ContentIntent?.Send();
             return true;
-        }
-
-        internal static void StartService(Context from, Intent intent)
-        {
-            ServiceStarted?.Invoke(from, intent);
         }
 
         internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)

@@ -19,33 +19,18 @@ namespace Android.Net
         private readonly System.Uri _uri;
         private Uri(string text) { _text = text ?? string.Empty; System.Uri.TryCreate(_text, UriKind.Absolute, out _uri); }
         public static Uri Parse(string uriString) => new Uri(uriString);
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-        public static Uri Empty { get; } = new Uri(string.Empty);
         public string Scheme => _uri?.Scheme ?? (_text.Contains(':') ? _text.Substring(0, _text.IndexOf(':')) : null);
         public string Host => _uri?.Host;
         public string Path => _uri == null ? _text : System.Uri.UnescapeDataString(_uri.AbsolutePath);
         public string Query => _uri == null || _uri.Query.Length == 0 ? null : System.Uri.UnescapeDataString(_uri.Query.TrimStart('?'));
-        public string EncodedQuery => _uri == null || _uri.Query.Length == 0 ? null : _uri.Query.TrimStart('?');
         public string Fragment => _uri == null || _uri.Fragment.Length == 0 ? null : _uri.Fragment.TrimStart('#');
-        public string LastPathSegment => PathSegments.LastOrDefault();
-        public IList<string> PathSegments => (Path ?? string.Empty).Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
-        public string GetQueryParameter(string key)
-        {
-            if (EncodedQuery == null) return null;
-            foreach (var part in EncodedQuery.Split('&'))
-            {
-                var kv = part.Split('=', 2);
-                if (System.Uri.UnescapeDataString(kv[0]) == key) return kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : string.Empty;
-            }
-            return null;
-        }
         public override string ToString() => _text;
         public override bool Equals(object obj) => obj is Uri u && u._text == _text;
         public override int GetHashCode() => _text.GetHashCode();
     }
 
-    public enum TransportType { Cellular = 0, Wifi = 1, Bluetooth = 2, Ethernet = 3, Vpn = 4 }
-    public enum NetCapability { Internet = 12, NotRestricted = 13, Validated = 16 }
+    public enum TransportType { Wifi = 1 }
+    public enum NetCapability { Internet = 12 }
 
     public class Network : Java.Lang.Object
     {
@@ -57,8 +42,6 @@ namespace Android.Net
     {
         internal NetworkCapabilities(Java.Lang.Object transportInfo) { TransportInfo = transportInfo; }
         public Java.Lang.Object TransportInfo { get; }
-        public bool HasTransport(TransportType type) => type == TransportType.Wifi ? TransportInfo != null : false;
-        public bool HasCapability(NetCapability capability) => true;
     }
 
     public interface INetworkSpecifier : Android.Runtime.IJavaObject { }
@@ -72,7 +55,6 @@ namespace Android.Net
         {
             private readonly NetworkRequest _r = new NetworkRequest();
             public Builder AddTransportType(TransportType type) { _r.Transports.Add(type); return this; }
-            public Builder AddCapability(NetCapability c) => this;
             public Builder RemoveCapability(NetCapability c) => this;
             public Builder SetNetworkSpecifier(INetworkSpecifier specifier) { _r.Specifier = specifier; return this; }
             public NetworkRequest Build() => _r;
@@ -83,14 +65,12 @@ namespace Android.Net
     {
         internal NetworkInfo(bool connected) { IsConnected = connected; }
         public bool IsConnected { get; }
-        public bool IsConnectedOrConnecting => IsConnected;
         public DetailedState GetDetailedState() => IsConnected ? DetailedState.Connected : DetailedState.Disconnected;
-        public string TypeName => "WIFI";
 
         public sealed class DetailedState : Java.Lang.Object
         {
             private readonly string _n; private DetailedState(string n) { _n = n; }
-            public static readonly DetailedState Connected = new DetailedState("CONNECTED"), Connecting = new DetailedState("CONNECTING"), Disconnected = new DetailedState("DISCONNECTED"), Idle = new DetailedState("IDLE");
+            public static readonly DetailedState Connected = new DetailedState("CONNECTED"), Disconnected = new DetailedState("DISCONNECTED");
             public override string ToString() => _n;
         }
     }
@@ -101,10 +81,8 @@ namespace Android.Net
         private readonly List<NetworkCallback> _callbacks = new List<NetworkCallback>();
 
         public NetworkInfo ActiveNetworkInfo => new NetworkInfo(Wifi.WifiEnvironment.ConnectedSsid != null || Wifi.WifiEnvironment.HasInternet);
-        public Network ActiveNetwork => new Network(Wifi.WifiEnvironment.ConnectedSsid);
         public Network BoundNetwork { get; private set; }
         public bool BindProcessToNetwork(Network network) { BoundNetwork = network; return true; }
-        public NetworkCapabilities GetNetworkCapabilities(Network network) => new NetworkCapabilities(Wifi.WifiEnvironment.ConnectedSsid != null ? new Wifi.WifiInfo(Wifi.WifiEnvironment.ConnectedSsid) : null);
 
         public void RequestNetwork(NetworkRequest request, NetworkCallback callback, int timeoutMs)
         {
@@ -127,16 +105,11 @@ namespace Android.Net
                 if (Registered(callback)) callback.OnCapabilitiesChanged(network, new NetworkCapabilities(new Wifi.WifiInfo(target)));
             });
         }
-
-        public void RequestNetwork(NetworkRequest request, NetworkCallback callback) => RequestNetwork(request, callback, int.MaxValue / 2);
-        public void RegisterNetworkCallback(NetworkRequest request, NetworkCallback callback) { lock (_callbacks) _callbacks.Add(callback); }
-        public void RegisterDefaultNetworkCallback(NetworkCallback callback) { lock (_callbacks) _callbacks.Add(callback); }
         public void UnregisterNetworkCallback(NetworkCallback callback) { lock (_callbacks) _callbacks.Remove(callback); }
         private bool Registered(NetworkCallback c) { lock (_callbacks) return _callbacks.Contains(c); }
 
         public class NetworkCallback : Java.Lang.Object
         {
-            public const int FlagIncludeLocationInfo = 1;
             public NetworkCallback() { }
             public NetworkCallback(int flags) { }
             public virtual void OnAvailable(Network network) { }
@@ -168,23 +141,12 @@ namespace Android.Net.Wifi
     {
         internal WifiInfo(string ssid) { SSID = ssid == null ? "<unknown ssid>" : "\"" + ssid + "\""; }
         public string SSID { get; }
-        public string BSSID => "02:00:00:00:00:00";
-        public int NetworkId => 1;
-        public int Rssi => -50;
-        public SupplicantState SupplicantState => SupplicantState.Completed;
-    }
-
-    public sealed class SupplicantState : Java.Lang.Object
-    {
-        private SupplicantState() { }
-        public static readonly SupplicantState Completed = new SupplicantState(), Disconnected = new SupplicantState();
     }
 
     public class ScanResult : Java.Lang.Object
     {
         internal ScanResult(string ssid) { Ssid = ssid; }
         public string Ssid { get; }
-        public string Bssid => "02:00:00:00:00:00";
         public int Level => -50;
     }
 
@@ -193,7 +155,6 @@ namespace Android.Net.Wifi
         public string Ssid { get; set; }
         public string PreSharedKey { get; set; }
         public int NetworkId { get; set; } = -1;
-        public int Priority { get; set; }
     }
 
     public class WifiNetworkSpecifier : Java.Lang.Object, INetworkSpecifier
@@ -203,7 +164,6 @@ namespace Android.Net.Wifi
         {
             private readonly WifiNetworkSpecifier _s = new WifiNetworkSpecifier();
             public Builder SetSsid(string ssid) { _s.Ssid = ssid; return this; }
-            public Builder SetSsidPattern(Android.OS.PatternMatcher pattern) => this;
             public Builder SetWpa2Passphrase(string passphrase) { _s.Passphrase = passphrase; return this; }
             public WifiNetworkSpecifier Build() => _s;
         }
@@ -219,14 +179,12 @@ namespace Android.Net.Wifi
         private readonly List<WifiConfiguration> _configured = new List<WifiConfiguration>();
 
         public bool IsWifiEnabled => WifiEnvironment.Enabled;
-        public bool SetWifiEnabled(bool enabled) { WifiEnvironment.Enabled = enabled; return true; }
         public WifiInfo ConnectionInfo => new WifiInfo(WifiEnvironment.ConnectedSsid);
         public IList<WifiConfiguration> ConfiguredNetworks => _configured;
         public IList<ScanResult> ScanResults { get { lock (WifiEnvironment.Networks) return WifiEnvironment.Networks.Select(n => new ScanResult(n.ssid)).ToList(); } }
 
         public int AddNetwork(WifiConfiguration config) { config.NetworkId = _configured.Count + 1; _configured.Add(config); return config.NetworkId; }
         public bool Disconnect() { WifiEnvironment.ConnectedSsid = null; return true; }
-        public bool Reconnect() => true;
 
         public bool EnableNetwork(int netId, bool attemptConnect)
         {
@@ -259,14 +217,9 @@ namespace Android.Net.Wifi
     }
 }
 
-namespace Android.OS
-{
-    public class PatternMatcher : Java.Lang.Object { public PatternMatcher(string pattern, int type) { } }
-}
-
 namespace Android.Locations
 {
-    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+    public enum Availability { }
 
     public class Location : Java.Lang.Object
     {
@@ -274,17 +227,7 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
-        public float Accuracy { get; set; } = 10f;
         public long Time { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        public float DistanceTo(Location dest)
-        {
-            const double R = 6371000;
-            double ToRad(double d) => d * Math.PI / 180;
-            var dLat = ToRad(dest.Latitude - Latitude); var dLon = ToRad(dest.Longitude - Longitude);
-            var a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(ToRad(Latitude)) * Math.Cos(ToRad(dest.Latitude)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-            return (float)(R * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a)));
-        }
     }
 
     public interface ILocationListener : Android.Runtime.IJavaObject
@@ -307,17 +250,11 @@ namespace Android.Locations
     {
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
-        public const string FusedProvider = "fused";
         private readonly List<ILocationListener> _listeners = new List<ILocationListener>();
 
         public static LocationManager FromContext(Context context) => (LocationManager)context.GetSystemService(Context.LocationService);
         public bool IsProviderEnabled(string provider) => LocationEnvironment.Enabled;
-        public bool IsLocationEnabled => LocationEnvironment.Enabled;
         public IList<string> GetProviders(bool enabledOnly) => !enabledOnly || LocationEnvironment.Enabled ? new List<string> { GpsProvider, NetworkProvider } : new List<string>();
-        public IList<string> AllProviders => new List<string> { GpsProvider, NetworkProvider, PassiveProvider };
-
-        public Location GetLastKnownLocation(string provider) => LocationEnvironment.Enabled ? Current(provider) : null;
         private static Location Current(string provider) => new Location(provider) { Latitude = LocationEnvironment.Latitude, Longitude = LocationEnvironment.Longitude };
 
         public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
@@ -330,8 +267,6 @@ namespace Android.Locations
                 if (registered && LocationEnvironment.Enabled) listener.OnLocationChanged(Current(provider));
             });
         }
-
-        public void RequestSingleUpdate(string provider, ILocationListener listener, Looper looper) => RequestLocationUpdates(provider, 0, 0, listener);
         public void RemoveUpdates(ILocationListener listener) { lock (_listeners) _listeners.Remove(listener); }
     }
 }
@@ -341,22 +276,6 @@ namespace Android.Provider
     public static class Settings
     {
         public const string ActionWifiSettings = "android.settings.WIFI_SETTINGS";
-        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-        public const string ActionSettings = "android.settings.SETTINGS";
-        public const string ActionAppNotificationSettings = "android.settings.APP_NOTIFICATION_SETTINGS";
-        public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
-        public static class Secure
-        {
-            public const string AndroidId = "android_id";
-            public static string GetString(ContentResolver resolver, string name) => name == AndroidId ? "0123456789abcdef" : null;
-        }
-    }
-
-    public static class MediaStore
-    {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ExtraOutput = "output";
     }
 }
 
@@ -365,29 +284,16 @@ namespace Android.Webkit
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
-        public bool DomStorageEnabled { get; set; }
-        public bool LoadWithOverviewMode { get; set; }
-        public bool UseWideViewPort { get; set; }
-        public bool BuiltInZoomControls { get; set; }
-        public bool DisplayZoomControls { get; set; }
-        public bool MediaPlaybackRequiresUserGesture { get; set; }
-        public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 14) Device";
-        public static string GetDefaultUserAgent(Context context) => "Mozilla/5.0 (Linux; Android 14) Device";
     }
 
     public interface IWebResourceRequest : Android.Runtime.IJavaObject
     {
-        Android.Net.Uri Url { get; }
-        bool IsForMainFrame { get; }
-        string Method { get; }
     }
 
     public class WebResourceError : Java.Lang.Object
     {
-        internal WebResourceError(int code, string description) { ErrorCode = (ClientError)code; Description = description; }
         public ClientError ErrorCode { get; }
         public string Description { get; }
-        public string DescriptionFormatted => Description;
     }
 
     public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
@@ -396,7 +302,6 @@ namespace Android.Webkit
     {
         public virtual void OnPageStarted(WebView view, string url, Android.Graphics.Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
-        public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => false;
         public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
     }
 
@@ -428,23 +333,7 @@ namespace Android.Webkit
                 _client.OnPageFinished(this, url);
             });
         }
-        public void LoadData(string data, string mimeType, string encoding) => Url = "data:" + mimeType;
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Url = baseUrl;
-        public void Reload() => LoadUrl(Url);
-        public bool CanGoBack() => false;
-        public void GoBack() { }
-        public void StopLoading() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void Destroy() { }
     }
-
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void RemoveAllCookies(Android.Webkit.IValueCallback callback) { }
-    }
-
-    public interface IValueCallback : Android.Runtime.IJavaObject { void OnReceiveValue(Java.Lang.Object value); }
 }
 
 namespace Android.Opengl
@@ -452,8 +341,7 @@ namespace Android.Opengl
     /// <summary>GL calls: ids are handed out, nothing is drawn.</summary>
     public static class GLES20
     {
-        public const int GlArrayBuffer = 34962, GlStaticDraw = 35044, GlFloat = 5126, GlColorBufferBit = 16384, GlDepthBufferBit = 256,
-            GlPoints = 0, GlTriangles = 4, GlLines = 1, GlVertexShader = 35633, GlFragmentShader = 35632, GlDepthTest = 2929, GlBlend = 3042;
+        public const int GlArrayBuffer = 34962, GlStaticDraw = 35044, GlFloat = 5126, GlColorBufferBit = 16384, GlPoints = 0, GlVertexShader = 35633, GlFragmentShader = 35632;
         private static int _next = 1;
         private static int Next() => System.Threading.Interlocked.Increment(ref _next);
         public static int GlCreateShader(int type) => Next();
@@ -463,29 +351,19 @@ namespace Android.Opengl
         public static void GlAttachShader(int program, int shader) { }
         public static void GlLinkProgram(int program) { }
         public static void GlUseProgram(int program) { }
-        public static void GlDeleteProgram(int program) { }
-        public static void GlDeleteShader(int shader) { }
         public static int GlGetAttribLocation(int program, string name) => 0;
         public static int GlGetUniformLocation(int program, string name) => 0;
         public static void GlGenBuffers(int n, int[] buffers, int offset) { for (var i = 0; i < n; i++) buffers[offset + i] = Next(); }
-        public static void GlDeleteBuffers(int n, int[] buffers, int offset) { }
         public static void GlBindBuffer(int target, int buffer) { }
         public static void GlBufferData(int target, int size, Java.Nio.Buffer data, int usage) { }
         public static void GlEnableVertexAttribArray(int index) { }
-        public static void GlDisableVertexAttribArray(int index) { }
         public static void GlVertexAttribPointer(int index, int size, int type, bool normalized, int stride, int offset) { }
-        public static void GlVertexAttribPointer(int index, int size, int type, bool normalized, int stride, Java.Nio.Buffer ptr) { }
         public static void GlUniform1f(int location, float x) { }
-        public static void GlUniform4fv(int location, int count, float[] v, int offset) { }
         public static void GlUniformMatrix4fv(int location, int count, bool transpose, float[] value, int offset) { }
         public static void GlClear(int mask) { }
         public static void GlClearColor(float r, float g, float b, float a) { }
         public static void GlViewport(int x, int y, int width, int height) { }
         public static void GlDrawArrays(int mode, int first, int count) { }
-        public static void GlEnable(int cap) { }
-        public static void GlDisable(int cap) { }
-        public static void GlBlendFunc(int s, int d) { }
-        public static void GlLineWidth(float w) { }
     }
 
     /// <summary>4×4 column-major matrix maths of android.opengl.Matrix.</summary>
@@ -515,15 +393,6 @@ namespace Android.Opengl
             m[offset + 10] = (far + near) * rd; m[offset + 11] = -1f; m[offset + 14] = 2f * far * near * rd;
         }
 
-        public static void PerspectiveM(float[] m, int offset, float fovy, float aspect, float zNear, float zFar)
-        {
-            var f = 1f / (float)Math.Tan(fovy * Math.PI / 360.0);
-            var rangeReciprocal = 1f / (zNear - zFar);
-            for (var i = 0; i < 16; i++) m[offset + i] = 0;
-            m[offset + 0] = f / aspect; m[offset + 5] = f; m[offset + 10] = (zFar + zNear) * rangeReciprocal;
-            m[offset + 11] = -1f; m[offset + 14] = 2f * zFar * zNear * rangeReciprocal;
-        }
-
         public static void SetLookAtM(float[] rm, int rmOffset, float eyeX, float eyeY, float eyeZ, float centerX, float centerY, float centerZ, float upX, float upY, float upZ)
         {
             float fx = centerX - eyeX, fy = centerY - eyeY, fz = centerZ - eyeZ;
@@ -539,11 +408,6 @@ namespace Android.Opengl
         public static void TranslateM(float[] m, int mOffset, float x, float y, float z)
         {
             for (var i = 0; i < 4; i++) m[mOffset + 12 + i] += m[mOffset + i] * x + m[mOffset + 4 + i] * y + m[mOffset + 8 + i] * z;
-        }
-
-        public static void ScaleM(float[] m, int mOffset, float x, float y, float z)
-        {
-            for (var i = 0; i < 4; i++) { m[mOffset + i] *= x; m[mOffset + 4 + i] *= y; m[mOffset + 8 + i] *= z; }
         }
 
         public static void SetRotateM(float[] rm, int rmOffset, float a, float x, float y, float z)
@@ -584,15 +448,9 @@ namespace Android.Opengl
         public GLSurfaceView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
 
         public Rendermode RenderMode { get; set; } = Rendermode.Continuously;
-        public bool PreserveEGLContextOnPause { get; set; }
         public void SetEGLContextClientVersion(int version) { }
-        public void SetEGLConfigChooser(int r, int g, int b, int a, int depth, int stencil) { }
         public void SetRenderer(IRenderer renderer) { _renderer = renderer; RequestRender(); }
         public void RequestRender() => Post(DrawOnce);
-        public void QueueEvent(Action action) => Post(action);
-        public void QueueEvent(Java.Lang.IRunnable r) => Post(r.Run);
-        public virtual void OnResume() { }
-        public virtual void OnPause() { }
 
         private void DrawOnce()
         {
@@ -619,8 +477,6 @@ namespace Android.Opengl
 namespace Android.Gms.Tasks
 {
     public interface IOnCompleteListener : Android.Runtime.IJavaObject { void OnComplete(Task task); }
-    public interface IOnSuccessListener : Android.Runtime.IJavaObject { void OnSuccess(Java.Lang.Object result); }
-    public interface IOnFailureListener : Android.Runtime.IJavaObject { void OnFailure(Java.Lang.Exception e); }
 
     /// <summary>A finished Play-services task: its listeners run as soon as they are added.</summary>
     public class Task : Java.Lang.Object
@@ -629,13 +485,7 @@ namespace Android.Gms.Tasks
         public Java.Lang.Object Result { get; }
         public Java.Lang.Exception Exception { get; }
         public bool IsSuccessful => Exception == null;
-        public bool IsComplete => true;
-        public bool IsCanceled => false;
         public Task AddOnCompleteListener(IOnCompleteListener listener) { listener?.OnComplete(this); return this; }
-        public Task AddOnCompleteListener(Android.App.Activity activity, IOnCompleteListener listener) => AddOnCompleteListener(listener);
-        public Task AddOnSuccessListener(IOnSuccessListener listener) { if (IsSuccessful) listener?.OnSuccess(Result); return this; }
-        public Task AddOnFailureListener(IOnFailureListener listener) { if (!IsSuccessful) listener?.OnFailure(Exception); return this; }
-        public System.Threading.Tasks.Task<Java.Lang.Object> AsAsync() => IsSuccessful ? System.Threading.Tasks.Task.FromResult(Result) : System.Threading.Tasks.Task.FromException<Java.Lang.Object>(Exception);
     }
 }
 
@@ -664,11 +514,10 @@ namespace Android.Gms.Location
 {
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102, PriorityLowPower = 104, PriorityNoPower = 105;
+        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102;
         public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
         public long Interval { get; private set; }
         public long FastestInterval { get; private set; }
-        public static LocationRequest Create() => new LocationRequest();
         public LocationRequest SetPriority(int priority) { Priority = priority; return this; }
         public LocationRequest SetInterval(long millis) { Interval = millis; return this; }
         public LocationRequest SetFastestInterval(long millis) { FastestInterval = millis; return this; }
@@ -697,7 +546,6 @@ namespace Android.Gms.Location
 
     public static class LocationServices
     {
-        public static SettingsClient GetSettingsClient(Context context) => new SettingsClient();
         public static SettingsClient GetSettingsClient(Android.App.Activity activity) => new SettingsClient();
     }
 }

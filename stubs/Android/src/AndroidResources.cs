@@ -25,17 +25,12 @@ namespace Android
             public const int Transparent = 0x0106000d;
             public const int White = 0x01060000;
             public const int Black = 0x0106000c;
-            public const int DarkerGray = 0x01060001;
         }
         public static class Id
         {
             public const int Content = 0x01020002;
             public const int Home = 0x0102002c;
-            public const int Text1 = 0x01020014;
             public const int Message = 0x0102000b;
-            public const int Button1 = 0x01020019;
-            public const int Button2 = 0x0102001a;
-            public const int Button3 = 0x0102001b;
         }
         public static class Attribute
         {
@@ -44,38 +39,31 @@ namespace Android
             public const int StatePressed = 0x010100a7;
             public const int StateSelected = 0x010100a1;
             public const int StateFocused = 0x0101009c;
-            public const int SelectableItemBackground = 0x0101045c;
-            public const int ActionBarSize = 0x010102eb;
         }
         public static class Layout
         {
-            public const int SimpleListItem1 = 0x01090003;
         }
         public static class Style
         {
-            public const int ThemeTranslucentNoTitleBar = 0x01030010;
         }
         public static class Drawable
         {
-            public const int IcDialogAlert = 0x01080027;
         }
         public static class Animation
         {
-            public const int FadeIn = 0x010a0000;
-            public const int FadeOut = 0x010a0001;
         }
     }
 }
 
 namespace Android.Content.Res
 {
-    public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2 }
+    public enum Orientation { Portrait = 1, Landscape = 2 }
 
     [Flags]
-    public enum ScreenLayout { SizeMask = 15, SizeSmall = 1, SizeNormal = 2, SizeLarge = 3, SizeXlarge = 4 }
+    public enum ScreenLayout { SizeNormal = 2, SizeXlarge = 4 }
 
     [Flags]
-    public enum UiMode { NightMask = 48, NightNo = 16, NightYes = 32 }
+    public enum UiMode { NightNo = 16 }
 
     /// <summary>The screen the device shows: sizes in dp, orientation, density.</summary>
     public class Configuration : Java.Lang.Object
@@ -96,7 +84,6 @@ namespace Android.Content.Res
         public ScreenLayout ScreenLayout { get; set; } = ScreenLayout.SizeNormal;
         public UiMode UiMode { get; set; } = UiMode.NightNo;
         public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
-        public bool IsLayoutSizeAtLeast(int size) => (int)(ScreenLayout & ScreenLayout.SizeMask) >= size;
 
         internal string Key => ScreenWidthDp + "x" + ScreenHeightDp + "/" + SmallestScreenWidthDp + "/" + Orientation;
     }
@@ -112,15 +99,6 @@ namespace Android.Content.Res
         public static ColorStateList ValueOf(int color) => new ColorStateList(new[] { new int[0] }, new[] { color });
 
         public int DefaultColor => _colors.Length == 0 ? 0 : _colors[Array.FindIndex(_states, s => s.Length == 0) is var i && i >= 0 ? i : 0];
-
-        /// <summary>The first colour whose states all hold (a negative id means "not in that state").</summary>
-        public int GetColorForState(int[] stateSet, int defaultColor)
-        {
-            var set = new HashSet<int>(stateSet ?? new int[0]);
-            for (var i = 0; i < _states.Length && i < _colors.Length; i++)
-                if (_states[i].All(s => s > 0 ? set.Contains(s) : !set.Contains(-s))) return _colors[i];
-            return defaultColor;
-        }
 
         public override string ToString() => "#" + ((uint)DefaultColor).ToString("X8");
     }
@@ -144,25 +122,14 @@ namespace Android.Content.Res
             if (_set == null || index < 0 || index >= _names.Length || _names[index] == null) return null;
             return _set.GetAttributeValue(null, _names[index]);
         }
-
-        public int Length() => _names.Length;
-        public bool HasValue(int index) => Raw(index) != null;
         public string GetString(int index) => Raw(index) is string r ? ResourceTable.ResolveString(r) : null;
-        public string GetText(int index) => GetString(index);
-        public bool GetBoolean(int index, bool defValue) => Raw(index) is string r ? ResourceTable.ParseBool(ResourceTable.ResolveString(r), defValue) : defValue;
         public int GetInt(int index, int defValue) => Raw(index) is string r ? ResourceTable.ParseIntOrEnum(ResourceTable.ResolveString(r), _names[index], defValue) : defValue;
-        public int GetInteger(int index, int defValue) => GetInt(index, defValue);
-        public float GetFloat(int index, float defValue) => Raw(index) is string r && float.TryParse(ResourceTable.ResolveString(r), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defValue;
         public int GetResourceId(int index, int defValue) => Raw(index) is string r && ResourceTable.ParseReference(r) is int id ? id : defValue;
         public float GetDimension(int index, float defValue) => Raw(index) is string r ? ResourceTable.ParseDimension(ResourceTable.ResolveString(r)) ?? defValue : defValue;
-        public int GetDimensionPixelSize(int index, int defValue) => Raw(index) is string r && ResourceTable.ParseDimension(ResourceTable.ResolveString(r)) is float f ? (int)Math.Round(f) : defValue;
-        public int GetDimensionPixelOffset(int index, int defValue) => Raw(index) is string r && ResourceTable.ParseDimension(ResourceTable.ResolveString(r)) is float f ? (int)f : defValue;
-        public int GetColor(int index, int defValue) => Raw(index) is string r ? ResourceTable.ParseColor(r) ?? defValue : defValue;
         public ColorStateList GetColorStateList(int index) => Raw(index) is string r
             ? (ResourceTable.ParseReference(r) is int id && ResourceTable.TypeOf(id) == "color" ? _resources.GetColorStateList(id, null)
                 : ResourceTable.ParseColor(r) is int c ? ColorStateList.ValueOf(c) : null)
             : null;
-        public Drawable GetDrawable(int index) => Raw(index) is string r ? ResourceTable.DrawableFrom(r) : null;
         public void Recycle() { }
     }
 
@@ -208,66 +175,19 @@ namespace Android.Content.Res
         public static void SetDeviceConfiguration(Configuration configuration) => ResourceTable.SetConfig(configuration);
 
         public string GetString(int id) => ResourceTable.ResolveString(ResourceTable.ValueOf(id, "string") ?? string.Empty);
-        public string GetString(int id, params object[] formatArgs) => JavaFormat.Format(GetString(id), formatArgs);
-        public string GetText(int id) => GetString(id);
-        public string GetResourceEntryName(int id) => ResourceTable.NameOf(id);
-        public string GetResourceName(int id) => ResourceTable.NameOf(id) is string n ? Application.PackageNameValue + ":" + ResourceTable.TypeOf(id) + "/" + n : null;
-        public string GetResourceTypeName(int id) => ResourceTable.TypeOf(id);
         public int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.IdOf(defType, name) ?? 0;
 
         public float GetDimension(int id) => ResourceTable.ParseDimension(ResourceTable.ResolveString(ResourceTable.ValueOf(id, "dimen") ?? "0")) ?? 0f;
         public int GetDimensionPixelSize(int id) { var f = GetDimension(id); return f > 0 && f < 1 ? 1 : (int)Math.Round(f); }
-        public int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
         public int GetInteger(int id) => ResourceTable.ParseIntOrEnum(ResourceTable.ResolveString(ResourceTable.ValueOf(id, "integer") ?? "0"), null, 0);
-        public bool GetBoolean(int id) => ResourceTable.ParseBool(ResourceTable.ResolveString(ResourceTable.ValueOf(id, "bool") ?? "false"), false);
-        public string[] GetStringArray(int id) => ResourceTable.ArrayOf(id).Select(ResourceTable.ResolveString).ToArray();
-        public int[] GetIntArray(int id) => ResourceTable.ArrayOf(id).Select(x => ResourceTable.ParseIntOrEnum(ResourceTable.ResolveString(x), null, 0)).ToArray();
-        public float GetFloat(int id) => float.TryParse(ResourceTable.ResolveString(ResourceTable.ValueOf(id, "dimen") ?? "0"), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0f;
 
         internal int GetColorInt(int id) => GetColorStateList(id, null)?.DefaultColor ?? 0;
-        public Color GetColor(int id) => new Color(GetColorInt(id));
         public Color GetColor(int id, Theme theme) => new Color(GetColorInt(id));
-        public ColorStateList GetColorStateList(int id) => GetColorStateList(id, null);
         public ColorStateList GetColorStateList(int id, Theme theme) => ResourceTable.ColorStateListOf(id);
-        public Drawable GetDrawable(int id) => GetDrawable(id, null);
         public Drawable GetDrawable(int id, Theme theme) => ResourceTable.DrawableOf(id);
-        public System.IO.Stream OpenRawResource(int id) => ResourceTable.OpenRaw(id);
-
-        public void UpdateConfiguration(Configuration config, DisplayMetrics metrics) { }
 
         public class Theme : Java.Lang.Object
         {
-            public void ApplyStyle(int resId, bool force) { }
-            public bool ResolveAttribute(int resid, TypedValue outValue, bool resolveRefs) { outValue.Data = 0; outValue.ResourceId = 0; return false; }
-            public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(Instance, null, attrs);
-            public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(Instance, set, attrs);
-        }
-
-        public class NotFoundException : Java.Lang.RuntimeException
-        {
-            public NotFoundException(string message) : base(message) { }
-        }
-    }
-
-    /// <summary>Java's %s/%d/%1$s format strings with .NET arguments.</summary>
-    public static class JavaFormat
-    {
-        private static readonly Regex Spec = new Regex(@"%(?:(\d+)\$)?([-#+ 0,(]*)?(\d+)?(?:\.(\d+))?([a-zA-Z%])");
-        public static string Format(string format, params object[] args)
-        {
-            if (format == null) return null;
-            var next = 0;
-            return Spec.Replace(format, m =>
-            {
-                var conv = m.Groups[5].Value;
-                if (conv == "%") return "%";
-                if (conv == "n") return "\n";
-                var index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
-                var arg = args != null && index >= 0 && index < args.Length ? args[index] : null;
-                if (conv is "f" or "F" && arg is IFormattable f && m.Groups[4].Success)
-                    return f.ToString("F" + m.Groups[4].Value, CultureInfo.CurrentCulture);
-                return Convert.ToString(arg, CultureInfo.CurrentCulture) ?? "null";
-            });
         }
     }
 
@@ -397,9 +317,6 @@ namespace Android.Content.Res
                 return id;
             }
         }
-
-        /// <summary>Made-up ids for views without one (View.GenerateViewId).</summary>
-        internal static int NewViewId() { lock (Gate) return _nextDynamicId++; }
 
         internal static void SetConfig(Configuration configuration)
         {
@@ -572,12 +489,6 @@ namespace Android.Content.Res
             _ => null,
         };
 
-        internal static string[] ArrayOf(int id)
-        {
-            var name = NameOf(id);
-            return name != null && Values().TryGetValue(("array", name), out var v) && v is string[] a ? a : new string[0];
-        }
-
         /// <summary>Follows "@type/name" references to the final text (up to a few levels).</summary>
         public static string ResolveString(string raw)
         {
@@ -596,8 +507,6 @@ namespace Android.Content.Res
             }
             return raw;
         }
-
-        public static bool ParseBool(string s, bool defValue) => bool.TryParse(s?.Trim(), out var b) ? b : defValue;
 
         /// <summary>Numbers, hex numbers, and enum/flag names declared in values' &lt;attr&gt; (or the index-less default).</summary>
         public static int ParseIntOrEnum(string s, string attrName, int defValue)
@@ -743,12 +652,6 @@ namespace Android.Content.Res
             if (ParseReference(raw) is int id) return DrawableOf(id);
             return ParseColor(raw) is int c ? new ColorDrawable(new Color(c)) : null;
         }
-
-        internal static System.IO.Stream OpenRaw(int id)
-        {
-            var path = NameOf(id) is string n ? FindFile(TypeOf(id) ?? "raw", n) : null;
-            return path == null ? new System.IO.MemoryStream() : System.IO.File.OpenRead(path);
-        }
     }
 }
 
@@ -757,7 +660,6 @@ namespace Java.Util
     public sealed class Locale : Java.Lang.Object
     {
         public Locale(string language) { Language = language; }
-        public Locale(string language, string country) { Language = language; Country = country; }
         public string Language { get; }
         public string Country { get; } = string.Empty;
         public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName);

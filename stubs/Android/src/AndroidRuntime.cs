@@ -9,47 +9,21 @@ namespace Android.Runtime
 {
     public interface IJavaObject : IDisposable
     {
-        IntPtr Handle { get; }
     }
-
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public sealed class RegisterAttribute : Attribute
     {
-        public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
         public string Name { get; }
-        public string Signature { get; }
-        public string Connector { get; }
-        public bool DoNotGenerateAcw { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public bool AllMembers;
-        public bool Conditional;
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 
-    public static class JNIEnv
-    {
-        public static IntPtr Handle => IntPtr.Zero;
-    }
-
     /// <summary>Called by the generated Resource class; ids are compile-time constants here.</summary>
     public static class ResourceIdManager
     {
         public static void UpdateIdValues() { }
-    }
-
-    public static class Extensions
-    {
-        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject
-            => instance as TResult;
     }
 }
 
@@ -58,18 +32,10 @@ namespace Android.Util
     /// <summary>The attributes of one layout XML element (names without their namespace prefix).</summary>
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
         string GetAttributeValue(string namespaceUri, string name);
-        int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue);
-        bool GetAttributeBooleanValue(string namespaceUri, string attribute, bool defaultValue);
-        int GetAttributeIntValue(string namespaceUri, string attribute, int defaultValue);
-        string IdAttribute { get; }
-        string ClassAttribute { get; }
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+    public enum ComplexUnitType { Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 
     public class DisplayMetrics : Java.Lang.Object
     {
@@ -90,8 +56,6 @@ namespace Android.Util
     public class TypedValue : Java.Lang.Object
     {
         public int Data;
-        public int ResourceId;
-        public float GetDimension(DisplayMetrics metrics) => Data;
 
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
         {
@@ -107,14 +71,6 @@ namespace Android.Util
         }
     }
 
-    public sealed class Size : Java.Lang.Object
-    {
-        public Size(int width, int height) { Width = width; Height = height; }
-        public int Width { get; }
-        public int Height { get; }
-        public override string ToString() => Width + "x" + Height;
-    }
-
     /// <summary>Log lines go to the device's log list (and stderr when DeviceLog.Echo is on).</summary>
     public static class Log
     {
@@ -128,10 +84,7 @@ namespace Android.Util
             return line.Length;
         }
         public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Debug(string tag, string msg) => Write("D", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
         public static int Error(string tag, string msg) => Write("E", tag, msg);
-        public static int Verbose(string tag, string msg) => Write("V", tag, msg);
     }
 }
 
@@ -139,18 +92,14 @@ namespace Android.OS
 {
     public enum BuildVersionCodes
     {
-        Base = 1, Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34, VanillaIceCream = 35
+        Base = 1, N = 24, O = 26, Q = 29, R = 30, S = 31, Tiramisu = 33, UpsideDownCake = 34
     }
 
     public static class Build
     {
-        public static string Manufacturer => "Device";
-        public static string Model => "Stand-in";
-        public static string Brand => "Device";
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
-            public static string Release => "14";
         }
     }
 
@@ -161,44 +110,20 @@ namespace Android.OS
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         public Bundle() { }
-        public Bundle(Bundle other) { if (other != null) foreach (var kv in other._values) _values[kv.Key] = kv.Value; }
 
         public ICollection<string> KeySet() => _values.Keys;
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
-        public bool IsEmpty => _values.Count == 0;
-        public int Size() => _values.Count;
-        public void Remove(string key) => _values.Remove(key);
         public void Clear() => _values.Clear();
-        public void PutAll(Bundle other) { if (other != null) foreach (var kv in other._values) _values[kv.Key] = kv.Value; }
 
         public object Get(string key) => _values.TryGetValue(key, out var v) ? v : null;
         private T GetValue<T>(string key, T defaultValue) => _values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
         public void PutString(string key, string value) => _values[key] = value;
         public void PutInt(string key, int value) => _values[key] = value;
-        public void PutLong(string key, long value) => _values[key] = value;
-        public void PutBoolean(string key, bool value) => _values[key] = value;
-        public void PutDouble(string key, double value) => _values[key] = value;
-        public void PutFloat(string key, float value) => _values[key] = value;
-        public void PutBundle(string key, Bundle value) => _values[key] = value;
         public void PutParcelable(string key, IParcelable value) => _values[key] = value;
-        public void PutStringArray(string key, string[] value) => _values[key] = value;
-        public void PutByteArray(string key, byte[] value) => _values[key] = value;
 
         public string GetString(string key) => GetValue<string>(key, null);
-        public string GetString(string key, string defaultValue) => GetValue(key, defaultValue);
-        public int GetInt(string key) => GetValue(key, 0);
         public int GetInt(string key, int defaultValue) => GetValue(key, defaultValue);
-        public long GetLong(string key) => GetValue(key, 0L);
-        public long GetLong(string key, long defaultValue) => GetValue(key, defaultValue);
-        public bool GetBoolean(string key) => GetValue(key, false);
-        public bool GetBoolean(string key, bool defaultValue) => GetValue(key, defaultValue);
-        public double GetDouble(string key, double defaultValue = 0) => GetValue(key, defaultValue);
-        public float GetFloat(string key, float defaultValue = 0) => GetValue(key, defaultValue);
-        public Bundle GetBundle(string key) => GetValue<Bundle>(key, null);
         public Java.Lang.Object GetParcelable(string key) => GetValue<object>(key, null) as Java.Lang.Object;
-        public string[] GetStringArray(string key) => GetValue<string[]>(key, null);
-        public byte[] GetByteArray(string key) => GetValue<byte[]>(key, null);
     }
 
     /// <summary>
@@ -216,27 +141,10 @@ namespace Android.OS
         private static int? _mainThreadId;
         /// <summary>True on the thread that drains the queue (the device's main thread), or before any drain.</summary>
         public static bool IsMainThread => _mainThreadId == null || _mainThreadId == System.Environment.CurrentManagedThreadId;
-        public static Looper MyLooper() => _main;
-        public static void Prepare() { }
-        public Java.Lang.Thread Thread => null;
 
         internal static void Enqueue(Action action, long delayMillis, object token)
         {
             lock (_queue) _queue.Add((DateTime.UtcNow.AddMilliseconds(Math.Max(0, delayMillis)), Interlocked.Increment(ref _seq), action, token));
-        }
-
-        internal static void Remove(object token, Action action)
-        {
-            lock (_queue) _queue.RemoveAll(x => (token == null || ReferenceEquals(x.token, token)) && (action == null || x.action == action));
-        }
-
-        /// <summary>Number of actions waiting (due or not).</summary>
-        public static int PendingCount { get { lock (_queue) return _queue.Count; } }
-
-        /// <summary>Earliest time a waiting action is due, or null.</summary>
-        public static DateTime? NextDue
-        {
-            get { lock (_queue) { DateTime? min = null; foreach (var x in _queue) if (min == null || x.due < min) min = x.due; return min; } }
         }
 
         /// <summary>Runs every posted action that is due (and those they post that are due), in order.</summary>
@@ -280,37 +188,10 @@ namespace Android.OS
         public Handler(Looper looper) { }
         public Looper Looper => Looper.MainLooper;
         public bool Post(Action action) { Looper.Enqueue(action, 0, this); return true; }
-        public bool Post(Java.Lang.IRunnable r) { Looper.Enqueue(r.Run, 0, this); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Looper.Enqueue(action, delayMillis, this); return true; }
-        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { Looper.Enqueue(r.Run, delayMillis, this); return true; }
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.Remove(this, null);
-        public void RemoveCallbacks(Action action) => Looper.Remove(this, action);
-    }
-
-    public class ResultReceiver : Java.Lang.Object
-    {
-        public ResultReceiver(Handler handler) { }
-        public void Send(int resultCode, Bundle resultData) => OnReceiveResult(resultCode, resultData);
-        protected virtual void OnReceiveResult(int resultCode, Bundle resultData) { }
     }
 
     public static class Environment
     {
-        public static string DirectoryDownloads => "Download";
-        public static string DirectoryPictures => "Pictures";
-        public static string DirectoryDocuments => "Documents";
-    }
-
-    public sealed class Process
-    {
-        public static int MyPid() => System.Environment.ProcessId;
-    }
-}
-
-namespace Java.Lang
-{
-    public class Thread : Object
-    {
-        public static void Sleep(long millis) => System.Threading.Thread.Sleep((int)millis);
     }
 }

@@ -44,7 +44,6 @@ namespace Android.Views
         public View(Context context, IAttributeSet attrs) : this(context) { if (attrs != null) ApplyViewAttributes(attrs); }
         public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected View(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { Context = Android.App.Application.Context; }
 
         public Context Context { get; }
         public virtual Resources Resources => (Context ?? Android.App.Application.Context).Resources;
@@ -59,7 +58,6 @@ namespace Android.Views
             set { if (_visibility == value) return; _visibility = value; OnVisibilityChanged(this, value); VisibilityChanged?.Invoke(this, EventArgs.Empty); }
         }
         public virtual bool Enabled { get => _enabled; set { _enabled = value; RefreshDrawableState(); } }
-        public virtual bool Selected { get => _selected; set { _selected = value; RefreshDrawableState(); } }
         public virtual bool Activated { get => _activated; set => _activated = value; }
         public virtual bool Clickable { get; set; }
         public virtual bool LongClickable { get; set; }
@@ -69,13 +67,6 @@ namespace Android.Views
         public virtual float TranslationX { get; set; }
         public virtual float TranslationY { get; set; }
         public virtual float TranslationZ { get; set; }
-        public virtual float ScaleX { get; set; } = 1f;
-        public virtual float ScaleY { get; set; } = 1f;
-        public virtual float Rotation { get; set; }
-        public virtual float RotationX { get; set; }
-        public virtual float RotationY { get; set; }
-        public virtual float PivotX { get; set; }
-        public virtual float PivotY { get; set; }
         public virtual float Elevation { get; set; }
         public float X { get => Left + TranslationX; set => TranslationX = value - Left; }
         public float GetX() => X;
@@ -84,33 +75,12 @@ namespace Android.Views
         public float Z { get => Elevation + TranslationZ; set => TranslationZ = value - Elevation; }
         public virtual string ContentDescription { get; set; }
         public virtual Drawable Background { get; set; }
-        public Drawable Foreground { get; set; }
         public ColorStateList BackgroundTintList { get; set; }
-        public ColorStateList ForegroundTintList { get; set; }
         public int MinimumHeight { get; set; }
         public int MinimumWidth { get; set; }
         public StatusBarVisibility SystemUiVisibility { get; set; }
-        public ImportantForAccessibility ImportantForAccessibility { get; set; }
-        public bool KeepScreenOn { get; set; }
-        public bool FitsSystemWindows { get; set; }
-        public bool ClipToOutline { get; set; }
-        public bool HapticFeedbackEnabled { get; set; } = true;
-        public bool SoundEffectsEnabled { get; set; } = true;
-        public OverScrollMode OverScrollMode { get; set; }
-        public bool VerticalScrollBarEnabled { get; set; } = true;
-        public bool HorizontalScrollBarEnabled { get; set; } = true;
-        public bool NestedScrollingEnabled { get; set; } = true;
-        public LayoutDirection LayoutDirection { get; set; }
-        public Android.Animation.StateListAnimator StateListAnimator { get; set; }
-        public ViewOutlineProvider OutlineProvider { get; set; }
         public virtual int ScrollX { get; set; }
         public virtual int ScrollY { get; set; }
-        public bool IsLaidOut => true;
-        public bool IsInTouchMode => true;
-        public bool IsFocused => _focused;
-        public bool HasFocus => _focused || (this is ViewGroup g && g.Children.Any(c => c.HasFocus));
-        public bool IsPressed { get; set; }
-        public bool Pressed { get => IsPressed; set => IsPressed = value; }
         public bool IsShown
         {
             get
@@ -128,7 +98,6 @@ namespace Android.Views
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
         public int PaddingStart => PaddingLeft;
-        public int PaddingEnd => PaddingRight;
 
         public virtual ViewGroup.LayoutParams LayoutParameters
         {
@@ -142,7 +111,6 @@ namespace Android.Views
         #endregion
 
         #region sizes
-        internal virtual bool IsWindowRoot => false;
 
         private int ScreenPx(bool horizontal)
         {
@@ -182,8 +150,6 @@ namespace Android.Views
         public int Height => _frame?.Height() ?? SizeOf(false);
         public int MeasuredWidth => _measuredWidth ?? Width;
         public int MeasuredHeight => _measuredHeight ?? Height;
-        public int MeasuredWidthAndState => MeasuredWidth;
-        public int MeasuredHeightAndState => MeasuredHeight;
         public int Left => _frame?.Left ?? 0;
         public int Top => _frame?.Top ?? 0;
         public int Right => _frame?.Right ?? Width;
@@ -205,8 +171,6 @@ namespace Android.Views
             return mode == MeasureSpecMode.Exactly ? specSize : mode == MeasureSpecMode.AtMost ? Math.Min(size, specSize) : size;
         }
 
-        public static int ResolveSize(int size, int measureSpec) => GetDefaultSize(size, measureSpec);
-
         public void Layout(int l, int t, int r, int b)
         {
             var old = _frame ?? new Rect(0, 0, Width, Height);
@@ -221,21 +185,10 @@ namespace Android.Views
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         public virtual void RequestLayout() => ViewTreeObserver.Schedule();
-        public void ForceLayout() { }
         public virtual void Invalidate() { }
-        public void Invalidate(Rect dirty) { }
         public void PostInvalidate() { }
-        public void PostInvalidateOnAnimation() { }
         public void RefreshDrawableState() => DrawableStateChanged();
         protected virtual void DrawableStateChanged() { }
-        public int[] GetDrawableState()
-        {
-            var s = new List<int>();
-            if (Enabled) s.Add(Android.Resource.Attribute.StateEnabled);
-            if (Selected) s.Add(Android.Resource.Attribute.StateSelected);
-            if (this is Android.Widget.ICheckable c && c.Checked) s.Add(Android.Resource.Attribute.StateChecked);
-            return s.ToArray();
-        }
 
         public virtual void Draw(Canvas canvas) { OnDraw(canvas); DispatchDraw(canvas); }
         protected virtual void OnDraw(Canvas canvas) { }
@@ -248,43 +201,23 @@ namespace Android.Views
             r.Set(loc[0], loc[1], loc[0] + Width, loc[1] + Height);
             return IsShown;
         }
-        public bool GetLocalVisibleRect(Rect r) { r.Set(0, 0, Width, Height); return IsShown; }
         public void GetDrawingRect(Rect outRect) => outRect.Set(ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
-        public void GetHitRect(Rect outRect) => outRect.Set(Left, Top, Right, Bottom);
         public void GetLocationOnScreen(int[] location)
         {
             int x = 0, y = 0;
             for (View v = this; v != null; v = v.Parent as View) { x += v.Left + (int)v.TranslationX; y += v.Top + (int)v.TranslationY; }
             location[0] = x; location[1] = y;
         }
-        public void GetLocationInWindow(int[] location) => GetLocationOnScreen(location);
         #endregion
 
         #region padding, tags, background
         public virtual void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
-        public virtual void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
         public void SetTag(int key, Java.Lang.Object tag) => (_keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
         public Java.Lang.Object GetTag(int key) => _keyedTags != null && _keyedTags.TryGetValue(key, out var t) ? t : null;
         public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
-        public virtual void SetBackgroundResource(int resid) => Background = resid == 0 ? null : ResourceTable.DrawableOf(resid);
-        public void SetBackgroundDrawable(Drawable d) => Background = d;
-        public void SetMinimumHeight(int h) => MinimumHeight = h;
-        public void SetMinimumWidth(int w) => MinimumWidth = w;
         public void SetX(float x) => X = x;
         public void SetY(float y) => Y = y;
-        public void SetTranslationY(float y) => TranslationY = y;
-        public void SetTranslationX(float x) => TranslationX = x;
-        public void SetScrollContainer(bool b) { }
-        public void SetLayerType(LayerType type, Paint paint) { }
-        public bool PerformHapticFeedback(FeedbackConstants feedback) => true;
-        public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-        public void ScrollBy(int x, int y) { ScrollX += x; ScrollY += y; }
         public virtual bool CanScrollVertically(int direction) => false;
-        public virtual bool CanScrollHorizontally(int direction) => false;
-        public void BringToFront() { }
-        public void AnnounceForAccessibility(string text) { }
-        public void SendAccessibilityEvent(int eventType) { }
-        public void SetAccessibilityDelegate(Android.Views.Accessibility.AccessibilityDelegate d) { }
         #endregion
 
         #region ids
@@ -294,9 +227,7 @@ namespace Android.Views
 
         public View FindViewById(int id) => id == NoId ? null : FindViewTraversal(id);
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
-        public T RequireViewById<T>(int id) where T : View => FindViewById<T>(id);
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
-        public View FindViewWithTag(Java.Lang.Object tag) => FindTagTraversal(tag);
         internal virtual View FindTagTraversal(Java.Lang.Object tag) => Equals(Tag, tag) ? this : null;
         #endregion
 
@@ -312,7 +243,6 @@ namespace Android.Views
             SetFocused(true);
             return true;
         }
-        public void ClearFocus() => SetFocused(false);
         internal void SetFocused(bool focused)
         {
             if (_focused == focused) return;
@@ -323,7 +253,6 @@ namespace Android.Views
         }
         protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect) { }
         public virtual View FindFocus() => _focused ? this : null;
-        public View FocusSearch(FocusSearchDirection direction) => null;
         #endregion
 
         #region listeners and events
@@ -340,21 +269,13 @@ namespace Android.Views
         public event EventHandler<LayoutChangeEventArgs> LayoutChange;
         public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
         public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow;
-        public event EventHandler<KeyEventArgs> KeyPress;
         /// <summary>Raised when Visibility changes (not an Android event; the device may watch it).</summary>
         public event EventHandler VisibilityChanged;
 
         public virtual void SetOnClickListener(IOnClickListener l) { _clickListener = l; if (l != null) Clickable = true; }
         public virtual void SetOnLongClickListener(IOnLongClickListener l) { _longClickListener = l; if (l != null) LongClickable = true; }
         public void SetOnTouchListener(IOnTouchListener l) => _touchListener = l;
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) => _focusListener = l;
-        public IOnFocusChangeListener OnFocusChangeListener { get => _focusListener; set => _focusListener = value; }
-        public void SetOnKeyListener(IOnKeyListener l) => _keyListener = l;
-        private IOnKeyListener _keyListener;
         public void AddOnAttachStateChangeListener(IOnAttachStateChangeListener l) => _attachListeners.Add(l);
-        public void RemoveOnAttachStateChangeListener(IOnAttachStateChangeListener l) => _attachListeners.Remove(l);
-        public void AddOnLayoutChangeListener(IOnLayoutChangeListener l) { _layoutListeners.Add(l); }
-        public void RemoveOnLayoutChangeListener(IOnLayoutChangeListener l) => _layoutListeners.Remove(l);
 
         public void SetOnApplyWindowInsetsListener(IOnApplyWindowInsetsListener l)
         {
@@ -362,12 +283,6 @@ namespace Android.Views
             if (l != null) Handler.Post(() => _insetsListener?.OnApplyWindowInsets(this, new WindowInsets()));
         }
         public virtual WindowInsets OnApplyWindowInsets(WindowInsets insets) => insets;
-        public WindowInsets DispatchApplyWindowInsets(WindowInsets insets) => _insetsListener != null ? _insetsListener.OnApplyWindowInsets(this, insets) : OnApplyWindowInsets(insets);
-        public void RequestApplyInsets() => Handler.Post(() => DispatchApplyWindowInsets(new WindowInsets()));
-        public WindowInsets RootWindowInsets => new WindowInsets();
-
-        internal bool HasClickHandlers => _clickListener != null;
-        internal bool HasLongClickHandlers => _longClickListener != null || LongClick != null;
 
         /// <summary>A tap: the click listener (which holds the Click event handlers) runs.</summary>
         public virtual bool PerformClick()
@@ -375,16 +290,6 @@ namespace Android.Views
             if (_clickListener == null) return false;
             _clickListener.OnClick(this);
             return true;
-        }
-
-        public bool CallOnClick() => PerformClick();
-
-        public virtual bool PerformLongClick()
-        {
-            var handled = false;
-            if (_longClickListener != null) handled |= _longClickListener.OnLongClick(this);
-            if (LongClick != null) { var args = new LongClickEventArgs(true); LongClick(this, args); handled |= args.Handled; }
-            return handled;
         }
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
@@ -400,24 +305,11 @@ namespace Android.Views
             if (Clickable && e.ActionMasked == MotionEventActions.Up) { PerformClick(); return true; }
             return Clickable || LongClickable;
         }
-
-        public virtual bool DispatchKeyEvent(KeyEvent e)
-        {
-            if (_keyListener != null && _keyListener.OnKey(this, e.KeyCode, e)) return true;
-            if (KeyPress != null) { var args = new KeyEventArgs(true, e.KeyCode, e); KeyPress(this, args); if (args.Handled) return true; }
-            return e.Action == KeyEventActions.Up ? OnKeyUp(e.KeyCode, e) : OnKeyDown(e.KeyCode, e);
-        }
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
-        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
         #endregion
 
         #region posting and animation
         public bool Post(Action action) => Handler.Post(action);
-        public bool Post(Java.Lang.IRunnable action) => Handler.Post(action);
         public bool PostDelayed(Action action, long delayMillis) => Handler.PostDelayed(action, delayMillis);
-        public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => Handler.PostDelayed(action, delayMillis);
-        public void PostOnAnimation(Action action) => Handler.Post(action);
-        public bool RemoveCallbacks(Action action) { Handler.RemoveCallbacks(action); return true; }
 
         public ViewPropertyAnimator Animate() => _animator ??= new ViewPropertyAnimator(this);
 
@@ -427,7 +319,6 @@ namespace Android.Views
             animation?.RunOn(this);
             if (animation != null && animation.RepeatCount != Android.Views.Animations.Animation.Infinite && !animation.FillAfter) Animation = null;
         }
-        public void SetAnimation(Android.Views.Animations.Animation animation) => Animation = animation;
         public void ClearAnimation() { Animation?.Cancel(); Animation = null; }
         #endregion
 
@@ -437,9 +328,6 @@ namespace Android.Views
         protected virtual void OnFinishInflate() { }
         protected virtual void OnVisibilityChanged(View changedView, ViewStates visibility) { }
         protected virtual void OnConfigurationChanged(Configuration newConfig) { }
-        protected virtual void OnWindowVisibilityChanged(ViewStates visibility) { }
-        public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }
-        public virtual void OnStartTemporaryDetach() { }
 
         internal void FinishInflate() => OnFinishInflate();
 
@@ -462,9 +350,6 @@ namespace Android.Views
         }
 
         public virtual void DispatchConfigurationChanged(Configuration newConfig) => OnConfigurationChanged(newConfig);
-
-        void IViewParent.RequestDisallowInterceptTouchEvent(bool disallowIntercept) => RequestDisallowInterceptTouchEvent(disallowIntercept);
-        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
         #endregion
 
         /// <summary>Reads the common view attributes of a layout element.</summary>
@@ -504,7 +389,6 @@ namespace Android.Views
         public interface IOnLongClickListener : Android.Runtime.IJavaObject { bool OnLongClick(View v); }
         public interface IOnTouchListener : Android.Runtime.IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public interface IOnFocusChangeListener : Android.Runtime.IJavaObject { void OnFocusChange(View v, bool hasFocus); }
-        public interface IOnKeyListener : Android.Runtime.IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
         public interface IOnApplyWindowInsetsListener : Android.Runtime.IJavaObject { WindowInsets OnApplyWindowInsets(View v, WindowInsets insets); }
         public interface IOnAttachStateChangeListener : Android.Runtime.IJavaObject
         {
@@ -516,10 +400,9 @@ namespace Android.Views
             void OnLayoutChange(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom);
         }
 
-        public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
+        public class LongClickEventArgs : EventArgs { public bool Handled { get; set; } }
         public class TouchEventArgs : EventArgs { public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; } public bool Handled { get; set; } public MotionEvent Event { get; } }
         public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
-        public class KeyEventArgs : EventArgs { public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; } public bool Handled { get; set; } public Keycode KeyCode { get; } public KeyEvent Event { get; } }
         public class ViewAttachedToWindowEventArgs : EventArgs { public ViewAttachedToWindowEventArgs(View v) { AttachedView = v; } public View AttachedView { get; } }
         public class ViewDetachedFromWindowEventArgs : EventArgs { public ViewDetachedFromWindowEventArgs(View v) { DetachedView = v; } public View DetachedView { get; } }
         public class LayoutChangeEventArgs : EventArgs
@@ -531,16 +414,6 @@ namespace Android.Views
         #endregion
     }
 
-    public enum LayerType { None = 0, Software = 1, Hardware = 2 }
-
-    public abstract class ViewOutlineProvider : Java.Lang.Object
-    {
-        public static ViewOutlineProvider Background { get; } = new Simple();
-        public static ViewOutlineProvider Bounds { get; } = new Simple();
-        public abstract void GetOutline(View view, Outline outline);
-        private sealed class Simple : ViewOutlineProvider { public override void GetOutline(View view, Outline outline) { } }
-    }
-
     /// <summary>A view holding child views; FindViewById searches the whole subtree.</summary>
     public class ViewGroup : View
     {
@@ -550,29 +423,21 @@ namespace Android.Views
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { ReadGroupAttributes(attrs); }
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected ViewGroup(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         private void ReadGroupAttributes(IAttributeSet attrs)
         {
             if (attrs?.GetAttributeValue(LayoutAttributeSet.AndroidNs, "clipToPadding") == "false") ClipToPadding = false;
             if (attrs?.GetAttributeValue(LayoutAttributeSet.AndroidNs, "clipChildren") == "false") ClipChildren = false;
         }
-
-        internal IReadOnlyList<View> Children => _children;
         public int ChildCount => _children.Count;
         public bool ClipToPadding { get; set; } = true;
         public bool ClipChildren { get; set; } = true;
-        public DescendantFocusability DescendantFocusability { get; set; }
-        public Android.Animation.LayoutTransition LayoutTransition { get; set; }
-        public bool MotionEventSplittingEnabled { get; set; }
 
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-        public int IndexOfChild(View child) => _children.IndexOf(child);
 
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, int index) => AddView(child, index, child?.LayoutParameters ?? GenerateDefaultLayoutParams());
         public virtual void AddView(View child, LayoutParams @params) => AddView(child, -1, @params);
-        public virtual void AddView(View child, int width, int height) => AddView(child, -1, new LayoutParams(width, height));
         public virtual void AddView(View child, int index, LayoutParams @params)
         {
             if (child == null) return;
@@ -587,8 +452,6 @@ namespace Android.Views
             RequestLayout();
         }
 
-        public bool AddViewInLayout(View child, int index, LayoutParams @params) { AddView(child, index, @params); return true; }
-
         public virtual void RemoveView(View view)
         {
             if (view == null || !_children.Remove(view)) return;
@@ -597,11 +460,7 @@ namespace Android.Views
             if (view.IsAttachedToWindow) view.DispatchDetached();
             RequestLayout();
         }
-
-        public void RemoveViewAt(int index) { if (index >= 0 && index < _children.Count) RemoveView(_children[index]); }
         public virtual void RemoveAllViews() { foreach (var c in _children.ToList()) RemoveView(c); }
-        public void RemoveAllViewsInLayout() => RemoveAllViews();
-        public void RemoveViews(int start, int count) { foreach (var c in _children.Skip(start).Take(count).ToList()) RemoveView(c); }
 
         public virtual void OnViewAdded(View child) { }
         public virtual void OnViewRemoved(View child) { }
@@ -670,23 +529,16 @@ namespace Android.Views
         }
 
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
-        public virtual bool ShouldDelayChildPressedState() => false;
         public void OffsetDescendantRectToMyCoords(View descendant, Rect rect)
         {
             for (var v = descendant; v != null && v != this; v = v.Parent as View) rect.Offset(v.Left, v.Top);
         }
-        public void OffsetRectIntoDescendantCoords(View descendant, Rect rect)
-        {
-            for (var v = descendant; v != null && v != this; v = v.Parent as View) rect.Offset(-v.Left, -v.Top);
-        }
-        public void SuppressLayout(bool suppress) { }
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
 
         #region layout params
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -737,8 +589,6 @@ namespace Android.Views
             public int BottomMargin { get; set; }
             public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
             public int MarginEnd { get => RightMargin; set => RightMargin = value; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
-            public void SetMarginsRelative(int start, int top, int end, int bottom) => SetMargins(start, top, end, bottom);
         }
         #endregion
     }
@@ -776,7 +626,6 @@ namespace Android.Views
         public Context Context { get; }
         public IFactory Factory { get; set; }
         public IFactory2 Factory2 { get; set; }
-        public virtual LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext) { Factory = Factory, Factory2 = Factory2 };
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

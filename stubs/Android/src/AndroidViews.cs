@@ -19,59 +19,44 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterVertical = 16, CenterHorizontal = 1, Center = 17,
-        Start = 8388611, End = 8388613, FillHorizontal = 7, FillVertical = 112, Fill = 119, ClipHorizontal = 8, ClipVertical = 128
+        Top = 48, Bottom = 80, CenterHorizontal = 1
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, HoverMove = 7, Mask = 255, PointerIndexMask = 65280, PointerIndexShift = 8 }
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, PointerDown = 5, PointerUp = 6 }
 
     [Flags]
     public enum SoftInput
     {
-        StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5,
-        AdjustUnspecified = 0, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48, MaskState = 15, MaskAdjust = 240
+        StateAlwaysHidden = 3, StateAlwaysVisible = 5,
+        AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48
     }
 
     [Flags]
     public enum WindowManagerFlags
     {
-        DimBehind = 2, NotFocusable = 8, NotTouchable = 16, NotTouchModal = 32, KeepScreenOn = 128, LayoutNoLimits = 512,
-        Fullscreen = 1024, TranslucentStatus = 67108864, TranslucentNavigation = 134217728, DrawsSystemBarBackgrounds = -2147483648, Secure = 8192
+        NotFocusable = 8, NotTouchable = 16
     }
 
     [Flags]
-    public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048, ImmersiveSticky = 4096, LightStatusBar = 8192, LightNavigationBar = 16 }
+    public enum SystemUiFlags { Visible = 0, LightStatusBar = 8192 }
 
     [Flags]
-    public enum StatusBarVisibility { Visible = 0, Hidden = 1 }
+    public enum StatusBarVisibility { Visible = 0 }
 
     public enum MeasureSpecMode { Unspecified = 0, AtMost = -2147483648, Exactly = 1073741824 }
 
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeMaskAction = 255 }
+    public enum ImeAction { Unspecified = 0, Search = 3, Send = 4, Next = 5, Done = 6 }
 
-    public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
+    public enum KeyEventActions { }
 
-    public enum Keycode { Unknown = 0, Back = 4, Enter = 66, Del = 67, Space = 62, Tab = 61, DpadCenter = 23, Search = 84 }
+    public enum Keycode { Unknown = 0, Enter = 66, Space = 62 }
 
-    public enum ImportantForAccessibility { Auto = 0, Yes = 1, No = 2, NoHideDescendants = 4 }
-
-    public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
-
-    public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
-
-    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
-
-    public enum DescendantFocusability { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
-
-    public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3, ContextClick = 6 }
-
-    public static class Gravity { public static bool IsVertical(int gravity) => gravity > 0 && (gravity & (int)GravityFlags.FillVertical) != 0; }
+    public enum FocusSearchDirection { Down = 130 }
 
     public interface IViewParent : Android.Runtime.IJavaObject
     {
         IViewParent Parent { get; }
         void RequestLayout();
-        void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
     }
 
     public interface IMenuItem : Android.Runtime.IJavaObject
@@ -84,20 +69,11 @@ namespace Android.Views
         bool IsEnabled { get; }
         bool IsChecked { get; }
         Drawable Icon { get; }
-        View ActionView { get; }
-        IMenuItem SetTitle(string title);
-        IMenuItem SetTitle(int titleRes);
         IMenuItem SetVisible(bool visible);
         IMenuItem SetEnabled(bool enabled);
         IMenuItem SetChecked(bool isChecked);
         IMenuItem SetIcon(int iconRes);
-        IMenuItem SetIcon(Drawable icon);
-        IMenuItem SetActionView(View view);
-        IMenuItem SetShowAsAction(ShowAsAction actionEnum);
     }
-
-    [Flags]
-    public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 
     public interface IMenu : Android.Runtime.IJavaObject
     {
@@ -106,21 +82,19 @@ namespace Android.Views
         IMenuItem FindItem(int id);
         IMenuItem Add(string title);
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        void RemoveItem(int id);
         void Clear();
         bool HasVisibleItems { get; }
         bool PerformIdentifierAction(int id, MenuPerformFlags flags);
     }
 
     [Flags]
-    public enum MenuPerformFlags { None = 0, PerformNoClose = 1 }
+    public enum MenuPerformFlags { None = 0 }
 
     /// <summary>A menu built from the head's menu XML; a performed item goes to <see cref="ItemClicked"/>.</summary>
     public class Menu : Java.Lang.Object, IMenu
     {
         private readonly List<MenuItem> _items = new List<MenuItem>();
         public Func<IMenuItem, bool> ItemClicked { get; set; }
-        public IReadOnlyList<IMenuItem> Items => _items;
         public int Size() => _items.Count;
         public IMenuItem GetItem(int index) => _items[index];
         public IMenuItem FindItem(int id) => _items.FirstOrDefault(x => x.ItemId == id);
@@ -131,7 +105,6 @@ namespace Android.Views
             _items.Add(item);
             return item;
         }
-        public void RemoveItem(int id) => _items.RemoveAll(x => x.ItemId == id);
         public void Clear() => _items.Clear();
         public bool HasVisibleItems => _items.Any(x => x.IsVisible);
         public bool PerformIdentifierAction(int id, MenuPerformFlags flags)
@@ -155,17 +128,10 @@ namespace Android.Views
         public bool IsEnabled { get; private set; } = true;
         public bool IsChecked { get; private set; }
         public Drawable Icon { get; private set; }
-        public View ActionView { get; private set; }
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
-        public IMenuItem SetTitle(int titleRes) { TitleFormatted = Android.App.Application.Context.Resources.GetString(titleRes); return this; }
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
         public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
         public IMenuItem SetChecked(bool isChecked) { IsChecked = isChecked; return this; }
         public IMenuItem SetIcon(int iconRes) { Icon = ResourceTable.DrawableOf(iconRes); return this; }
-        public IMenuItem SetIcon(Drawable icon) { Icon = icon; return this; }
-        public IMenuItem SetActionView(View view) { ActionView = view; return this; }
-        public IMenuItem SetShowAsAction(ShowAsAction actionEnum) => this;
-        public IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener l) { _listener = l; return this; }
         private IMenuItemOnMenuItemClickListener _listener;
         internal bool RunClick() => _listener?.OnMenuItemClick(this) == true;
         public override string ToString() => TitleFormatted;
@@ -196,9 +162,7 @@ namespace Android.Views
 
     public class KeyEvent : Java.Lang.Object
     {
-        public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
         public KeyEventActions Action { get; }
-        public Keycode KeyCode { get; }
     }
 
     public sealed class MotionEvent : Java.Lang.Object
@@ -214,8 +178,6 @@ namespace Android.Views
 
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
             => new MotionEvent(action, new[] { x }, new[] { y }, 0);
-        /// <summary>A multi-pointer event (the device's pinch).</summary>
-        public static MotionEvent ObtainMulti(MotionEventActions action, float[] xs, float[] ys, int actionIndex = 0) => new MotionEvent(action, xs, ys, actionIndex);
         public static MotionEvent Obtain(MotionEvent other) => new MotionEvent(other.ActionMasked, other._xs, other._ys, other.ActionIndex);
 
         public MotionEventActions Action { get; private set; }
@@ -227,25 +189,17 @@ namespace Android.Views
         public float RawX => _xs[0] + OffsetXValue;
         public float RawY => _ys[0] + OffsetYValue;
         public float X => _xs[0];
-        public float Y => _ys[0];
         private float OffsetXValue, OffsetYValue;
         public float GetX() => _xs[0];
         public float GetY() => _ys[0];
         public float GetX(int pointerIndex) => _xs[Math.Clamp(pointerIndex, 0, _xs.Length - 1)];
         public float GetY(int pointerIndex) => _ys[Math.Clamp(pointerIndex, 0, _ys.Length - 1)];
-        public int GetPointerId(int pointerIndex) => pointerIndex;
-        public int FindPointerIndex(int pointerId) => pointerId < _xs.Length ? pointerId : -1;
-        public void SetLocation(float x, float y) { _xs[0] = x; _ys[0] = y; }
-        public void OffsetLocation(float dx, float dy) { for (var i = 0; i < _xs.Length; i++) { _xs[i] += dx; _ys[i] += dy; } }
-        public void SetAction(MotionEventActions action) => Action = action;
-        public void Recycle() { }
     }
 
     public static class SystemClock
     {
         private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
         public static long UptimeMillis() => Clock.ElapsedMilliseconds;
-        public static long ElapsedRealtime() => Clock.ElapsedMilliseconds;
     }
 
     /// <summary>Gestures from motion events: down, single tap on up, scroll on move.</summary>
@@ -257,9 +211,6 @@ namespace Android.Views
         private long _lastTap = -1000;
 
         public GestureDetector(Context context, IOnGestureListener listener) { _listener = listener; _doubleTap = listener as IOnDoubleTapListener; }
-        public GestureDetector(IOnGestureListener listener) : this(null, listener) { }
-        public void SetOnDoubleTapListener(IOnDoubleTapListener listener) => _doubleTap = listener;
-        public bool IsLongpressEnabled { get; set; } = true;
 
         public bool OnTouchEvent(MotionEvent e)
         {
@@ -324,7 +275,6 @@ namespace Android.Views
         public float FocusX { get; private set; }
         public float FocusY { get; private set; }
         public float CurrentSpan { get; private set; }
-        public float PreviousSpan => _previousSpan;
         public bool IsInProgress { get; private set; }
 
         public bool OnTouchEvent(MotionEvent e)
@@ -381,11 +331,6 @@ namespace Android.Views
         public Insets GetInsets(int typeMask) => InsetsFor(typeMask);
         public Insets GetInsetsIgnoringVisibility(int typeMask) => InsetsFor(typeMask & ~Type.Ime());
         public bool IsVisible(int typeMask) => (typeMask & Type.Ime()) == 0 || ImeVisible;
-        public int SystemWindowInsetTop => StatusBarPx;
-        public int SystemWindowInsetBottom => NavigationBarPx;
-        public int SystemWindowInsetLeft => 0;
-        public int SystemWindowInsetRight => 0;
-        public WindowInsets ConsumeSystemWindowInsets() => this;
 
         internal static Insets InsetsFor(int typeMask)
         {
@@ -401,8 +346,6 @@ namespace Android.Views
             public static int NavigationBars() => 2;
             public static int CaptionBar() => 4;
             public static int Ime() => 8;
-            public static int SystemGestures() => 16;
-            public static int DisplayCutout() => 128;
             public static int SystemBars() => StatusBars() | NavigationBars() | CaptionBar();
         }
     }
@@ -418,14 +361,8 @@ namespace Android.Views
 
         internal ViewTreeObserver() { lock (All) All.Add(new WeakReference<ViewTreeObserver>(this)); }
 
-        public bool IsAlive => true;
-
         public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener) { lock (_global) _global.Add(listener); Schedule(); }
         public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener) { lock (_global) _global.Remove(listener); }
-        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener listener) => RemoveOnGlobalLayoutListener(listener);
-        public void AddOnPreDrawListener(IOnPreDrawListener listener) { lock (_preDraw) _preDraw.Add(listener); Schedule(); }
-        public void RemoveOnPreDrawListener(IOnPreDrawListener listener) { lock (_preDraw) _preDraw.Remove(listener); }
-        public event EventHandler GlobalLayout { add { lock (_global) _globalEvents.Add(value); Schedule(); } remove { lock (_global) _globalEvents.Remove(value); } }
 
         internal static void Schedule()
         {
@@ -464,28 +401,18 @@ namespace Android.Views
     {
         Display DefaultDisplay { get; }
         WindowMetrics CurrentWindowMetrics { get; }
-        WindowMetrics MaximumWindowMetrics { get; }
     }
 
     public class WindowManagerImpl : Java.Lang.Object, IWindowManager
     {
         public Display DefaultDisplay => new Display();
         public WindowMetrics CurrentWindowMetrics => new WindowMetrics();
-        public WindowMetrics MaximumWindowMetrics => new WindowMetrics();
     }
-
-    public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
 
     public class Display : Java.Lang.Object
     {
         private static DisplayMetrics M => Android.App.Application.Context.Resources.DisplayMetrics;
         public void GetMetrics(DisplayMetrics outMetrics) => outMetrics.SetTo(M);
-        public void GetRealMetrics(DisplayMetrics outMetrics) => outMetrics.SetTo(M);
-        public void GetSize(Point outSize) { outSize.X = M.WidthPixels; outSize.Y = M.HeightPixels; }
-        public void GetRealSize(Point outSize) => GetSize(outSize);
-        public SurfaceOrientation Rotation => ResourceTable.Config.Orientation == Orientation.Landscape ? SurfaceOrientation.Rotation90 : SurfaceOrientation.Rotation0;
-        public int Width => M.WidthPixels;
-        public int Height => M.HeightPixels;
     }
 
     public class WindowMetrics : Java.Lang.Object
@@ -501,17 +428,8 @@ namespace Android.Views
         public GravityFlags Gravity { get; set; }
         public WindowManagerFlags Flags { get; set; }
         public SoftInput SoftInputMode { get; set; }
-        public float DimAmount { get; set; }
         public float Alpha { get; set; } = 1f;
         public int X { get; set; }
-        public int Y { get; set; }
-        public int WindowAnimations { get; set; }
-        public float HorizontalMargin { get; set; }
-        public float VerticalMargin { get; set; }
-        public void CopyFrom(WindowManagerLayoutParams o)
-        {
-            Width = o.Width; Height = o.Height; Gravity = o.Gravity; Flags = o.Flags; SoftInputMode = o.SoftInputMode; DimAmount = o.DimAmount; X = o.X; Y = o.Y;
-        }
     }
 
     public class ContextThemeWrapper : ContextWrapper
@@ -519,7 +437,6 @@ namespace Android.Views
         public ContextThemeWrapper() { }
         public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { ThemeResId = themeResId; }
         public int ThemeResId { get; private set; }
-        public virtual void SetTheme(int resId) => ThemeResId = resId;
     }
 
     /// <summary>An activity's or dialog's window: a decor view holding the content frame.</summary>
@@ -541,35 +458,13 @@ namespace Android.Views
         internal ViewGroup ContentParent => _content;
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
         public Color StatusBarColor { get; set; }
-        public Color NavigationBarColor { get; set; }
         public Drawable BackgroundDrawable { get; private set; }
-        public ICallback Callback { get; set; }
-        public IWindowInsetsController InsetsController { get; } = new WindowInsetsController();
         public IWindowManager WindowManager => (IWindowManager)Context.GetSystemService(Context.WindowService);
-        public View CurrentFocus => _decor.FindFocus();
 
         public void SetSoftInputMode(SoftInput mode) => Attributes.SoftInputMode = mode;
         public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
-        public void SetGravity(GravityFlags gravity) => Attributes.Gravity = gravity;
-        public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Attributes.Flags = (Attributes.Flags & ~mask) | (flags & mask);
         public void SetStatusBarColor(Color color) => StatusBarColor = color;
-        public void SetNavigationBarColor(Color color) => NavigationBarColor = color;
-        public void SetBackgroundDrawable(Drawable drawable) => BackgroundDrawable = drawable;
         public void SetBackgroundDrawableResource(int resId) => BackgroundDrawable = ResourceTable.DrawableOf(resId);
-        public void SetDimAmount(float amount) => Attributes.DimAmount = amount;
-        public void SetWindowAnimations(int resId) => Attributes.WindowAnimations = resId;
-        public void SetDecorFitsSystemWindows(bool fits) { }
-        public void SetElevation(float elevation) { }
-        public View FindViewById(int id) => _decor.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => _decor.FindViewById(id) as T;
-        public void SetContentView(View view) { _content.RemoveAllViews(); if (view != null) _content.AddView(view); }
-        public void SetContentView(int layoutResId) { _content.RemoveAllViews(); LayoutInflater.FromContext(Context).Inflate(layoutResId, _content, true); }
-
-        /// <summary>Marks the window shown (its views get OnAttachedToWindow).</summary>
-        public void Attach() => _decor.SetAttached(true);
-        public void Detach() => _decor.SetAttached(false);
 
         public interface ICallback { }
 
@@ -577,30 +472,12 @@ namespace Android.Views
         {
             public DecorViewImpl(Context context, Window window) : base(context) { OwnerWindow = window; }
             public Window OwnerWindow { get; }
-            internal void SetAttached(bool attached) { if (attached) DispatchAttached(); else DispatchDetached(); }
-            internal override bool IsWindowRoot => true;
         }
 
         private sealed class FrameContent : ViewGroup
         {
             public FrameContent(Context context) : base(context) { }
         }
-    }
-
-    public interface IWindowInsetsController : Android.Runtime.IJavaObject
-    {
-        void Show(int types);
-        void Hide(int types);
-        void SetSystemBarsAppearance(int appearance, int mask);
-        int SystemBarsAppearance { get; }
-    }
-
-    internal sealed class WindowInsetsController : Java.Lang.Object, IWindowInsetsController
-    {
-        public void Show(int types) { if ((types & WindowInsets.Type.Ime()) != 0) WindowInsets.ImeVisible = true; }
-        public void Hide(int types) { if ((types & WindowInsets.Type.Ime()) != 0) WindowInsets.ImeVisible = false; }
-        public void SetSystemBarsAppearance(int appearance, int mask) => SystemBarsAppearance = (SystemBarsAppearance & ~mask) | (appearance & mask);
-        public int SystemBarsAppearance { get; private set; }
     }
 
     /// <summary>The attributes of one layout XML element; names are matched without their prefix.</summary>
@@ -623,10 +500,6 @@ namespace Android.Views
 
         /// <summary>The XML element's name (the view's class as written).</summary>
         public string ElementName { get; }
-        public int AttributeCount => _attrs.Count;
-        public string GetAttributeName(int index) => _attrs[index].name;
-        public string GetAttributeNamespace(int index) => _attrs[index].ns;
-        public string GetAttributeValue(int index) => _attrs[index].value;
 
         /// <summary>The value of an attribute; a null namespace matches any (android: first).</summary>
         public string GetAttributeValue(string namespaceUri, string name)
@@ -635,15 +508,6 @@ namespace Android.Views
             var android = _attrs.FirstOrDefault(a => a.ns == AndroidNs && a.name == name).value;
             return android ?? _attrs.FirstOrDefault(a => a.name == name && a.ns != "http://schemas.android.com/tools").value;
         }
-
-        public int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue)
-            => ResourceTable.ParseReference(GetAttributeValue(namespaceUri, attribute) ?? string.Empty) ?? defaultValue;
-        public bool GetAttributeBooleanValue(string namespaceUri, string attribute, bool defaultValue)
-            => ResourceTable.ParseBool(ResourceTable.ResolveString(GetAttributeValue(namespaceUri, attribute)), defaultValue);
-        public int GetAttributeIntValue(string namespaceUri, string attribute, int defaultValue)
-            => ResourceTable.ParseIntOrEnum(ResourceTable.ResolveString(GetAttributeValue(namespaceUri, attribute)), attribute, defaultValue);
-        public string IdAttribute => GetAttributeValue(AndroidNs, "id");
-        public string ClassAttribute => GetAttributeValue(null, "class");
 
         /// <summary>A copy with some attributes replaced (used for &lt;include&gt;).</summary>
         internal LayoutAttributeSet With(IEnumerable<(string ns, string name, string value)> overrides)

@@ -18,36 +18,28 @@ using Java.Lang;
 
 namespace Android.Text
 {
-    public enum SpanTypes { ExclusiveExclusive = 33, ExclusiveInclusive = 34, InclusiveExclusive = 17, InclusiveInclusive = 18, Paragraph = 51 }
+    public enum SpanTypes { ExclusiveExclusive = 33 }
 
     [Flags]
     public enum InputTypes
     {
-        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, TextVariationEmailAddress = 32, TextVariationPassword = 128,
-        TextVariationVisiblePassword = 144, TextFlagMultiLine = 131072, TextFlagCapSentences = 16384, TextFlagNoSuggestions = 524288, NumberFlagDecimal = 8192
+        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationEmailAddress = 32, TextVariationPassword = 128,
+        TextVariationVisiblePassword = 144, TextFlagMultiLine = 131072, TextFlagCapSentences = 16384
     }
 
     public interface ISpanned : ICharSequence
     {
-        Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type);
-        int GetSpanStart(Java.Lang.Object tag);
-        int GetSpanEnd(Java.Lang.Object tag);
     }
 
     public interface ISpannable : ISpanned
     {
         void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
-        void RemoveSpan(Java.Lang.Object what);
     }
 
     public interface IEditable : ISpannable
     {
-        IEditable Append(ICharSequence text);
-        IEditable Append(string text);
         void Clear();
         IEditable Delete(int st, int en);
-        IEditable Insert(int where, string text);
-        IEditable Replace(int st, int en, string text);
     }
 
     public interface IInputFilter : Android.Runtime.IJavaObject
@@ -81,25 +73,14 @@ namespace Android.Text
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public override string ToString() => Chars.ToString();
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) { Spans.RemoveAll(s => ReferenceEquals(s.what, what)); Spans.Add((what, start, end)); }
-        public void RemoveSpan(Java.Lang.Object what) => Spans.RemoveAll(s => ReferenceEquals(s.what, what));
-        public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type)
-            => Spans.Where(s => s.start < end && s.end > start && (type == null || type.Type.IsInstanceOfType(s.what))).Select(s => s.what).ToArray();
-        public int GetSpanStart(Java.Lang.Object tag) => Spans.FirstOrDefault(s => ReferenceEquals(s.what, tag)) is var s && s.what != null ? s.start : -1;
-        public int GetSpanEnd(Java.Lang.Object tag) => Spans.FirstOrDefault(s => ReferenceEquals(s.what, tag)) is var s && s.what != null ? s.end : -1;
     }
 
     public class SpannableStringBuilder : SpannableString, IEditable
     {
         public SpannableStringBuilder() : base(string.Empty) { }
-        public SpannableStringBuilder(string text) : base(text) { }
         public SpannableStringBuilder(ICharSequence text) : base(text) { }
-        public IEditable Append(ICharSequence text) { Chars.Append(text?.ToString()); if (text is SpannableString s) foreach (var x in s.GetSpans(0, s.Length(), null)) SetSpan(x, Chars.Length - s.Length() + s.GetSpanStart(x), Chars.Length - s.Length() + s.GetSpanEnd(x), SpanTypes.ExclusiveExclusive); return this; }
-        public IEditable Append(string text) { Chars.Append(text); return this; }
-        public SpannableStringBuilder Append(string text, Java.Lang.Object what, SpanTypes flags) { var st = Chars.Length; Chars.Append(text); SetSpan(what, st, Chars.Length, flags); return this; }
         public void Clear() { Chars.Clear(); Spans.Clear(); }
         public IEditable Delete(int st, int en) { Chars.Remove(st, en - st); return this; }
-        public IEditable Insert(int where, string text) { Chars.Insert(where, text); return this; }
-        public IEditable Replace(int st, int en, string text) { Chars.Remove(st, en - st).Insert(st, text); return this; }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -121,66 +102,26 @@ namespace Android.Text
     {
         public TextPaint() { }
         public TextPaint(Paint p) : base(p) { }
-        public TextPaint(PaintFlags flags) { }
     }
-
-    public static class TextUtils
-    {
-        public static bool IsEmpty(string s) => string.IsNullOrEmpty(s);
-        public static bool IsEmpty(ICharSequence s) => s == null || s.Length() == 0;
-        public enum TruncateAt { Start = 0, Middle = 1, End = 2, Marquee = 3 }
-    }
-
-    public static class Html
-    {
-        /// <summary>HTML to plain text (tags dropped, &lt;br&gt; and &lt;p&gt; to new lines, entities decoded).</summary>
-        public static ISpanned FromHtml(string source, FromHtmlOptions flags = FromHtmlOptions.ModeLegacy)
-        {
-            var s = System.Text.RegularExpressions.Regex.Replace(source ?? string.Empty, @"<br\s*/?>|</p>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            s = System.Text.RegularExpressions.Regex.Replace(s, "<[^>]+>", string.Empty);
-            return new SpannableString(System.Net.WebUtility.HtmlDecode(s));
-        }
-    }
-
-    public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
-
-    public enum Layout_Alignment { AlignNormal = 0, AlignOpposite = 1, AlignCenter = 2 }
 }
 
 namespace Android.Text.Style
 {
     public abstract class CharacterStyle : Java.Lang.Object { }
     public class StyleSpan : CharacterStyle { public StyleSpan(TypefaceStyle style) { Style = style; } public TypefaceStyle Style { get; } }
-    public class ForegroundColorSpan : CharacterStyle { public ForegroundColorSpan(Color color) { ForegroundColor = color.ToArgb(); } public ForegroundColorSpan(int color) { ForegroundColor = color; } public int ForegroundColor { get; } }
-    public class BackgroundColorSpan : CharacterStyle { public BackgroundColorSpan(Color color) { } }
-    public class UnderlineSpan : CharacterStyle { }
-    public class RelativeSizeSpan : CharacterStyle { public RelativeSizeSpan(float proportion) { } }
-    public class AbsoluteSizeSpan : CharacterStyle { public AbsoluteSizeSpan(int size, bool dip) { } }
-    public class TypefaceSpan : CharacterStyle { public TypefaceSpan(string family) { } public TypefaceSpan(Typeface typeface) { } }
-    public class URLSpan : CharacterStyle { public URLSpan(string url) { URL = url; } public string URL { get; } }
-    public abstract class ClickableSpan : CharacterStyle
-    {
-        public abstract void OnClick(View widget);
-        public virtual void UpdateDrawState(TextPaint ds) { }
-    }
 }
 
 namespace Android.Text.Method
 {
-    public interface IMovementMethod : Android.Runtime.IJavaObject { }
     public interface ITransformationMethod : Android.Runtime.IJavaObject { }
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod { public static IMovementMethod Instance { get; } = new LinkMovementMethod(); }
-    public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod { }
     public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod { public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod(); }
-    public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod { public static HideReturnsTransformationMethod Instance { get; } = new HideReturnsTransformationMethod(); }
-    public class DigitsKeyListener : Java.Lang.Object { public static DigitsKeyListener GetInstance(string accepted) => new DigitsKeyListener(); }
 }
 
 namespace Android.Widget
 {
     public enum Orientation { Horizontal = 0, Vertical = 1 }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public interface ICheckable : Android.Runtime.IJavaObject
     {
@@ -203,7 +144,6 @@ namespace Android.Widget
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { ReadTextAttributes(attrs); }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected TextView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         private void ReadTextAttributes(IAttributeSet a)
         {
@@ -243,13 +183,9 @@ namespace Android.Widget
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
-        public event EventHandler<EditorActionEventArgs> EditorAction;
 
         public virtual string Text { get => _text?.ToString() ?? string.Empty; set => SetText(new Java.Lang.String(value ?? string.Empty), BufferType.Normal); }
         public ICharSequence TextFormatted { get => _text; set => SetText(value ?? new Java.Lang.String(string.Empty), BufferType.Normal); }
-        public void SetText(string text, BufferType type) => SetText(new Java.Lang.String(text ?? string.Empty), type);
-        public void SetText(int resid) => Text = Resources.GetString(resid);
-        public void SetText(char[] text, int start, int len) => Text = new string(text, start, len);
 
         /// <summary>Sets the text through the input filters; watchers and text events run when it changed.</summary>
         public virtual void SetText(ICharSequence text, BufferType type)
@@ -276,20 +212,9 @@ namespace Android.Widget
         }
 
         protected virtual void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
-
-        public void Append(string text) => Text = Text + text;
-        public int Length() => Text.Length;
-        public void AddTextChangedListener(ITextWatcher watcher) => _watchers.Add(watcher);
-        public void RemoveTextChangedListener(ITextWatcher watcher) => _watchers.Remove(watcher);
         public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
-        public IInputFilter[] GetFilters() => _filters;
 
         public virtual string Hint { get => _hint; set => _hint = value; }
-        public ICharSequence HintFormatted { get => _hint == null ? null : new Java.Lang.String(_hint); set => _hint = value?.ToString(); }
-        public void SetHint(int resid) => Hint = Resources.GetString(resid);
-
-        public int SelectionStart => Math.Min(_selectionStart, Text.Length);
-        public int SelectionEnd => Math.Min(_selectionEnd, Text.Length);
         protected void SetSelectionInternal(int start, int end)
         {
             _selectionStart = start; _selectionEnd = end;
@@ -299,52 +224,19 @@ namespace Android.Widget
         #endregion
 
         #region appearance
-        public ColorStateList TextColors => _textColors;
-        public int CurrentTextColor => _textColors.GetColorForState(GetDrawableState(), _textColors.DefaultColor);
         public int CurrentHintTextColor => _hintColors.DefaultColor;
-        public ColorStateList HintTextColors => _hintColors;
         public void SetTextColor(Color color) => _textColors = ColorStateList.ValueOf(color);
         public void SetTextColor(ColorStateList colors) => _textColors = colors ?? _textColors;
-        public void SetHintTextColor(Color color) => _hintColors = ColorStateList.ValueOf(color);
-        public void SetHintTextColor(ColorStateList colors) => _hintColors = colors ?? _hintColors;
-        public void SetLinkTextColor(Color color) { }
         public float TextSize { get; set; } = 42f;
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
-        public Typeface Typeface { get; set; } = Typeface.Default;
-        public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
-        public void SetTextAppearance(int resId) { }
-        public void SetTextAppearance(Context context, int resId) { }
-        public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
         public int MaxLines { get; set; } = int.MaxValue;
         public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-        public int MinLines { get; set; }
-        public void SetLines(int lines) { MaxLines = MinLines = lines; }
-        public void SetSingleLine(bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
-        public void SetSingleLine() => MaxLines = 1;
         public int LineCount => Math.Max(1, Math.Min(MaxLines, Text.Split('\n').Length));
         public int LineHeight => (int)(TextSize * 1.2f);
-        public TextUtils.TruncateAt Ellipsize { get; set; }
-        public bool AllCaps { get; set; }
-        public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
-        public PaintFlags PaintFlags { get; set; }
         public TextPaint Paint { get; } = new TextPaint();
-        public int CompoundDrawablePadding { get; set; }
-        public Drawable[] GetCompoundDrawables() => _compound;
-        private Drawable[] _compound = new Drawable[4];
-        public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) => _compound = new[] { left, top, right, bottom }.Select(x => x == 0 ? null : ResourceTable.DrawableOf(x)).ToArray();
-        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => _compound = new[] { left, top, right, bottom };
-        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom) => SetCompoundDrawablesWithIntrinsicBounds(start, top, end, bottom);
-        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) => SetCompoundDrawablesWithIntrinsicBounds(start, top, end, bottom);
-        public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) => SetCompoundDrawablesWithIntrinsicBounds(left, top, right, bottom);
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
-        public bool LinksClickable { get; set; } = true;
         public InputTypes InputType { get; set; }
         public ImeAction ImeOptions { get; set; }
-        public bool TextIsSelectable { get; set; }
-        public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
         public int GetLineBounds(int line, Rect bounds) { bounds?.Set(0, line * LineHeight, Width, (line + 1) * LineHeight); return (line + 1) * LineHeight - LineHeight / 5; }
-        public bool IsPasswordField => (InputType & InputTypes.TextVariationPassword) == InputTypes.TextVariationPassword;
 
         private protected override int ContentSize(bool horizontal, int depth)
             => horizontal ? (int)(Paint.MeasureText(Text) + 0.5f) : LineCount * LineHeight;
@@ -353,27 +245,12 @@ namespace Android.Widget
         #region editor action
         public void SetOnEditorActionListener(IOnEditorActionListener l) => _editorListener = l;
 
-        /// <summary>The keyboard's action key (Done, Next, ...): the listener and EditorAction handlers run.</summary>
-        public virtual void OnEditorAction(ImeAction actionCode)
-        {
-            var handled = _editorListener?.OnEditorAction(this, actionCode, null) == true;
-            if (!handled && EditorAction != null) { var args = new EditorActionEventArgs(false, actionCode, null); EditorAction(this, args); }
-        }
-
         public interface IOnEditorActionListener : Android.Runtime.IJavaObject
         {
             bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
         }
 
-        public class EditorActionEventArgs : EventArgs
-        {
-            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
-            public bool Handled { get; set; }
-            public ImeAction ActionId { get; }
-            public KeyEvent Event { get; }
-        }
-
-        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
+        public enum BufferType { Normal = 0 }
         #endregion
 
         public override string ToString() => base.ToString() + " \"" + Text + "\"";
@@ -392,19 +269,7 @@ namespace Android.Widget
         public EditText(Context context) : base(context) { Focusable = true; FocusableInTouchMode = true; }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { Focusable = true; FocusableInTouchMode = true; }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-        protected EditText(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public IEditable EditableText => new SpannableStringBuilder(Text);
         public void SetSelection(int index) => SetSelectionInternal(index, index);
-        public void SetSelection(int start, int stop) => SetSelectionInternal(start, stop);
-        public void SelectAll() => SetSelectionInternal(0, Text.Length);
-        public void ExtendSelection(int index) => SetSelectionInternal(SelectionStart, index);
-    }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Button : TextView
@@ -413,7 +278,6 @@ namespace Android.Widget
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { if (attrs?.GetAttributeValue(LayoutAttributeSet.AndroidNs, "clickable") != "false") Clickable = true; }
         public Button(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected Button(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     /// <summary>A two-state button: a click toggles Checked and raises CheckedChange.</summary>
@@ -426,7 +290,6 @@ namespace Android.Widget
         protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { _checked = attrs?.GetAttributeValue(LayoutAttributeSet.AndroidNs, "checked") == "true"; }
         protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-        protected CompoundButton(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -453,9 +316,6 @@ namespace Android.Widget
         private protected virtual void OnCheckedChangedInternal(bool isChecked) { }
 
         public virtual void Toggle() => Checked = !Checked;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener listener) => _listener = listener;
-        public ColorStateList ButtonTintList { get; set; }
-        public void SetButtonDrawable(int resId) { }
 
         public override bool PerformClick()
         {
@@ -491,16 +351,6 @@ namespace Android.Widget
     {
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-        public ColorStateList ThumbTintList { get; set; }
-        public ColorStateList TrackTintList { get; set; }
-    }
-
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context) : base(context) { }
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class CheckedTextView : TextView, ICheckable
@@ -523,38 +373,22 @@ namespace Android.Widget
         }
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected ImageView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable Drawable => _drawable;
-        /// <summary>The resource last shown (0 when a bitmap or nothing).</summary>
-        public int ImageResourceId => (_drawable as ResourceDrawable)?.ResourceId ?? 0;
         public virtual void SetImageResource(int resId) => _drawable = resId == 0 ? null : ResourceTable.DrawableOf(resId);
-        public virtual void SetImageDrawable(Drawable drawable) => _drawable = drawable;
         public virtual void SetImageBitmap(Bitmap bm) => _drawable = bm == null ? null : new BitmapDrawable(Resources, bm);
         public virtual void SetImageURI(Android.Net.Uri uri) => _drawable = uri == null ? null : new UriDrawable(uri);
-        public ScaleType GetScaleType() => _scaleType;
         public void SetScaleType(ScaleType scaleType) => _scaleType = scaleType;
         private ScaleType _scaleType = ScaleType.FitCenter;
         public Matrix ImageMatrix { get; set; } = new Matrix();
         public ColorStateList ImageTintList { get; set; }
-        public bool AdjustViewBounds { get; set; }
-        public void SetColorFilter(Color color) { }
-        public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
-        public void ClearColorFilter() { }
-        public int ImageAlpha { get; set; } = 255;
 
         public sealed class ScaleType : Java.Lang.Object
         {
             private readonly string _name;
             private ScaleType(string name) { _name = name; }
             public static readonly ScaleType Matrix = new ScaleType("MATRIX");
-            public static readonly ScaleType FitXy = new ScaleType("FIT_XY");
-            public static readonly ScaleType FitStart = new ScaleType("FIT_START");
             public static readonly ScaleType FitCenter = new ScaleType("FIT_CENTER");
-            public static readonly ScaleType FitEnd = new ScaleType("FIT_END");
-            public static readonly ScaleType Center = new ScaleType("CENTER");
-            public static readonly ScaleType CenterCrop = new ScaleType("CENTER_CROP");
-            public static readonly ScaleType CenterInside = new ScaleType("CENTER_INSIDE");
             public override string ToString() => _name;
         }
     }
@@ -583,11 +417,7 @@ namespace Android.Widget
         public virtual int Max { get; set; } = 100;
         public virtual int Min { get; set; }
         public virtual bool Indeterminate { get; set; }
-        public int SecondaryProgress { get; set; }
-        public ColorStateList ProgressTintList { get; set; }
-        public ColorStateList IndeterminateTintList { get; set; }
         public void SetProgress(int progress, bool animate) => SetProgressValue(progress, false);
-        public void IncrementProgressBy(int diff) => Progress += diff;
         private protected virtual void SetProgressValue(int value, bool fromUser) => _progress = Math.Clamp(value, Min, Math.Max(Min, Max));
     }
 
@@ -595,7 +425,6 @@ namespace Android.Widget
     {
         protected AbsSeekBar(Context context) : base(context) { }
         protected AbsSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Drawable Thumb { get; set; }
     }
 
     public class SeekBar : AbsSeekBar
@@ -604,9 +433,6 @@ namespace Android.Widget
         public SeekBar(Context context) : base(context) { }
         public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
-        public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
-        public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener l) => _listener = l;
 
         private protected override void SetProgressValue(int value, bool fromUser)
         {
@@ -617,21 +443,9 @@ namespace Android.Widget
             ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
         }
 
-        /// <summary>The user drags the bar to a value (the device's input).</summary>
-        public void UserSetProgress(int value)
-        {
-            _listener?.OnStartTrackingTouch(this);
-            StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
-            SetProgressValue(value, true);
-            _listener?.OnStopTrackingTouch(this);
-            StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
-        }
-
         public interface IOnSeekBarChangeListener : Android.Runtime.IJavaObject
         {
             void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser);
-            void OnStartTrackingTouch(SeekBar seekBar);
-            void OnStopTrackingTouch(SeekBar seekBar);
         }
 
         public class ProgressChangedEventArgs : EventArgs
@@ -641,8 +455,6 @@ namespace Android.Widget
             public int Progress { get; }
             public bool FromUser { get; }
         }
-        public class StartTrackingTouchEventArgs : EventArgs { public StartTrackingTouchEventArgs(SeekBar s) { SeekBar = s; } public SeekBar SeekBar { get; } }
-        public class StopTrackingTouchEventArgs : EventArgs { public StopTrackingTouchEventArgs(SeekBar s) { SeekBar = s; } public SeekBar SeekBar { get; } }
     }
 
     public class RatingBar : AbsSeekBar
@@ -651,8 +463,6 @@ namespace Android.Widget
         public RatingBar(Context context) : base(context) { }
         public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
-        public int NumStars { get; set; } = 5;
-        public float StepSize { get; set; } = 0.5f;
         public float Rating
         {
             get => _rating;
@@ -673,16 +483,12 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
-        protected FrameLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool MeasureAllChildren { get; set; }
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
 
         public new class LayoutParams : MarginLayoutParams
         {
             public const int UnspecifiedGravity = -1;
-            public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { if (source is LayoutParams f) Gravity = f.Gravity; }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
             public GravityFlags Gravity { get; set; } = (GravityFlags)UnspecifiedGravity;
@@ -698,22 +504,14 @@ namespace Android.Widget
         }
         public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-        protected LinearLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
-        public float WeightSum { get; set; }
-        public GravityFlags Gravity { get; set; }
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
-        public Drawable DividerDrawable { get; set; }
-        public ShowDividers ShowDividers { get; set; }
         private protected override bool IsStacked(bool horizontal) => horizontal == (Orientation == Orientation.Horizontal);
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
 
         public new class LayoutParams : MarginLayoutParams
         {
-            public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { if (source is LayoutParams l) { Weight = l.Weight; Gravity = l.Gravity; } }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
             {
@@ -723,8 +521,6 @@ namespace Android.Widget
             public GravityFlags Gravity { get; set; }
         }
     }
-
-    [Flags] public enum ShowDividers { None = 0, Beginning = 1, Middle = 2, End = 4 }
 
     public class RadioGroup : LinearLayout
     {
@@ -739,54 +535,13 @@ namespace Android.Widget
             for (var i = 0; i < ChildCount; i++) if (GetChildAt(i) is RadioButton rb) rb.Checked = rb.Id == id;
             CheckedChange?.Invoke(this, new CheckedChangeEventArgs(id));
         }
-        public void ClearCheck() => Check(View.NoId);
         public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(int checkedId) { CheckedId = checkedId; } public int CheckedId { get; } }
-    }
-
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context) { }
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
-        public new class LayoutParams : MarginLayoutParams
-        {
-            private readonly Dictionary<LayoutRules, int> _rules = new Dictionary<LayoutRules, int>();
-            public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
-            public void AddRule(LayoutRules verb) => _rules[verb] = -1;
-            public void AddRule(LayoutRules verb, int subject) => _rules[verb] = subject;
-            public void RemoveRule(LayoutRules verb) => _rules.Remove(verb);
-        }
-    }
-
-    public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
-
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context) { }
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public bool FullScroll(FocusSearchDirection direction) { ScrollY = direction == FocusSearchDirection.Down ? int.MaxValue / 2 : 0; return true; }
-        public bool FillViewport { get; set; }
-        private protected override bool IsStacked(bool horizontal) => false;
-    }
-
-    public class HorizontalScrollView : FrameLayout
-    {
-        public HorizontalScrollView(Context context) : base(context) { }
-        public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
 
     public sealed class Space : View
     {
         public Space(Context context) : base(context) { }
         public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class ViewStubCompat : View
-    {
-        public ViewStubCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>A toast: Show records its text on the device screen.</summary>
@@ -798,10 +553,6 @@ namespace Android.Widget
         public ToastLength Duration { get; set; }
         public View View { get; set; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
-        public static Toast MakeText(Context context, ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
-        public void SetText(string text) => Text = text;
-        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public void Show() => DeviceScreen.AddMessage(new ShownMessage("toast", Text ?? (View as TextView)?.Text));
         public void Cancel() { }
     }
@@ -817,10 +568,7 @@ namespace Android.Widget
         public bool IsFinished => _pull <= 0f;
         public void SetSize(int width, int height) { }
         public void OnPull(float deltaDistance) => _pull += Math.Abs(deltaDistance);
-        public void OnPull(float deltaDistance, float displacement) => OnPull(deltaDistance);
         public void OnRelease() => _pull = 0f;
-        public void OnAbsorb(int velocity) { }
-        public void Finish() => _pull = 0f;
         public bool Draw(Canvas canvas) => false;
         public Color Color { get; set; }
     }

@@ -30,9 +30,7 @@ namespace AndroidX.Activity
         private readonly Action _fallback;
         internal OnBackPressedDispatcher(Action fallback) { _fallback = fallback; }
         public void AddCallback(OnBackPressedCallback callback) { callback.Attach(this); _callbacks.Add(callback); }
-        public void AddCallback(Java.Lang.Object owner, OnBackPressedCallback callback) => AddCallback(callback);
         internal void RemoveCallback(OnBackPressedCallback callback) => _callbacks.Remove(callback);
-        public bool HasEnabledCallbacks => _callbacks.Any(c => c.Enabled);
         public void OnBackPressed()
         {
             var cb = _callbacks.LastOrDefault(c => c.Enabled);
@@ -85,47 +83,24 @@ namespace AndroidX.Fragment.App
         internal bool InLayout;
 
         public Fragment() { }
-        public Fragment(int contentLayoutId) { ContentLayoutId = contentLayoutId; }
-        protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
 
         internal int ContentLayoutId { get; }
         public FragmentActivity Activity => Manager?.HostActivity;
         public Context Context => Activity;
-        public Java.Lang.Object Host => Activity;
         public View View { get; internal set; }
-        public Bundle Arguments { get; set; }
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         internal FragmentManager Manager { get; set; }
-        public FragmentManager ParentFragmentManager => Manager;
-        public FragmentManager FragmentManager => Manager;
         public FragmentManager ChildFragmentManager => _child ??= new FragmentManager(Manager?.HostActivity, this);
         internal FragmentManager ChildManagerIfAny => _child;
-        public Fragment ParentFragment => Manager?.ParentFragment;
         public bool IsAdded => Manager != null && State > FragmentManager.StateNone;
-        public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsShown;
-        public bool IsResumed => State >= FragmentManager.StateResumed;
         public bool IsHidden { get; internal set; }
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
-        public bool IsStateSaved => false;
-        public bool IsInLayout => InLayout;
-        public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; private set; }
-        public bool UserVisibleHint { get; set; } = true;
         public Resources Resources => RequireContext().Resources;
         public LayoutInflater LayoutInflater => LayoutInflater.FromContext(RequireContext());
 
         public Context RequireContext() => Context ?? Android.App.Application.Context;
-        public FragmentActivity RequireActivity() => Activity;
-        public View RequireView() => View;
-        public Bundle RequireArguments() => Arguments ??= new Bundle();
-        public string GetString(int resId) => Resources.GetString(resId);
-        public string GetString(int resId, params object[] formatArgs) => Resources.GetString(resId, formatArgs);
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
-        public void StartActivity(Intent intent) => RequireContext().StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => Activity?.StartActivityForResult(intent, requestCode);
-        public void RequestPermissions(string[] permissions, int requestCode) => Activity?.RequestPermissions(permissions, requestCode);
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -141,14 +116,8 @@ namespace AndroidX.Fragment.App
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
-        public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
-        public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual void OnLowMemory() { }
 
         private protected virtual void AfterCreate() { }
         private protected virtual View MakeView(LayoutInflater inflater, ViewGroup container) => OnCreateView(inflater, container, null);
@@ -170,13 +139,11 @@ namespace AndroidX.Fragment.App
     /// <summary>A dialog fragment: its dialog is made by OnCreateDialog, holds its view and is shown while it is started.</summary>
     public class DialogFragment : Fragment, IDialogInterfaceOnDismissListener, IDialogInterfaceOnCancelListener
     {
-        public const int StyleNormal = 0, StyleNoTitle = 1, StyleNoFrame = 2, StyleNoInput = 3;
+        public const int StyleNormal = 0;
         private bool _cancelable = true;
         private bool _dismissed;
 
         public DialogFragment() { }
-        public DialogFragment(int contentLayoutId) : base(contentLayoutId) { }
-        protected DialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Dialog Dialog { get; private set; }
         public int Theme { get; private set; }
@@ -185,17 +152,12 @@ namespace AndroidX.Fragment.App
         public bool Cancelable { get => _cancelable; set { _cancelable = value; Dialog?.SetCancelable(value); } }
 
         public void SetStyle(int style, int theme) { Style = style; Theme = theme; }
-        public Dialog RequireDialog() => Dialog;
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(RequireContext(), Theme);
         public virtual void OnDismiss(IDialogInterface dialog) { if (!_dismissed) DismissInternal(); }
         public virtual void OnCancel(IDialogInterface dialog) { }
 
         public virtual void Show(FragmentManager manager, string tag) { _dismissed = false; manager.BeginTransaction().Add(this, tag).Commit(); }
-        public void Show(FragmentTransaction transaction, string tag) { _dismissed = false; transaction.Add(this, tag).Commit(); }
-        public void ShowNow(FragmentManager manager, string tag) { _dismissed = false; manager.BeginTransaction().Add(this, tag).CommitNow(); }
-        public virtual void Dismiss() => DismissInternal();
         public void DismissAllowingStateLoss() => DismissInternal();
-        public void DismissNow() => DismissInternal();
 
         private void DismissInternal()
         {
@@ -231,8 +193,6 @@ namespace AndroidX.Fragment.App
         }
     }
 
-    public class ListFragment : Fragment { }
-
     public interface IFragmentOnBackStackChangedListener : Android.Runtime.IJavaObject { void OnBackStackChanged(); }
 
     public class BackStackEntry : Java.Lang.Object
@@ -247,7 +207,6 @@ namespace AndroidX.Fragment.App
     public class FragmentManager : Java.Lang.Object
     {
         internal const int StateNone = 0, StateCreated = 1, StateStarted = 2, StateResumed = 3;
-        public const int PopBackStackInclusive = 1;
 
         private readonly List<Fragment> _fragments = new List<Fragment>();
         private readonly List<FragmentTransaction> _pending = new List<FragmentTransaction>();
@@ -269,18 +228,11 @@ namespace AndroidX.Fragment.App
 
         public IList<Fragment> Fragments => _fragments.ToList();
         public int BackStackEntryCount => _backStack.Count;
-        public BackStackEntry GetBackStackEntryAt(int index) => _backStack[index];
         public bool IsStateSaved => false;
-        public bool IsDestroyed => _hostState == StateNone && HostActivity?.IsDestroyed == true;
-        public Fragment PrimaryNavigationFragment { get; internal set; }
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentById(int id)
             => _fragments.LastOrDefault(f => f.Id == id) ?? _fragments.Select(f => f.ChildManagerIfAny?.FindFragmentById(id)).FirstOrDefault(f => f != null);
-        public Fragment FindFragmentByTag(string tag)
-            => _fragments.LastOrDefault(f => f.Tag == tag) ?? _fragments.Select(f => f.ChildManagerIfAny?.FindFragmentByTag(tag)).FirstOrDefault(f => f != null);
-        public void AddOnBackStackChangedListener(IFragmentOnBackStackChangedListener l) => _listeners.Add(l);
-        public void RemoveOnBackStackChangedListener(IFragmentOnBackStackChangedListener l) => _listeners.Remove(l);
 
         internal void Enqueue(FragmentTransaction t)
         {
@@ -469,9 +421,6 @@ namespace AndroidX.Fragment.App
             foreach (var f in _fragments.ToList()) { f.OnConfigurationChanged(config); f.ChildManagerIfAny?.DispatchConfigurationChanged(config); }
         }
 
-        public void PopBackStack() => new Handler().Post(() => PopBackStackImmediate());
-        public void PopBackStack(string name, int flags) => new Handler().Post(() => PopBackStackImmediate(name, flags));
-
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
@@ -481,18 +430,6 @@ namespace AndroidX.Fragment.App
             Execute(e.Transaction, reverse: true);
             foreach (var l in _listeners.ToList()) l.OnBackStackChanged();
             return true;
-        }
-
-        public bool PopBackStackImmediate(string name, int flags)
-        {
-            ExecutePendingTransactions();
-            if (name == null) return PopBackStackImmediate();
-            var index = _backStack.FindLastIndex(e => e.Name == name);
-            if (index < 0) return false;
-            var popTo = (flags & PopBackStackInclusive) != 0 ? index : index + 1;
-            var popped = false;
-            while (_backStack.Count > popTo) popped |= PopBackStackImmediate();
-            return popped;
         }
 
         internal enum OpKind { Add, Replace, Remove, Hide, Show, Detach, Attach }
@@ -523,21 +460,7 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add(Fragment fragment, string tag) => AddOp(FragmentManager.OpKind.Add, fragment, 0, tag);
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => AddOp(FragmentManager.OpKind.Add, fragment, containerViewId);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => AddOp(FragmentManager.OpKind.Add, fragment, containerViewId, tag);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => AddOp(FragmentManager.OpKind.Replace, fragment, containerViewId);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => AddOp(FragmentManager.OpKind.Replace, fragment, containerViewId, tag);
         public FragmentTransaction Remove(Fragment fragment) => AddOp(FragmentManager.OpKind.Remove, fragment);
-        public FragmentTransaction Hide(Fragment fragment) => AddOp(FragmentManager.OpKind.Hide, fragment);
-        public FragmentTransaction Show(Fragment fragment) => AddOp(FragmentManager.OpKind.Show, fragment);
-        public FragmentTransaction Detach(Fragment fragment) => AddOp(FragmentManager.OpKind.Detach, fragment);
-        public FragmentTransaction Attach(Fragment fragment) => AddOp(FragmentManager.OpKind.Attach, fragment);
-        public FragmentTransaction AddToBackStack(string name) { AddToBack = true; BackStackName = name; return this; }
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
-        public FragmentTransaction SetPrimaryNavigationFragment(Fragment fragment) { _manager.PrimaryNavigationFragment = fragment; return this; }
-        public FragmentTransaction AddSharedElement(View sharedElement, string name) => this;
-        public bool IsEmpty => Ops.Count == 0;
 
         private void Prepare()
         {
@@ -566,41 +489,16 @@ namespace AndroidX.Fragment.App
             PrepareOnce();
             _manager.Execute(this, reverse: false);
         }
-
-        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 
 }
 
 namespace AndroidX.AppCompat.App
 {
-    public class ActionBar : Java.Lang.Object
-    {
-        public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public void SetDisplayHomeAsUpEnabled(bool value) { }
-        public void SetDisplayShowTitleEnabled(bool value) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public void Hide() { IsShowing = false; }
-        public void Show() { IsShowing = true; }
-        public bool IsShowing { get; private set; } = true;
-    }
-
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         public AppCompatActivity() { }
-        public AppCompatActivity(int contentLayoutId) { ContentLayoutId = contentLayoutId; }
         private int ContentLayoutId { get; }
-        public ActionBar SupportActionBar { get; private set; }
-        public AndroidX.AppCompat.Widget.Toolbar SupportToolbar { get; private set; }
-        public virtual void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
-        {
-            SupportToolbar = toolbar;
-            SupportActionBar = toolbar == null ? null : new ActionBar { Title = toolbar.Title };
-        }
-        public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
-        public void SupportInvalidateOptionsMenu() { }
-        public static bool CompatVectorFromResourcesEnabled { get; set; }
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -617,12 +515,5 @@ namespace AndroidX.AppCompat.App
     public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
     {
         public override Dialog OnCreateDialog(Bundle savedInstanceState) => new AppCompatDialog(RequireContext(), Theme);
-    }
-
-    public static class AppCompatDelegate
-    {
-        public const int ModeNightNo = 1, ModeNightYes = 2, ModeNightFollowSystem = -1;
-        public static int DefaultNightMode { get; set; } = ModeNightNo;
-        public static bool CompatVectorFromResourcesEnabled { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace AndroidX.RecyclerView.Widget
 {
     public class RecyclerView : ViewGroup
     {
-        public const int NoPosition = -1, Horizontal = 0, Vertical = 1, ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
+        public const int NoPosition = -1, Horizontal = 0, Vertical = 1, ScrollStateIdle = 0, ScrollStateDragging = 1;
 
         private Adapter _adapter;
         private LayoutManager _layout;
@@ -39,18 +39,6 @@ namespace AndroidX.RecyclerView.Widget
                 SetLayoutManager(new LinearLayoutManager(context, attrs.GetAttributeValue(null, "orientation") == "horizontal" ? Horizontal : Vertical, false));
         }
         public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
-        protected RecyclerView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { _observer = new AdapterObserver(this); }
-
-        public bool HasFixedSize { get; private set; }
-        public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
-        private ItemAnimator _animator = new DefaultItemAnimator();
-        public ItemAnimator GetItemAnimator() => _animator;
-        public void SetItemAnimator(ItemAnimator animator) => _animator = animator;
-        public bool IsAnimating => false;
-        public int ScrollState { get; private set; }
-        public bool IsComputingLayout => _laying;
-        public int ItemDecorationCount => _decorations.Count;
-        public RecycledViewPool GetRecycledViewPool() => new RecycledViewPool();
 
         public Adapter GetAdapter() => _adapter;
         public virtual void SetAdapter(Adapter adapter)
@@ -61,8 +49,6 @@ namespace AndroidX.RecyclerView.Widget
             _adapter?.OnAttachedToRecyclerView(this);
             LayoutItems();
         }
-
-        public void SwapAdapter(Adapter adapter, bool removeAndRecycleExistingViews) => SetAdapter(adapter);
         public LayoutManager GetLayoutManager() => _layout;
         public virtual void SetLayoutManager(LayoutManager layout)
         {
@@ -71,14 +57,8 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
-        public void AddItemDecoration(ItemDecoration decor, int index) => _decorations.Insert(Math.Clamp(index, 0, _decorations.Count), decor);
-        public void RemoveItemDecoration(ItemDecoration decor) => _decorations.Remove(decor);
-        public ItemDecoration GetItemDecorationAt(int index) => _decorations[index];
         public void InvalidateItemDecorations() { }
         public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
-        public void RemoveOnScrollListener(OnScrollListener listener) => _scrollListeners.Remove(listener);
-        public void ClearOnScrollListeners() => _scrollListeners.Clear();
-        public void AddOnItemTouchListener(IOnItemTouchListener listener) { }
 
         /// <summary>The holders made for the adapter's items, in position order.</summary>
         public IReadOnlyList<ViewHolder> Holders => _holders.ToList();
@@ -135,16 +115,8 @@ namespace AndroidX.RecyclerView.Widget
         internal void ItemsChanged() => LayoutItems();
 
         public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.Position == position);
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-        public ViewHolder FindViewHolderForItemId(long id) => _holders.FirstOrDefault(h => h.ItemId == id);
         public ViewHolder GetChildViewHolder(Android.Views.View child) => _holders.FirstOrDefault(h => h.ItemView == child);
-        public ViewHolder FindContainingViewHolder(Android.Views.View view)
-        {
-            for (var v = view; v != null; v = v.Parent as Android.Views.View) { var h = GetChildViewHolder(v); if (h != null) return h; }
-            return null;
-        }
         public int GetChildAdapterPosition(Android.Views.View child) => GetChildViewHolder(child)?.Position ?? NoPosition;
-        public int GetChildLayoutPosition(Android.Views.View child) => GetChildAdapterPosition(child);
         public void GetDecoratedBoundsWithMargins(Android.Views.View view, Rect outBounds) => outBounds.Set(view.Left, view.Top, view.Right, view.Bottom);
 
         /// <summary>Scrolls so the position is first; the scroll listeners hear it.</summary>
@@ -154,8 +126,6 @@ namespace AndroidX.RecyclerView.Widget
             foreach (var l in _scrollListeners.ToList()) l.OnScrolled(this, 0, 1);
         }
         public virtual void SmoothScrollToPosition(int position) => ScrollToPosition(position);
-        public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
-        public void StopScroll() { }
         public override bool CanScrollVertically(int direction) => direction < 0 ? (_layout?.FirstVisible ?? 0) > 0 : (_layout?.FirstVisible ?? 0) + 1 < (_adapter?.ItemCount ?? 0);
 
         /// <summary>The device scrolls to the end of the list (load-more listeners hear it).</summary>
@@ -173,33 +143,22 @@ namespace AndroidX.RecyclerView.Widget
         {
             private readonly List<AdapterDataObserver> _observers = new List<AdapterDataObserver>();
             protected Adapter() { }
-            protected Adapter(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
             public abstract int ItemCount { get; }
             public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => NoPosition;
-            public bool HasStableIds { get; set; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual void OnBindViewHolder(ViewHolder holder, int position, IList<Java.Lang.Object> payloads) => OnBindViewHolder(holder, position);
             public virtual void OnViewRecycled(ViewHolder holder) { }
             public virtual void OnViewAttachedToWindow(Java.Lang.Object holder) { }
-            public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder) { }
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
-            public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
-            public void RegisterAdapterDataObserver(AdapterDataObserver observer) => Register(observer);
-            public void UnregisterAdapterDataObserver(AdapterDataObserver observer) => Unregister(observer);
             internal void Register(AdapterDataObserver o) { lock (_observers) if (!_observers.Contains(o)) _observers.Add(o); }
             internal void Unregister(AdapterDataObserver o) { lock (_observers) _observers.Remove(o); }
             private void Each(Action<AdapterDataObserver> a) { List<AdapterDataObserver> list; lock (_observers) list = _observers.ToList(); foreach (var o in list) a(o); }
 
             public void NotifyDataSetChanged() => Each(o => o.OnChanged());
             public void NotifyItemChanged(int position) => Each(o => o.OnItemRangeChanged(position, 1));
-            public void NotifyItemChanged(int position, Java.Lang.Object payload) => Each(o => o.OnItemRangeChanged(position, 1));
             public void NotifyItemRangeChanged(int positionStart, int itemCount) => Each(o => o.OnItemRangeChanged(positionStart, itemCount));
-            public void NotifyItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => Each(o => o.OnItemRangeChanged(positionStart, itemCount));
-            public void NotifyItemInserted(int position) => Each(o => o.OnItemRangeInserted(position, 1));
             public void NotifyItemRangeInserted(int positionStart, int itemCount) => Each(o => o.OnItemRangeInserted(positionStart, itemCount));
-            public void NotifyItemRemoved(int position) => Each(o => o.OnItemRangeRemoved(position, 1));
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Each(o => o.OnItemRangeRemoved(positionStart, itemCount));
             public void NotifyItemMoved(int fromPosition, int toPosition) => Each(o => o.OnItemRangeMoved(fromPosition, toPosition, 1));
         }
@@ -223,21 +182,13 @@ namespace AndroidX.RecyclerView.Widget
         public abstract class ViewHolder : Java.Lang.Object
         {
             protected ViewHolder(Android.Views.View itemView) { ItemView = itemView; }
-            protected ViewHolder(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
             public Android.Views.View ItemView { get; }
             internal int Position { get; set; } = NoPosition;
             internal RecyclerView OwnerRecycler { get; set; }
             internal Adapter OwnerAdapter { get; set; }
             public int AdapterPosition => Position;
-            public int BindingAdapterPosition => Position;
             public int AbsoluteAdapterPosition => Position;
-            public int LayoutPosition => Position;
-            public int OldPosition => NoPosition;
-            public long ItemId => OwnerAdapter?.GetItemId(Position) ?? NoPosition;
             public int ItemViewType { get; internal set; }
-            public Adapter BindingAdapter => OwnerAdapter;
-            public bool IsRecyclable { get; private set; } = true;
-            public void SetIsRecyclable(bool recyclable) => IsRecyclable = recyclable;
             public override string ToString() => GetType().Name + "{" + Position + "}";
         }
 
@@ -245,32 +196,17 @@ namespace AndroidX.RecyclerView.Widget
         {
             internal RecyclerView Recycler;
             internal int FirstVisible;
-            public int ChildCount => Recycler?.ChildCount ?? 0;
             public int ItemCount => Recycler?.GetAdapter()?.ItemCount ?? 0;
             public Android.Views.View GetChildAt(int index) => Recycler?.GetChildAt(index);
             public void GetDecoratedBoundsWithMargins(Android.Views.View view, Rect outBounds) => outBounds.Set(view.Left, view.Top, view.Right, view.Bottom);
             public Android.Views.View FindViewByPosition(int position) => Recycler?.FindViewHolderForAdapterPosition(position)?.ItemView;
-            public int GetPosition(Android.Views.View view) => Recycler?.GetChildAdapterPosition(view) ?? NoPosition;
-            public virtual bool CanScrollVertically() => true;
-            public virtual bool CanScrollHorizontally() => false;
             public virtual bool SupportsPredictiveItemAnimations() => false;
-            public virtual void ScrollToPosition(int position) => Recycler?.ScrollToPosition(position);
-            public virtual void SmoothScrollToPosition(RecyclerView recyclerView, State state, int position) => recyclerView?.ScrollToPosition(position);
-            public int Width => Recycler?.Width ?? 0;
-            public int Height => Recycler?.Height ?? 0;
-            public int PaddingLeft => Recycler?.PaddingLeft ?? 0;
-            public int PaddingRight => Recycler?.PaddingRight ?? 0;
-            public int PaddingTop => Recycler?.PaddingTop ?? 0;
-            public int PaddingBottom => Recycler?.PaddingBottom ?? 0;
-            public void RequestLayout() => Recycler?.LayoutItems();
-            public bool AutoMeasureEnabled { get; set; } = true;
         }
 
         public abstract class ItemDecoration : Java.Lang.Object
         {
             public virtual void GetItemOffsets(Rect outRect, Android.Views.View view, RecyclerView parent, State state) => outRect.Set(0, 0, 0, 0);
             public virtual void OnDraw(Canvas c, RecyclerView parent, State state) { }
-            public virtual void OnDrawOver(Canvas c, RecyclerView parent, State state) { }
         }
 
         public abstract class OnScrollListener : Java.Lang.Object
@@ -279,52 +215,23 @@ namespace AndroidX.RecyclerView.Widget
             public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
 
-        public interface IOnItemTouchListener : Android.Runtime.IJavaObject
-        {
-            bool OnInterceptTouchEvent(RecyclerView rv, MotionEvent e);
-            void OnTouchEvent(RecyclerView rv, MotionEvent e);
-            void OnRequestDisallowInterceptTouchEvent(bool disallowIntercept);
-        }
-
         public class State : Java.Lang.Object
         {
-            public int ItemCount { get; internal set; }
-            public bool IsPreLayout => false;
         }
-
-        public abstract class ItemAnimator : Java.Lang.Object
-        {
-            public long AddDuration { get; set; }
-            public long RemoveDuration { get; set; }
-            public long ChangeDuration { get; set; }
-            public long MoveDuration { get; set; }
-            public bool IsRunning => false;
-        }
-
-        public class RecycledViewPool : Java.Lang.Object { public void SetMaxRecycledViews(int viewType, int max) { } }
         #endregion
     }
 
-    public class DefaultItemAnimator : RecyclerView.ItemAnimator { }
-    public class SimpleItemAnimator : RecyclerView.ItemAnimator { public bool SupportsChangeAnimations { get; set; } = true; }
-
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Horizontal = 0, Vertical = 1, InvalidOffset = int.MinValue;
+        public const int Horizontal = 0, Vertical = 1;
         public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
         public LinearLayoutManager(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context) { }
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
-        public bool StackFromEnd { get; set; }
-        public override bool CanScrollVertically() => Orientation == Vertical;
-        public override bool CanScrollHorizontally() => Orientation == Horizontal;
         public int FindFirstVisibleItemPosition() => ItemCount == 0 ? RecyclerView.NoPosition : Math.Min(FirstVisible, ItemCount - 1);
-        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
         /// <summary>All items count as visible from the scroll position on (there is no real viewport).</summary>
         public int FindLastVisibleItemPosition() => ItemCount == 0 ? RecyclerView.NoPosition : ItemCount - 1;
-        public int FindLastCompletelyVisibleItemPosition() => FindLastVisibleItemPosition();
-        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
     }
 
     public class GridLayoutManager : LinearLayoutManager
@@ -332,85 +239,49 @@ namespace AndroidX.RecyclerView.Widget
         public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
         public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
         public int SpanCount { get; set; }
-        public SpanSizeLookup GetSpanSizeLookup() => _lookup;
         private SpanSizeLookup _lookup = new DefaultSpanSizeLookupImpl();
         public void SetSpanSizeLookup(SpanSizeLookup lookup) => _lookup = lookup ?? new DefaultSpanSizeLookupImpl();
 
         public abstract class SpanSizeLookup : Java.Lang.Object
         {
             public abstract int GetSpanSize(int position);
-            public virtual int GetSpanIndex(int position, int spanCount) => position % Math.Max(1, spanCount);
-            public int GetSpanGroupIndex(int adapterPosition, int spanCount) => adapterPosition / Math.Max(1, spanCount);
-            public bool SpanIndexCacheEnabled { get; set; }
         }
 
         private sealed class DefaultSpanSizeLookupImpl : SpanSizeLookup { public override int GetSpanSize(int position) => 1; }
     }
 
-    public class StaggeredGridLayoutManager : RecyclerView.LayoutManager
-    {
-        public StaggeredGridLayoutManager(int spanCount, int orientation) { SpanCount = spanCount; }
-        public int SpanCount { get; set; }
-    }
-
     public class DividerItemDecoration : RecyclerView.ItemDecoration
     {
-        public const int Horizontal = 0, Vertical = 1;
+        public const int Vertical = 1;
         public DividerItemDecoration(Context context, int orientation) { Orientation = orientation; }
         public int Orientation { get; set; }
         public Android.Graphics.Drawables.Drawable Drawable { get; set; }
-        public void SetDrawable(Android.Graphics.Drawables.Drawable drawable) => Drawable = drawable;
-        public void SetOrientation(int orientation) => Orientation = orientation;
     }
 
     /// <summary>Swipe and drag on items: the device's swipe calls the callback's OnSwiped.</summary>
     public class ItemTouchHelper : RecyclerView.ItemDecoration
     {
-        public const int Up = 1, Down = 2, Left = 4, Right = 8, Start = 16, End = 32;
-        public const int ActionStateIdle = 0, ActionStateSwipe = 1, ActionStateDrag = 2;
+        public const int Left = 4, Right = 8;
+        public const int ActionStateSwipe = 1;
         private readonly Callback _callback;
         private RecyclerView _recycler;
         public ItemTouchHelper(Callback callback) { _callback = callback; }
         public void AttachToRecyclerView(RecyclerView recyclerView) { _recycler = recyclerView; recyclerView?.AddItemDecoration(this); }
-        public void StartSwipe(RecyclerView.ViewHolder viewHolder) => Swipe(viewHolder, Left);
-        public void StartDrag(RecyclerView.ViewHolder viewHolder) { }
-
-        /// <summary>The user swipes an item away in a direction (Left/Right).</summary>
-        public void Swipe(RecyclerView.ViewHolder holder, int direction)
-        {
-            if (_recycler == null || holder == null) return;
-            var flags = _callback.GetMovementFlags(_recycler, holder);
-            if (((flags >> 8) & direction) == 0) return;
-            _callback.OnSelectedChanged(holder, ActionStateSwipe);
-            _callback.OnChildDraw(new Canvas(), _recycler, holder, direction == Left ? -holder.ItemView.Width : holder.ItemView.Width, 0, ActionStateSwipe, true);
-            _callback.OnSwiped(holder, direction);
-            _callback.ClearView(_recycler, holder);
-        }
 
         public abstract class Callback : Java.Lang.Object
         {
-            public static int MakeMovementFlags(int dragFlags, int swipeFlags) => (swipeFlags << 8) | (dragFlags << 16) | swipeFlags | dragFlags;
-            public static int MakeFlag(int actionState, int directions) => directions << (actionState * 8);
-            public abstract int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder);
             public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
             public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
-            public virtual void OnSelectedChanged(RecyclerView.ViewHolder viewHolder, int actionState) { }
             public virtual void ClearView(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) { }
             public virtual void OnChildDraw(Canvas c, RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, float dX, float dY, int actionState, bool isCurrentlyActive) { }
             public virtual float GetSwipeThreshold(RecyclerView.ViewHolder viewHolder) => 0.5f;
             public virtual float GetSwipeEscapeVelocity(float defaultValue) => defaultValue;
-            public virtual bool IsLongPressDragEnabled => true;
-            public virtual bool IsItemViewSwipeEnabled => true;
         }
 
         public abstract class SimpleCallback : Callback
         {
             private readonly int _drag, _swipe;
             protected SimpleCallback(int dragDirs, int swipeDirs) { _drag = dragDirs; _swipe = swipeDirs; }
-            public virtual int GetSwipeDirs(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => _swipe;
-            public virtual int GetDragDirs(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => _drag;
-            public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder)
-                => MakeMovementFlags(GetDragDirs(recyclerView, viewHolder), GetSwipeDirs(recyclerView, viewHolder));
         }
     }
 
@@ -424,5 +295,4 @@ namespace AndroidX.RecyclerView.Widget
     }
 
     public class LinearSnapHelper : SnapHelper { }
-    public class PagerSnapHelper : SnapHelper { }
 }

@@ -23,11 +23,6 @@ namespace AndroidX.Core.Content
     public static class ContextCompat
     {
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id, null).ToArgb();
-        public static ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id, null);
-        public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id, null);
-        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
-        public static void StartForegroundService(Context context, Intent intent) => context.StartForegroundService(intent);
-        public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => new[] { context.GetExternalFilesDir(type) };
     }
 
     /// <summary>Content uris for the app's files: content://{authority}{absolute path}.</summary>
@@ -42,9 +37,6 @@ namespace AndroidX.Core.Content.Resources
     public static class ResourcesCompat
     {
         public static Typeface GetFont(Context context, int id) => Typeface.ForFont(ResourceTable.NameOf(id), (ResourceTable.NameOf(id) ?? string.Empty).Contains("bold") || (ResourceTable.NameOf(id) ?? string.Empty).Contains("semibold") ? TypefaceStyle.Bold : TypefaceStyle.Normal);
-        public static int GetColor(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColor(id, theme).ToArgb();
-        public static ColorStateList GetColorStateList(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColorStateList(id, theme);
-        public static Drawable GetDrawable(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetDrawable(id, theme);
     }
 }
 
@@ -57,7 +49,6 @@ namespace AndroidX.Core.Graphics
 {
     public sealed class Insets : Java.Lang.Object
     {
-        public static readonly Insets None = new Insets(0, 0, 0, 0);
         private Insets(int l, int t, int r, int b) { Left = l; Top = t; Right = r; Bottom = b; }
         public static Insets Of(int left, int top, int right, int bottom) => new Insets(left, top, right, bottom);
         public int Left { get; }
@@ -65,56 +56,18 @@ namespace AndroidX.Core.Graphics
         public int Right { get; }
         public int Bottom { get; }
     }
-
-    public static class ColorUtils
-    {
-        public static int SetAlphaComponent(int color, int alpha) => (color & 0x00FFFFFF) | (alpha << 24);
-    }
-
-    namespace Drawable
-    {
-        public static class DrawableCompat
-        {
-            public static Android.Graphics.Drawables.Drawable Wrap(Android.Graphics.Drawables.Drawable d) => d;
-            public static void SetTint(Android.Graphics.Drawables.Drawable d, int tint) => d?.SetTint(tint);
-        }
-    }
 }
 
 namespace AndroidX.Core.App
 {
-    public static class ActivityCompat
-    {
-        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission) => activity.ShouldShowRequestPermissionRationale(permission);
-        public static void FinishAffinity(Android.App.Activity activity) => activity.FinishAffinity();
-    }
-
-    public class NotificationManagerCompat : Java.Lang.Object
-    {
-        private readonly Context _context;
-        private NotificationManagerCompat(Context context) { _context = context; }
-        public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat(context);
-        private NotificationManager M => (NotificationManager)_context.GetSystemService(Context.NotificationService);
-        public bool AreNotificationsEnabled() => true;
-        public void Notify(int id, Notification n) => M.Notify(id, n);
-        public void Notify(string tag, int id, Notification n) => M.Notify(tag, id, n);
-        public void Cancel(int id) => M.Cancel(id);
-        public void CancelAll() => M.CancelAll();
-    }
-
     public static class NotificationCompat
     {
-        public const int PriorityMax = 2, PriorityHigh = 1, PriorityDefault = 0, PriorityLow = -1;
-        public const int DefaultAll = -1, DefaultSound = 1, DefaultVibrate = 2;
-
         public abstract class Style : Java.Lang.Object { internal abstract void Apply(Notification n); }
 
         public class BigTextStyle : Style
         {
             private string _text;
             public BigTextStyle BigText(string text) { _text = text; return this; }
-            public BigTextStyle SetBigContentTitle(string title) => this;
             internal override void Apply(Notification n) => n.BigText = _text;
         }
 
@@ -125,7 +78,6 @@ namespace AndroidX.Core.App
             private Style _style;
             public Builder(Context context, string channelId) { _n.ChannelId = channelId; }
             public Builder SetSmallIcon(int icon) => this;
-            public Builder SetLargeIcon(Bitmap icon) => this;
             public Builder SetContentTitle(string title) { _n.Title = title; return this; }
             public Builder SetContentText(string text) { _n.Text = text; return this; }
             public Builder SetAutoCancel(bool autoCancel) { _n.AutoCancel = autoCancel; return this; }
@@ -135,12 +87,6 @@ namespace AndroidX.Core.App
             public Builder SetDefaults(int defaults) => this;
             public Builder SetShowWhen(bool show) => this;
             public Builder SetColor(int argb) => this;
-            public Builder SetSound(Android.Net.Uri sound) => this;
-            public Builder SetVibrate(long[] pattern) => this;
-            public Builder SetChannelId(string channelId) { _n.ChannelId = channelId; return this; }
-            public Builder SetOngoing(bool ongoing) => this;
-            public Builder SetOnlyAlertOnce(bool once) => this;
-            public Builder SetNumber(int number) => this;
             public Notification Build() { _style?.Apply(_n); return _n; }
         }
     }
@@ -152,7 +98,6 @@ namespace AndroidX.Core.App
         private readonly List<Intent> _intents = new List<Intent>();
         private TaskStackBuilder(Context context) { _context = context; }
         public static TaskStackBuilder Create(Context context) => new TaskStackBuilder(context);
-        public TaskStackBuilder AddNextIntent(Intent intent) { _intents.Add(intent); return this; }
         public TaskStackBuilder AddNextIntentWithParentStack(Intent intent)
         {
             var type = DeviceScreen.ResolveActivity(intent);
@@ -161,11 +106,7 @@ namespace AndroidX.Core.App
             _intents.Add(intent);
             return this;
         }
-        public TaskStackBuilder AddParentStack(Type sourceActivityClass) => this;
-        public int IntentCount => _intents.Count;
         public PendingIntent GetPendingIntent(int requestCode, int flags) => PendingIntent.GetActivities(_context, requestCode, _intents.ToArray(), (PendingIntentFlags)flags);
-        public PendingIntent GetPendingIntent(int requestCode, PendingIntentFlags flags) => PendingIntent.GetActivities(_context, requestCode, _intents.ToArray(), flags);
-        public void StartActivities() { foreach (var i in _intents) _context.StartActivity(i); }
     }
 }
 
@@ -179,24 +120,15 @@ namespace AndroidX.Core.View
     /// <summary>System bar insets of the device screen (see Android.Views.WindowInsets).</summary>
     public class WindowInsetsCompat : Java.Lang.Object
     {
-        public static readonly WindowInsetsCompat Consumed = new WindowInsetsCompat();
         public WindowInsetsCompat() { }
         public static WindowInsetsCompat ToWindowInsetsCompat(WindowInsets insets) => new WindowInsetsCompat();
-        public static WindowInsetsCompat ToWindowInsetsCompat(WindowInsets insets, Android.Views.View view) => new WindowInsetsCompat();
         public WindowInsets ToWindowInsets() => new WindowInsets();
         public AndroidX.Core.Graphics.Insets GetInsets(int typeMask) { var i = new WindowInsets().GetInsets(typeMask); return AndroidX.Core.Graphics.Insets.Of(i.Left, i.Top, i.Right, i.Bottom); }
-        public AndroidX.Core.Graphics.Insets GetInsetsIgnoringVisibility(int typeMask) { var i = new WindowInsets().GetInsetsIgnoringVisibility(typeMask); return AndroidX.Core.Graphics.Insets.Of(i.Left, i.Top, i.Right, i.Bottom); }
         public bool IsVisible(int typeMask) => new WindowInsets().IsVisible(typeMask);
-        public int SystemWindowInsetTop => new WindowInsets().SystemWindowInsetTop;
-        public int SystemWindowInsetBottom => new WindowInsets().SystemWindowInsetBottom;
         public static class Type
         {
-            public static int StatusBars() => WindowInsets.Type.StatusBars();
-            public static int NavigationBars() => WindowInsets.Type.NavigationBars();
             public static int Ime() => WindowInsets.Type.Ime();
             public static int SystemBars() => WindowInsets.Type.SystemBars();
-            public static int DisplayCutout() => WindowInsets.Type.DisplayCutout();
-            public static int SystemGestures() => WindowInsets.Type.SystemGestures();
         }
     }
 
@@ -212,29 +144,6 @@ namespace AndroidX.Core.View
         /// <summary>The listener gets the insets once the device drains the queue (and on RequestApplyInsets).</summary>
         public static void SetOnApplyWindowInsetsListener(Android.Views.View v, IOnApplyWindowInsetsListener listener) => v.SetOnApplyWindowInsetsListener(listener == null ? null : new Bridge(listener));
         public static WindowInsetsCompat OnApplyWindowInsets(Android.Views.View v, WindowInsetsCompat insets) { v.OnApplyWindowInsets(insets.ToWindowInsets()); return insets; }
-        public static WindowInsetsCompat DispatchApplyWindowInsets(Android.Views.View v, WindowInsetsCompat insets) { v.DispatchApplyWindowInsets(insets.ToWindowInsets()); return insets; }
-        public static void RequestApplyInsets(Android.Views.View v) => v.RequestApplyInsets();
-        public static WindowInsetsCompat GetRootWindowInsets(Android.Views.View v) => new WindowInsetsCompat();
-        public static void SetElevation(Android.Views.View v, float elevation) => v.Elevation = elevation;
-        public static void SetBackgroundTintList(Android.Views.View v, ColorStateList tint) => v.BackgroundTintList = tint;
-        public static int GenerateViewId() => Android.Views.View.GenerateViewId();
-        public static bool IsAttachedToWindow(Android.Views.View v) => v.IsAttachedToWindow;
-        public static bool IsLaidOut(Android.Views.View v) => true;
-    }
-
-    public static class WindowCompat
-    {
-        public static void SetDecorFitsSystemWindows(Window window, bool fits) { }
-        public static WindowInsetsControllerCompat GetInsetsController(Window window, Android.Views.View view) => new WindowInsetsControllerCompat(window, view);
-    }
-
-    public class WindowInsetsControllerCompat : Java.Lang.Object
-    {
-        public WindowInsetsControllerCompat(Window window, Android.Views.View view) { }
-        public bool AppearanceLightStatusBars { get; set; }
-        public bool AppearanceLightNavigationBars { get; set; }
-        public void Show(int types) { if ((types & WindowInsets.Type.Ime()) != 0) WindowInsets.ImeVisible = true; }
-        public void Hide(int types) { if ((types & WindowInsets.Type.Ime()) != 0) WindowInsets.ImeVisible = false; }
     }
 }
 
@@ -247,8 +156,6 @@ namespace AndroidX.Core.Widget
         public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public NestedScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
-        public bool FillViewport { get; set; }
-        public bool SmoothScrollingEnabled { get; set; } = true;
         public override int ScrollY
         {
             get => base.ScrollY;
@@ -261,10 +168,6 @@ namespace AndroidX.Core.Widget
                 ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, ScrollX, value, ScrollX, old));
             }
         }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
-        public bool FullScroll(FocusSearchDirection direction) { ScrollY = direction == FocusSearchDirection.Down ? Math.Max(0, (GetChildAt(0)?.Height ?? 0) - Height) : 0; return true; }
-        public void SetOnScrollChangeListener(IOnScrollChangeListener l) => _listener = l;
         public override bool CanScrollVertically(int direction) => direction < 0 ? ScrollY > 0 : (GetChildAt(0)?.Height ?? 0) > Height + ScrollY;
 
         public interface IOnScrollChangeListener : Android.Runtime.IJavaObject
@@ -281,11 +184,6 @@ namespace AndroidX.Core.Widget
             public int OldScrollX { get; }
             public int OldScrollY { get; }
         }
-    }
-
-    public static class TextViewCompat
-    {
-        public static void SetTextAppearance(TextView textView, int resId) { }
     }
 }
 
@@ -310,23 +208,15 @@ namespace AndroidX.AppCompat.Widget
 
         public string Title { get; set; }
         public string Subtitle { get; set; }
-        public string TitleFormatted { get => Title; set => Title = value; }
         public Drawable NavigationIcon { get; set; }
-        public string NavigationContentDescription { get; set; }
-        public Drawable OverflowIcon { get; set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
 
         public IMenu Menu => _menu ??= new Menu { ItemClicked = OnMenuItem };
-        public void SetTitle(int resId) => Title = Resources.GetString(resId);
-        public void SetTitleTextColor(Color color) { }
-        public void SetSubtitleTextColor(Color color) { }
         public void SetNavigationIcon(int resId) => NavigationIcon = resId == 0 ? null : ResourceTable.DrawableOf(resId);
-        public void SetNavigationIcon(Drawable icon) => NavigationIcon = icon;
         public void SetNavigationOnClickListener(Android.Views.View.IOnClickListener listener) => _navigationListener = listener;
         public void SetOnMenuItemClickListener(IOnMenuItemClickListener listener) => _menuListener = listener;
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
-        public void SetContentInsetsRelative(int start, int end) { }
 
         /// <summary>The device taps the navigation icon.</summary>
         public bool PerformNavigationClick()
@@ -352,25 +242,6 @@ namespace AndroidX.AppCompat.Widget
         public class NavigationClickEventArgs : EventArgs { }
         public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(IMenuItem item) { Item = item; Handled = true; } public IMenuItem Item { get; } public bool Handled { get; set; } }
     }
-
-    public class AppCompatTextView : TextView { public AppCompatTextView(Context c) : base(c) { } public AppCompatTextView(Context c, IAttributeSet a) : base(c, a) { } public AppCompatTextView(Context c, IAttributeSet a, int d) : base(c, a) { } }
-    public class AppCompatButton : Button { public AppCompatButton(Context c) : base(c) { } public AppCompatButton(Context c, IAttributeSet a) : base(c, a) { } public AppCompatButton(Context c, IAttributeSet a, int d) : base(c, a) { } }
-    public class AppCompatEditText : EditText { public AppCompatEditText(Context c) : base(c) { } public AppCompatEditText(Context c, IAttributeSet a) : base(c, a) { } public AppCompatEditText(Context c, IAttributeSet a, int d) : base(c, a) { } }
-    public class AppCompatImageView : ImageView { public AppCompatImageView(Context c) : base(c) { } public AppCompatImageView(Context c, IAttributeSet a) : base(c, a) { } public AppCompatImageView(Context c, IAttributeSet a, int d) : base(c, a) { } }
-    public class AppCompatImageButton : ImageButton { public AppCompatImageButton(Context c) : base(c) { } public AppCompatImageButton(Context c, IAttributeSet a) : base(c, a) { } }
-    public class AppCompatCheckBox : CheckBox { public AppCompatCheckBox(Context c) : base(c) { } public AppCompatCheckBox(Context c, IAttributeSet a) : base(c, a) { } public AppCompatCheckBox(Context c, IAttributeSet a, int d) : base(c, a) { } }
-    public class AppCompatRadioButton : RadioButton { public AppCompatRadioButton(Context c) : base(c) { } public AppCompatRadioButton(Context c, IAttributeSet a) : base(c, a) { } }
-    public class AppCompatSeekBar : SeekBar { public AppCompatSeekBar(Context c) : base(c) { } public AppCompatSeekBar(Context c, IAttributeSet a) : base(c, a) { } }
-    public class SwitchCompat : CompoundButton { public SwitchCompat(Context c) : base(c) { } public SwitchCompat(Context c, IAttributeSet a) : base(c, a) { } public ColorStateList ThumbTintList { get; set; } public ColorStateList TrackTintList { get; set; } }
-    public class LinearLayoutCompat : LinearLayout { public LinearLayoutCompat(Context c) : base(c) { } public LinearLayoutCompat(Context c, IAttributeSet a) : base(c, a) { } }
-    public class SearchView : LinearLayoutCompat
-    {
-        public SearchView(Context c) : base(c) { }
-        public SearchView(Context c, IAttributeSet a) : base(c, a) { }
-        public string Query { get; private set; }
-        public void SetQuery(string query, bool submit) => Query = query;
-        public string QueryHint { get; set; }
-    }
 }
 
 namespace AndroidX.CardView.Widget
@@ -387,14 +258,8 @@ namespace AndroidX.CardView.Widget
         }
         public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public ColorStateList CardBackgroundColor { get; set; } = ColorStateList.ValueOf(unchecked((int)0xFFFFFFFF));
-        public void SetCardBackgroundColor(Color color) => CardBackgroundColor = ColorStateList.ValueOf(color);
-        public void SetCardBackgroundColor(ColorStateList color) => CardBackgroundColor = color;
         public float CardElevation { get; set; }
-        public float MaxCardElevation { get; set; }
         public float Radius { get; set; }
-        public bool UseCompatPadding { get; set; }
-        public bool PreventCornerOverlap { get; set; }
-        public void SetContentPadding(int left, int top, int right, int bottom) => SetPadding(left, top, right, bottom);
     }
 }
 
@@ -406,21 +271,14 @@ namespace AndroidX.ConstraintLayout.Widget
         public ConstraintLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ConstraintLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public ConstraintLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
-        protected ConstraintLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public int MaxHeight { get; set; } = int.MaxValue;
         public int MinHeight { get => MinimumHeight; set => MinimumHeight = value; }
-        public int MinWidth { get => MinimumWidth; set => MinimumWidth = value; }
-        public int MaxWidth { get; set; } = int.MaxValue;
-        public void SetConstraintSet(ConstraintSet set) => set?.ApplyTo(this);
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 
         public new class LayoutParams : MarginLayoutParams
         {
-            public const int Parent = 0, Unset = -1, MatchConstraint = 0;
-            public const int Horizontal = 0, Vertical = 1;
+            public const int Parent = 0, Unset = -1;
 
             public LayoutParams(int width, int height) : base(width, height) { }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source)
@@ -469,28 +327,16 @@ namespace AndroidX.ConstraintLayout.Widget
             public string DimensionRatio { get; set; }
             public int MatchConstraintMaxHeight { get; set; }
             public int MatchConstraintMaxWidth { get; set; }
-            public int MatchConstraintMinHeight { get; set; }
-            public int MatchConstraintMinWidth { get; set; }
-            public bool ConstrainedHeight { get; set; }
-            public bool ConstrainedWidth { get; set; }
             public float GuidePercent { get; set; } = -1f;
             public int GuideBegin { get; set; } = Unset;
             public int GuideEnd { get; set; } = Unset;
-            public float HorizontalWeight { get; set; }
-            public float VerticalWeight { get; set; }
-            public int HorizontalChainStyle { get; set; }
-            public int VerticalChainStyle { get; set; }
-            public int GoneTopMargin { get; set; }
-            public int GoneBottomMargin { get; set; }
-            public void Validate() { }
         }
     }
 
     /// <summary>Constraints kept per view id; ApplyTo writes them into the views' layout params.</summary>
     public class ConstraintSet : Java.Lang.Object
     {
-        public const int Parent = 0, ParentId = 0, Left = 1, Right = 2, Top = 3, Bottom = 4, Baseline = 5, Start = 6, End = 7, Unset = -1;
-        public const int MatchConstraint = 0, WrapContent = -2, Horizontal = 0, Vertical = 1;
+        public const int Left = 1, Right = 2, Top = 3, Bottom = 4, Start = 6, End = 7, Unset = -1;
         private readonly Dictionary<int, ConstraintLayout.LayoutParams> _params = new Dictionary<int, ConstraintLayout.LayoutParams>();
         private readonly Dictionary<int, ViewStates> _visibility = new Dictionary<int, ViewStates>();
 
@@ -507,15 +353,6 @@ namespace AndroidX.ConstraintLayout.Widget
                 _visibility[v.Id] = v.Visibility;
             }
         }
-
-        public void Clone(ConstraintSet set)
-        {
-            _params.Clear();
-            foreach (var kv in set._params) _params[kv.Key] = new ConstraintLayout.LayoutParams(kv.Value);
-            foreach (var kv in set._visibility) _visibility[kv.Key] = kv.Value;
-        }
-
-        public void Clone(Context context, int layoutId) { }
 
         public void Connect(int startId, int startSide, int endId, int endSide) => Connect(startId, startSide, endId, endSide, 0);
 
@@ -547,25 +384,9 @@ namespace AndroidX.ConstraintLayout.Widget
                 case End: p.EndToStart = p.EndToEnd = Unset; break;
             }
         }
-
-        public void ConstrainHeight(int viewId, int height) => P(viewId).Height = height;
-        public void ConstrainWidth(int viewId, int width) => P(viewId).Width = width;
-        public void ConstrainMaxHeight(int viewId, int height) => P(viewId).MatchConstraintMaxHeight = height;
-        public void SetVisibility(int viewId, ViewStates visibility) => _visibility[viewId] = visibility;
-        public void SetVisibility(int viewId, int visibility) => _visibility[viewId] = (ViewStates)visibility;
         public void SetTranslationY(int viewId, float translationY) => _translationY[viewId] = translationY;
         private readonly Dictionary<int, float> _translationY = new Dictionary<int, float>();
-        public void SetHorizontalBias(int viewId, float bias) => P(viewId).HorizontalBias = bias;
-        public void SetVerticalBias(int viewId, float bias) => P(viewId).VerticalBias = bias;
-        public void SetDimensionRatio(int viewId, string ratio) => P(viewId).DimensionRatio = ratio;
-        public void SetMargin(int viewId, int anchor, int value)
-        {
-            var p = P(viewId);
-            switch (anchor) { case Top: p.TopMargin = value; break; case Bottom: p.BottomMargin = value; break; case Start: case Left: p.LeftMargin = value; break; case End: case Right: p.RightMargin = value; break; }
-        }
         public void SetGuidelinePercent(int guidelineId, float ratio) => P(guidelineId).GuidePercent = ratio;
-        public void CenterHorizontally(int viewId, int toView) { Connect(viewId, Start, toView, toView == Parent ? Start : End); Connect(viewId, End, toView, toView == Parent ? End : Start); }
-        public void CenterVertically(int viewId, int toView) { Connect(viewId, Top, toView, toView == Parent ? Top : Bottom); Connect(viewId, Bottom, toView, toView == Parent ? Bottom : Top); }
 
         public void ApplyTo(ConstraintLayout layout)
         {
@@ -592,10 +413,7 @@ namespace AndroidX.ConstraintLayout.Widget
         }
         public int[] GetReferencedIds() => (int[])_ids.Clone();
         public void SetReferencedIds(int[] ids) { _ids = (int[])(ids ?? new int[0]).Clone(); OnReferencedIdsChanged(); }
-        public int[] ReferencedIds { get => GetReferencedIds(); set => SetReferencedIds(value); }
         private protected virtual void OnReferencedIdsChanged() { }
-        public void AddView(Android.Views.View view) { if (view.Id != NoId && !_ids.Contains(view.Id)) SetReferencedIds(_ids.Concat(new[] { view.Id }).ToArray()); }
-        public void RemoveView(Android.Views.View view) => SetReferencedIds(_ids.Where(x => x != view.Id).ToArray());
         public override ViewStates Visibility
         {
             get => base.Visibility;
@@ -608,29 +426,10 @@ namespace AndroidX.ConstraintLayout.Widget
         }
     }
 
-    /// <summary>A group: its visibility, enabled state and alpha go to the views it refers to.</summary>
-    public class Group : ConstraintHelper
-    {
-        public Group(Context context) : base(context) { }
-        public Group(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public override bool Enabled { get => base.Enabled; set { base.Enabled = value; ApplyToReferenced(v => v.Enabled = value); } }
-        public void UpdatePreLayout(ConstraintLayout container) { }
-    }
-
-    public class Barrier : ConstraintHelper
-    {
-        public Barrier(Context context) : base(context) { }
-        public Barrier(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int Type { get; set; }
-    }
-
     public class Guideline : Android.Views.View
     {
         public Guideline(Context context) : base(context) { }
         public Guideline(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SetGuidelinePercent(float ratio) { if (LayoutParameters is ConstraintLayout.LayoutParams p) p.GuidePercent = ratio; }
-        public void SetGuidelineBegin(int margin) { if (LayoutParameters is ConstraintLayout.LayoutParams p) p.GuideBegin = margin; }
-        public void SetGuidelineEnd(int margin) { if (LayoutParameters is ConstraintLayout.LayoutParams p) p.GuideEnd = margin; }
     }
 
     public class Placeholder : Android.Views.View
@@ -644,26 +443,10 @@ namespace AndroidX.ConstraintLayout.Helper.Widget
 {
     public class Flow : AndroidX.ConstraintLayout.Widget.ConstraintHelper
     {
-        public const int WrapNone = 0, WrapChain = 1, WrapAligned = 2;
         public Flow(Context context) : base(context) { }
         public Flow(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int MaxElementsWrap { get; private set; }
         public void SetMaxElementsWrap(int max) => MaxElementsWrap = max;
-        public void SetWrapMode(int mode) { }
-        public void SetOrientation(int orientation) { }
-        public void SetHorizontalGap(int gap) { }
-        public void SetVerticalGap(int gap) { }
-        public void SetHorizontalStyle(int style) { }
-        public void SetVerticalStyle(int style) { }
-        public void SetHorizontalBias(float bias) { }
-        public void SetVerticalBias(float bias) { }
-        public void SetPadding(int padding) => base.SetPadding(padding, padding, padding, padding);
-    }
-
-    public class Layer : AndroidX.ConstraintLayout.Widget.ConstraintHelper
-    {
-        public Layer(Context context) : base(context) { }
-        public Layer(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
 
@@ -672,46 +455,14 @@ namespace AndroidX.ConstraintLayout.Motion.Widget
     /// <summary>A motion layout: transitions jump to their end state at once and tell the listener.</summary>
     public class MotionLayout : AndroidX.ConstraintLayout.Widget.ConstraintLayout
     {
-        private readonly List<ITransitionListener> _listeners = new List<ITransitionListener>();
         public MotionLayout(Context context) : base(context) { }
         public MotionLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public MotionLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         public float Progress { get; set; }
-        public int CurrentState { get; private set; } = -1;
-        public int StartState { get; private set; } = -1;
-        public int EndState { get; private set; } = -1;
-        public bool InteractionEnabled { get; set; } = true;
-        public void SetTransition(int beginId, int endId) { StartState = beginId; EndState = endId; }
-        public void SetTransition(int transitionId) { }
-        public void AddTransitionListener(ITransitionListener l) => _listeners.Add(l);
-        public void RemoveTransitionListener(ITransitionListener l) => _listeners.Remove(l);
-        public void SetTransitionListener(ITransitionListener l) { _listeners.Clear(); if (l != null) _listeners.Add(l); }
         public AndroidX.ConstraintLayout.Widget.ConstraintSet GetConstraintSet(int id) { var s = new AndroidX.ConstraintLayout.Widget.ConstraintSet(); s.Clone(this); return s; }
-        public void TransitionToEnd() => Finish(EndState, 1f);
-        public void TransitionToStart() => Finish(StartState, 0f);
-        public void TransitionToState(int id) => Finish(id, id == StartState ? 0f : 1f);
-        public void TransitionToState(int id, int duration) => TransitionToState(id);
-        public void JumpToState(int id) { CurrentState = id; Progress = id == StartState ? 0f : 1f; }
         public void UpdateState(int stateId, AndroidX.ConstraintLayout.Widget.ConstraintSet set) { }
-        public void Rebuild() { }
         public void RebuildScene() { }
-        private void Finish(int state, float progress)
-        {
-            var from = CurrentState;
-            foreach (var l in _listeners.ToList()) l.OnTransitionStarted(this, from, state);
-            Progress = progress;
-            CurrentState = state;
-            foreach (var l in _listeners.ToList()) l.OnTransitionCompleted(this, state);
-        }
-
-        public interface ITransitionListener : Android.Runtime.IJavaObject
-        {
-            void OnTransitionChange(MotionLayout motionLayout, int startId, int endId, float progress);
-            void OnTransitionCompleted(MotionLayout motionLayout, int currentId);
-            void OnTransitionStarted(MotionLayout motionLayout, int startId, int endId);
-            void OnTransitionTrigger(MotionLayout motionLayout, int triggerId, bool positive, float progress);
-        }
     }
 }
 
@@ -738,8 +489,6 @@ namespace AndroidX.CoordinatorLayout.Widget
             public Behavior Behavior { get; set; }
             public int AnchorId { get; set; } = Android.Views.View.NoId;
             public GravityFlags Gravity { get; set; }
-            public GravityFlags AnchorGravity { get; set; }
-            public void SetBehavior(Behavior behavior) => Behavior = behavior;
         }
 
         public abstract class Behavior : Java.Lang.Object
@@ -760,11 +509,6 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler Refresh;
         public virtual bool Refreshing { get; set; }
-        public void SetOnRefreshListener(IOnRefreshListener listener) => _listener = listener;
-        public void SetColorSchemeResources(params int[] colorResIds) { }
-        public void SetColorSchemeColors(params int[] colors) { }
-        public void SetProgressBackgroundColorSchemeResource(int colorRes) { }
-        public void SetProgressViewOffset(bool scale, int start, int end) { }
 
         /// <summary>The user pulls the list down.</summary>
         public void PerformRefresh()
@@ -779,86 +523,21 @@ namespace AndroidX.SwipeRefreshLayout.Widget
     }
 }
 
-namespace AndroidX.ViewPager2.Widget
-{
-    /// <summary>A pager over a RecyclerView adapter; CurrentItem is kept and reported to the page callbacks.</summary>
-    public class ViewPager2 : ViewGroup
-    {
-        private readonly List<OnPageChangeCallback> _callbacks = new List<OnPageChangeCallback>();
-        private readonly AndroidX.RecyclerView.Widget.RecyclerView _recycler;
-        private int _current;
-        public ViewPager2(Context context) : this(context, null) { }
-        public ViewPager2(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-            _recycler = new AndroidX.RecyclerView.Widget.RecyclerView(context);
-            _recycler.SetLayoutManager(new AndroidX.RecyclerView.Widget.LinearLayoutManager(context, AndroidX.RecyclerView.Widget.LinearLayoutManager.Horizontal, false));
-            AddView(_recycler);
-        }
-        public const int OrientationHorizontal = 0, OrientationVertical = 1;
-        public int Orientation { get; set; }
-        public int OffscreenPageLimit { get; set; } = -1;
-        public bool UserInputEnabled { get; set; } = true;
-        public AndroidX.RecyclerView.Widget.RecyclerView.Adapter Adapter { get => _recycler.GetAdapter(); set => _recycler.SetAdapter(value); }
-        public int CurrentItem { get => _current; set => SetCurrentItem(value, false); }
-        public void SetCurrentItem(int item, bool smoothScroll)
-        {
-            var count = Adapter?.ItemCount ?? 0;
-            if (count == 0) return;
-            item = Math.Clamp(item, 0, count - 1);
-            if (item == _current) return;
-            _current = item;
-            foreach (var c in _callbacks.ToList()) c.OnPageSelected(item);
-        }
-        public void RegisterOnPageChangeCallback(OnPageChangeCallback callback) => _callbacks.Add(callback);
-        public void UnregisterOnPageChangeCallback(OnPageChangeCallback callback) => _callbacks.Remove(callback);
-        public void SetPageTransformer(IPageTransformer transformer) { }
-
-        public abstract class OnPageChangeCallback : Java.Lang.Object
-        {
-            public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
-            public virtual void OnPageSelected(int position) { }
-            public virtual void OnPageScrollStateChanged(int state) { }
-        }
-
-        public interface IPageTransformer : Android.Runtime.IJavaObject { void TransformPage(Android.Views.View page, float position); }
-    }
-}
-
 namespace AndroidX.Transitions
 {
     public abstract class Transition : Java.Lang.Object
     {
-        public long Duration { get; private set; }
-        public Transition SetDuration(long duration) { Duration = duration; return this; }
-        public Transition SetInterpolator(Android.Animation.ITimeInterpolator interpolator) => this;
-        public Transition SetStartDelay(long delay) => this;
         public Transition AddTarget(Android.Views.View target) => this;
-        public Transition AddTarget(int targetId) => this;
-        public Transition ExcludeTarget(Android.Views.View target, bool exclude) => this;
-        public Transition AddListener(ITransitionListener listener) { Listeners.Add(listener); return this; }
         internal readonly List<ITransitionListener> Listeners = new List<ITransitionListener>();
 
         public interface ITransitionListener : Android.Runtime.IJavaObject
         {
             void OnTransitionStart(Transition transition);
             void OnTransitionEnd(Transition transition);
-            void OnTransitionCancel(Transition transition);
-            void OnTransitionPause(Transition transition);
-            void OnTransitionResume(Transition transition);
         }
     }
 
     public class ChangeBounds : Transition { }
-    public class AutoTransition : Transition { }
-    public class Fade : Transition { public const int In = 1, Out = 2; public Fade() { } public Fade(int mode) { } }
-    public class Slide : Transition { public Slide() { } public Slide(int slideEdge) { } public int SlideEdge { get; set; } }
-    public class TransitionSet : Transition
-    {
-        public const int OrderingTogether = 0, OrderingSequential = 1;
-        private readonly List<Transition> _items = new List<Transition>();
-        public TransitionSet AddTransition(Transition t) { _items.Add(t); return this; }
-        public TransitionSet SetOrdering(int ordering) => this;
-    }
 
     /// <summary>Transitions end at once: their listeners hear start and end.</summary>
     public static class TransitionManager
@@ -870,19 +549,16 @@ namespace AndroidX.Transitions
             foreach (var l in transition.Listeners.ToList()) l.OnTransitionStart(transition);
             foreach (var l in transition.Listeners.ToList()) l.OnTransitionEnd(transition);
         }
-        public static void EndTransitions(ViewGroup sceneRoot) { }
     }
 }
 
 namespace AndroidX.Interpolator.View.Animation
 {
     public class FastOutLinearInInterpolator : Android.Views.Animations.BaseInterpolator { }
-    public class FastOutSlowInInterpolator : Android.Views.Animations.BaseInterpolator { }
-    public class LinearOutSlowInInterpolator : Android.Views.Animations.BaseInterpolator { }
 }
 
 namespace AndroidX.ConstraintLayout.Widget
 {
     /// <summary>Sides of a constraint, numbered as ConstraintSet's side constants.</summary>
-    public enum ConstraintType { Left = 1, Right = 2, Top = 3, Bottom = 4, Baseline = 5, Start = 6, End = 7 }
+    public enum ConstraintType { Top = 3, Bottom = 4 }
 }

@@ -32,7 +32,6 @@ namespace Android.Gms.Maps.Model
         public LatLng Southwest { get; }
         public LatLng Northeast { get; }
         public LatLng Center => new LatLng((Southwest.Latitude + Northeast.Latitude) / 2, (Southwest.Longitude + Northeast.Longitude) / 2);
-        public bool Contains(LatLng p) => p.Latitude >= Southwest.Latitude && p.Latitude <= Northeast.Latitude && p.Longitude >= Southwest.Longitude && p.Longitude <= Northeast.Longitude;
 
         public class Builder : Java.Lang.Object
         {
@@ -55,8 +54,6 @@ namespace Android.Gms.Maps.Model
     public static class BitmapDescriptorFactory
     {
         public static BitmapDescriptor FromBitmap(Bitmap image) => new BitmapDescriptor("bitmap " + image?.Width + "x" + image?.Height);
-        public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor(ResourceTable.NameOf(resourceId));
-        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor("default");
     }
 
     public class MarkerOptions : Java.Lang.Object
@@ -68,8 +65,6 @@ namespace Android.Gms.Maps.Model
         public float AnchorU { get; private set; } = 0.5f;
         public float AnchorV { get; private set; } = 1f;
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
-        public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
         public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
         public MarkerOptions Anchor(float u, float v) { AnchorU = u; AnchorV = v; return this; }
         public MarkerOptions Visible(bool visible) => this;
@@ -82,14 +77,11 @@ namespace Android.Gms.Maps.Model
         public string Title { get; set; }
         public string Snippet { get; set; }
         public BitmapDescriptor Icon { get; private set; }
-        public Java.Lang.Object Tag { get; set; }
         public bool Visible { get; set; } = true;
         public void SetIcon(BitmapDescriptor icon) => Icon = icon;
         public void SetAnchor(float u, float v) { }
         public void Remove() => Removed?.Invoke(this);
         internal Action<Marker> Removed;
-        public void ShowInfoWindow() { }
-        public void HideInfoWindow() { }
     }
 
     public class CameraPosition : Java.Lang.Object
@@ -97,12 +89,6 @@ namespace Android.Gms.Maps.Model
         public CameraPosition(LatLng target, float zoom, float tilt, float bearing) { Target = target; Zoom = zoom; }
         public LatLng Target { get; }
         public float Zoom { get; }
-    }
-
-    public class VisibleRegion : Java.Lang.Object
-    {
-        internal VisibleRegion(LatLngBounds bounds) { LatLngBounds = bounds; }
-        public LatLngBounds LatLngBounds { get; }
     }
 }
 
@@ -115,9 +101,6 @@ namespace Android.Gms.Maps
     public class UiSettings : Java.Lang.Object
     {
         public bool MapToolbarEnabled { get; set; } = true;
-        public bool ZoomControlsEnabled { get; set; }
-        public bool MyLocationButtonEnabled { get; set; } = true;
-        public bool CompassEnabled { get; set; } = true;
         public bool RotateGesturesEnabled { get; set; } = true;
         public bool ScrollGesturesEnabled { get; set; } = true;
         public void SetAllGesturesEnabled(bool enabled) { RotateGesturesEnabled = ScrollGesturesEnabled = enabled; }
@@ -133,11 +116,8 @@ namespace Android.Gms.Maps
 
     public static class CameraUpdateFactory
     {
-        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(latLng, null, null);
         public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(latLng, zoom, null);
         public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding) => new CameraUpdate(bounds.Center, null, bounds);
-        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(null, zoom, null);
-        public static CameraUpdate NewCameraPosition(CameraPosition p) => new CameraUpdate(p.Target, p.Zoom, null);
     }
 
     public static class MapsInitializer
@@ -151,14 +131,9 @@ namespace Android.Gms.Maps
         private readonly List<Marker> _markers = new List<Marker>();
         private IOnMarkerClickListener _markerClick;
         private IOnCameraIdleListener _cameraIdle;
-
-        public const int MapTypeNormal = 1;
         public UiSettings UiSettings { get; } = new UiSettings();
         public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(0, 0), 2, 0, 0);
         public IReadOnlyList<Marker> Markers => _markers.ToList();
-        public int MapType { get; set; } = MapTypeNormal;
-        public bool MyLocationEnabled { get; set; }
-        public bool TrafficEnabled { get; set; }
 
         public Marker AddMarker(MarkerOptions options)
         {
@@ -170,31 +145,18 @@ namespace Android.Gms.Maps
 
         public void Clear() => _markers.Clear();
         public void MoveCamera(CameraUpdate update) { Apply(update); _cameraIdle?.OnCameraIdle(); }
-        public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
         public void AnimateCamera(CameraUpdate update, ICancelableCallback callback) { MoveCamera(update); callback?.OnFinish(); }
         public void AnimateCamera(CameraUpdate update, int durationMs, ICancelableCallback callback) => AnimateCamera(update, callback);
         private void Apply(CameraUpdate u) => CameraPosition = new CameraPosition(u.Target ?? CameraPosition.Target, u.Zoom ?? CameraPosition.Zoom, 0, 0);
         public void SetOnMarkerClickListener(IOnMarkerClickListener listener) => _markerClick = listener;
         public void SetOnCameraIdleListener(IOnCameraIdleListener listener) => _cameraIdle = listener;
-        public void SetOnMapClickListener(IOnMapClickListener listener) { }
-        public void SetPadding(int left, int top, int right, int bottom) { }
-        public void SetMapStyle(Java.Lang.Object style) { }
-        public Projection Projection => new Projection(this);
 
         /// <summary>The device taps a marker.</summary>
         public bool PerformMarkerClick(Marker marker) => _markerClick?.OnMarkerClick(marker) == true;
 
         public interface IOnMarkerClickListener : Android.Runtime.IJavaObject { bool OnMarkerClick(Marker marker); }
         public interface IOnCameraIdleListener : Android.Runtime.IJavaObject { void OnCameraIdle(); }
-        public interface IOnMapClickListener : Android.Runtime.IJavaObject { void OnMapClick(LatLng point); }
-        public interface ICancelableCallback : Android.Runtime.IJavaObject { void OnCancel(); void OnFinish(); }
-    }
-
-    public class Projection : Java.Lang.Object
-    {
-        private readonly GoogleMap _map;
-        internal Projection(GoogleMap map) { _map = map; }
-        public VisibleRegion VisibleRegion => new VisibleRegion(new LatLngBounds(new LatLng(-90, -180), new LatLng(90, 180)));
+        public interface ICancelableCallback : Android.Runtime.IJavaObject { void OnFinish(); }
     }
 
     /// <summary>A map view: GetMapAsync hands over its map when the device drains the queue.</summary>
@@ -208,20 +170,11 @@ namespace Android.Gms.Maps
         public GoogleMap Map => _map;
         public void GetMapAsync(IOnMapReadyCallback callback) => Post(() => callback?.OnMapReady(_map));
         public void OnCreate(Bundle savedInstanceState) { }
-        public void OnStart() { }
-        public void OnResume() { }
-        public void OnPause() { }
-        public void OnStop() { }
-        public void OnDestroy() { }
-        public void OnLowMemory() { }
-        public void OnSaveInstanceState(Bundle outState) { }
     }
 
     public class SupportMapFragment : AndroidX.Fragment.App.Fragment
     {
         private readonly GoogleMap _map = new GoogleMap();
-        public static SupportMapFragment NewInstance() => new SupportMapFragment();
-        public GoogleMap Map => _map;
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new MapView(inflater.Context, _map);
         public void GetMapAsync(IOnMapReadyCallback callback) => new Handler().Post(() => callback?.OnMapReady(_map));
     }
@@ -270,15 +223,9 @@ namespace Android.Gms.Maps.Utils.Clustering
         public ClusterManager(Context context, GoogleMap map) { Map = map; }
         public GoogleMap Map { get; }
         public IClusterRenderer Renderer { get => _renderer; set { _renderer?.OnRemove(); _renderer = value; _renderer?.OnAdd(); } }
-        public IReadOnlyList<Java.Lang.Object> Items => _items.ToList();
         public void SetAnimation(bool animate) { }
-        public bool AddItem(Java.Lang.Object item) { _items.Add(item); return true; }
-        public bool AddItems(ICollection<Java.Lang.Object> items) { _items.AddRange(items); return true; }
         public bool AddItems(Java.Lang.Object[] items) { _items.AddRange(items); return true; }
-        public bool RemoveItem(Java.Lang.Object item) => _items.Remove(item);
         public void ClearItems() => _items.Clear();
-        public void SetOnClusterClickListener(IOnClusterClickListener listener) => (Renderer as Android.Gms.Maps.Utils.Clustering.View.DefaultClusterRenderer)?.SetOnClusterClickListener(listener);
-        public void SetOnClusterItemClickListener(IOnClusterItemClickListener listener) => (Renderer as Android.Gms.Maps.Utils.Clustering.View.DefaultClusterRenderer)?.SetOnClusterItemClickListener(listener);
 
         public void Cluster()
         {
@@ -323,7 +270,6 @@ namespace Android.Gms.Maps.Utils.Clustering.View
         public void SetOnClusterClickListener(ClusterManager.IOnClusterClickListener listener) => _clusterClick = listener;
         public void SetOnClusterItemClickListener(ClusterManager.IOnClusterItemClickListener listener) => _itemClick = listener;
         public Marker GetMarker(Java.Lang.Object clusterItem) => clusterItem != null && _itemMarkers.TryGetValue(clusterItem, out var m) ? m : null;
-        public Marker GetMarker(ICluster cluster) => _clusterMarkers.FirstOrDefault(kv => kv.Value == cluster).Key;
         public void OnAdd() { }
         public void OnRemove() { }
 
@@ -386,7 +332,6 @@ namespace Firebase
     public class FirebaseApp : Java.Lang.Object
     {
         public static FirebaseApp Instance { get; } = new FirebaseApp();
-        public static FirebaseApp InitializeApp(Context context) => Instance;
     }
 }
 
@@ -398,8 +343,6 @@ namespace Firebase.Analytics
         public static readonly List<string> Events = new List<string>();
         public static FirebaseAnalytics GetInstance(Context context) => new FirebaseAnalytics();
         public void LogEvent(string name, Bundle parameters) { lock (Events) Events.Add(name); }
-        public void SetUserId(string id) { }
-        public void SetAnalyticsCollectionEnabled(bool enabled) { }
     }
 }
 
@@ -408,10 +351,6 @@ namespace Firebase.Crashlytics
     public class FirebaseCrashlytics : Java.Lang.Object
     {
         public static FirebaseCrashlytics Instance { get; } = new FirebaseCrashlytics();
-        public void Log(string message) => Android.Util.Log.Info("Crashlytics", message);
-        public void RecordException(Java.Lang.Throwable e) => Android.Util.Log.Error("Crashlytics", e?.ToString());
-        public void SetCrashlyticsCollectionEnabled(bool enabled) { }
-        public void SetUserId(string id) { }
     }
 }
 
@@ -420,7 +359,6 @@ namespace Firebase.Perf
     public class FirebasePerformance : Java.Lang.Object
     {
         public static FirebasePerformance Instance { get; } = new FirebasePerformance();
-        public bool PerformanceCollectionEnabled { get; set; }
     }
 }
 
@@ -431,15 +369,12 @@ namespace Firebase.Messaging
     {
         public RemoteMessage(IDictionary<string, string> data) { Data = new Dictionary<string, string>(data ?? new Dictionary<string, string>()); }
         public IDictionary<string, string> Data { get; }
-        public string From { get; set; }
-        public string MessageId { get; set; } = Guid.NewGuid().ToString("N");
     }
 
     public class FirebaseMessagingService : Android.App.Service
     {
         public virtual void OnMessageReceived(RemoteMessage message) { }
         public virtual void OnNewToken(string token) { }
-        public virtual void OnDeletedMessages() { }
     }
 
     /// <summary>The device's push token (a fixed made-up token; the device may set another).</summary>
@@ -448,9 +383,6 @@ namespace Firebase.Messaging
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
         public static string Token { get; set; } = "device-push-token";
         public Android.Gms.Tasks.Task GetToken() => new Android.Gms.Tasks.Task(new Java.Lang.String(Token));
-        public Android.Gms.Tasks.Task DeleteToken() => new Android.Gms.Tasks.Task(null);
-        public bool AutoInitEnabled { get; set; } = true;
-        public Android.Gms.Tasks.Task SubscribeToTopic(string topic) => new Android.Gms.Tasks.Task(null);
     }
 }
 
@@ -471,12 +403,8 @@ namespace Com.Google.Android.Exoplayer2
         public float Volume { get; set; } = 1f;
         public bool IsReleased { get; private set; }
         public Source.IMediaSource MediaSource { get; private set; }
-        public bool IsPlaying => PlayWhenReady && MediaSource != null && !IsReleased;
         public void Prepare(Source.IMediaSource mediaSource) => MediaSource = mediaSource;
-        public void Play() => PlayWhenReady = true;
-        public void Pause() => PlayWhenReady = false;
         public void Stop() => PlayWhenReady = false;
-        public void SeekTo(long positionMs) { }
         public void Release() { IsReleased = true; PlayWhenReady = false; }
 
         public class Builder : Java.Lang.Object
@@ -529,8 +457,6 @@ namespace Com.Google.Android.Exoplayer2.UI
         public PlayerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public PlayerView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public IPlayer Player { get; set; }
-        public bool UseController { get; set; } = true;
-        public int ResizeMode { get; set; }
         public void OnResume() { }
         public void OnPause() { }
     }
@@ -543,20 +469,16 @@ namespace Square.Picasso
     {
         private static readonly Picasso _instance = new Picasso();
         public static Picasso Get() => _instance;
-        public static Picasso With(Context context) => _instance;
         public RequestCreator Load(string path) => new RequestCreator(path == null ? null : Android.Net.Uri.Parse(path), 0, null);
         public RequestCreator Load(Android.Net.Uri uri) => new RequestCreator(uri, 0, null);
         public RequestCreator Load(int resourceId) => new RequestCreator(null, resourceId, null);
-        public RequestCreator Load(Java.IO.File file) => new RequestCreator(file == null ? null : Android.Net.Uri.FromFile(file), 0, null);
         /// <summary>Image bytes (the head's call form): decoded to a bitmap of their size.</summary>
         public RequestCreator Load(Context context, byte[] data) => new RequestCreator(null, 0, data);
-        public void CancelRequest(ImageView view) { }
     }
 
     public interface ICallback : Android.Runtime.IJavaObject
     {
         void OnSuccess();
-        void OnError(Java.Lang.Exception e);
     }
 
     public class RequestCreator : Java.Lang.Object
@@ -567,15 +489,8 @@ namespace Square.Picasso
         private int _placeholder, _error;
         internal RequestCreator(Android.Net.Uri uri, int resourceId, byte[] data) { _uri = uri; _resourceId = resourceId; _data = data; }
         public RequestCreator NoFade() => this;
-        public RequestCreator Fit() => this;
-        public RequestCreator CenterCrop() => this;
-        public RequestCreator CenterInside() => this;
-        public RequestCreator Resize(int width, int height) => this;
         public RequestCreator Placeholder(int resId) { _placeholder = resId; return this; }
         public RequestCreator Error(int resId) { _error = resId; return this; }
-        public RequestCreator Rotate(float degrees) => this;
-        public RequestCreator NoPlaceholder() => this;
-        public RequestCreator Transform(Java.Lang.Object transformation) => this;
         public void Into(ImageView target) => Into(target, null);
         public void Into(ImageView target, ICallback callback)
         {
@@ -602,15 +517,8 @@ namespace Com.Airbnb.Lottie
         public LottieAnimationView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         public float Progress { get; set; }
         public float Speed { get; set; } = 1f;
-        public int RepeatCount { get; set; }
-        public int RepeatMode { get; set; }
         public bool IsAnimating { get; private set; }
-        public void PlayAnimation() { Progress = 0; IsAnimating = true; }
         public void ResumeAnimation() => IsAnimating = true;
-        public void PauseAnimation() => IsAnimating = false;
         public void CancelAnimation() => IsAnimating = false;
-        public void SetAnimation(int rawRes) { }
-        public void SetAnimation(string assetName) { }
-        public void SetMinAndMaxProgress(float min, float max) { }
     }
 }

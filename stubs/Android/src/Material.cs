@@ -29,22 +29,12 @@ namespace Google.Android.Material.Button
             _checked = attrs?.GetAttributeValue(null, "checked") == "true";
         }
         public MaterialButton(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-        protected MaterialButton(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         public Drawable Icon { get; set; }
-        public ColorStateList IconTint { get; set; }
-        public int IconGravity { get; set; }
-        public int IconSize { get; set; }
-        public int IconPadding { get; set; }
         public ColorStateList StrokeColor { get; set; }
-        public int StrokeWidth { get; set; }
-        public int CornerRadius { get; set; }
-        public ColorStateList RippleColor { get; set; }
         public bool Checkable { get; set; }
         public void SetIconResource(int iconResourceId) => Icon = iconResourceId == 0 ? null : ResourceTable.DrawableOf(iconResourceId);
-        public void SetIconTintResource(int resId) => IconTint = Resources.GetColorStateList(resId, null);
-        public void SetStrokeColorResource(int resId) => StrokeColor = Resources.GetColorStateList(resId, null);
 
         public virtual bool Checked
         {
@@ -94,11 +84,7 @@ namespace Google.Android.Material.Button
 
         public event EventHandler<ButtonCheckedEventArgs> ButtonChecked;
         public bool SingleSelection { get; set; }
-        public bool IsSingleSelection => SingleSelection;
         public bool SelectionRequired { get; set; }
-        public bool IsSelectionRequired => SelectionRequired;
-
-        public int CheckedButtonId => Buttons.FirstOrDefault(b => b.Checked)?.Id ?? View.NoId;
         public IList<int> CheckedButtonIds => Buttons.Where(b => b.Checked).Select(b => b.Id).ToList();
         private IEnumerable<MaterialButton> Buttons => Enumerable.Range(0, ChildCount).Select(GetChildAt).OfType<MaterialButton>();
 
@@ -109,8 +95,6 @@ namespace Google.Android.Material.Button
         }
 
         public void Check(int id) { var b = Buttons.FirstOrDefault(x => x.Id == id); if (b != null) b.Checked = true; }
-        public void Uncheck(int id) { var b = Buttons.FirstOrDefault(x => x.Id == id); if (b != null) b.Checked = false; }
-        public void ClearChecked() { foreach (var b in Buttons.Where(x => x.Checked).ToList()) b.Checked = false; }
         public void AddOnButtonCheckedListener(IOnButtonCheckedListener l) => _listeners.Add(l);
         public void RemoveOnButtonCheckedListener(IOnButtonCheckedListener l) => _listeners.Remove(l);
         public void ClearOnButtonCheckedListeners() => _listeners.Clear();
@@ -171,22 +155,13 @@ namespace Google.Android.Material.TextField
             if (attrs?.GetAttributeValue(null, "endIconMode") is string m) EndIconMode = m switch { "password_toggle" => EndIconPasswordToggle, "clear_text" => EndIconClearText, "custom" => EndIconCustom, "dropdown_menu" => EndIconDropdownMenu, _ => EndIconNone };
         }
         public TextInputLayout(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-        protected TextInputLayout(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public const int EndIconNone = 0, EndIconPasswordToggle = 1, EndIconClearText = 2, EndIconDropdownMenu = 3, EndIconCustom = -1;
         public string Hint { get; set; }
-        public bool HintEnabled { get; set; } = true;
         public string Error { get; set; }
-        public bool ErrorEnabled { get; set; }
-        public string HelperText { get; set; }
-        public bool HelperTextEnabled { get; set; }
         public int EndIconMode { get; set; }
         public Drawable EndIconDrawable { get; private set; }
         public ColorStateList BoxStrokeColorStateList { get; private set; }
-        public int BoxStrokeColor { get; set; }
-        public int BoxBackgroundColor { get; set; }
-        public bool CounterEnabled { get; set; }
-        public int CounterMaxLength { get; set; }
         public EditText EditText => FindEditText(this);
         private static EditText FindEditText(ViewGroup g)
         {
@@ -200,11 +175,8 @@ namespace Google.Android.Material.TextField
         }
 
         public void SetEndIconDrawable(int resId) => EndIconDrawable = resId == 0 ? null : ResourceTable.DrawableOf(resId);
-        public void SetEndIconDrawable(Drawable drawable) => EndIconDrawable = drawable;
         public void SetEndIconOnClickListener(View.IOnClickListener listener) => _endIconListener = listener;
         public void SetBoxStrokeColorStateList(ColorStateList colors) => BoxStrokeColorStateList = colors;
-        public void SetErrorTextColor(ColorStateList colors) { }
-        public void SetHintTextAppearance(int resId) { }
 
         /// <summary>The device taps the end icon: the listener runs, or the password toggle / clear does its job.</summary>
         public bool PerformEndIconClick()
@@ -225,7 +197,6 @@ namespace Google.Android.Material.TextField
         public TextInputEditText(Context context) : base(context) { }
         public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public TextInputEditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        protected TextInputEditText(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public override string Hint { get => base.Hint ?? (Parent as TextInputLayout ?? (Parent as View)?.Parent as TextInputLayout)?.Hint; set => base.Hint = value; }
     }
 }
@@ -236,7 +207,6 @@ namespace Google.Android.Material.BottomSheet
     public class BottomSheetBehavior : AndroidX.CoordinatorLayout.Widget.CoordinatorLayout.Behavior
     {
         public const int StateDragging = 1, StateSettling = 2, StateExpanded = 3, StateCollapsed = 4, StateHidden = 5, StateHalfExpanded = 6;
-        public const int PeekHeightAuto = -1;
         private readonly List<BottomSheetCallback> _callbacks = new List<BottomSheetCallback>();
         private int _state = StateCollapsed;
 
@@ -275,7 +245,6 @@ namespace Google.Android.Material.BottomSheet
         }
 
         public int PeekHeight { get; set; }
-        public void SetPeekHeight(int peekHeight) => PeekHeight = peekHeight;
         public void SetPeekHeight(int peekHeight, bool animate) => PeekHeight = peekHeight;
         private bool _hideable;
         /// <summary>A hidden sheet that may no longer hide collapses.</summary>
@@ -283,14 +252,9 @@ namespace Google.Android.Material.BottomSheet
         public bool SkipCollapsed { get; set; }
         public bool FitToContents { get; set; } = true;
         public float HalfExpandedRatio { get; set; } = 0.5f;
-        public int ExpandedOffset { get; set; }
         public bool Draggable { get; set; } = true;
-        public bool IsDraggable => Draggable;
-        public int MaxHeight { get; set; }
-        public int MaxWidth { get; set; }
         public void AddBottomSheetCallback(BottomSheetCallback callback) => _callbacks.Add(callback);
         public void RemoveBottomSheetCallback(BottomSheetCallback callback) => _callbacks.Remove(callback);
-        public void SetBottomSheetCallback(BottomSheetCallback callback) { _callbacks.Clear(); if (callback != null) _callbacks.Add(callback); }
 
         public abstract class BottomSheetCallback : Java.Lang.Object
         {
@@ -321,16 +285,10 @@ namespace Google.Android.Material.BottomSheet
         public static int DesignBottomSheetId => ResourceTable.IdFor("id", "design_bottom_sheet");
 
         public BottomSheetBehavior Behavior => _behavior;
-        public bool DismissWithAnimation { get; set; }
         public override void SetContentView(View view)
         {
             _sheet.RemoveAllViews();
             if (view != null) { (view.Parent as ViewGroup)?.RemoveView(view); _sheet.AddView(view); }
-        }
-        public override void SetContentView(int layoutResId)
-        {
-            _sheet.RemoveAllViews();
-            LayoutInflater.FromContext(Context).Inflate(layoutResId, _sheet, true);
         }
 
         public override void Show()
@@ -362,15 +320,8 @@ namespace Google.Android.Material.Card
         public MaterialCardView(Context context) : base(context) { }
         public MaterialCardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public MaterialCardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public ColorStateList StrokeColorStateList { get; set; }
-        public int StrokeColor { get; set; }
-        public ColorStateList StrokeColorList { get => StrokeColorStateList; set => StrokeColorStateList = value; }
-        public int StrokeWidth { get; set; }
-        public bool Checkable { get; set; }
         public bool Checked { get; set; }
         public void Toggle() => Checked = !Checked;
-        public void SetStrokeColor(ColorStateList colors) => StrokeColorStateList = colors;
-        public void SetStrokeColor(Color color) => StrokeColor = color;
     }
 }
 
@@ -381,16 +332,6 @@ namespace Google.Android.Material.ProgressIndicator
         protected BaseProgressIndicator(Context context) : base(context) { }
         protected BaseProgressIndicator(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int TrackThickness { get; set; }
-        public int TrackCornerRadius { get; set; }
-        public int TrackColor { get; set; }
-        public int[] GetIndicatorColor() => _colors;
-        private int[] _colors = new int[0];
-        public void SetIndicatorColor(params int[] colors) => _colors = colors;
-        public int ShowAnimationBehavior { get; set; }
-        public int HideAnimationBehavior { get; set; }
-        public void SetProgressCompat(int progress, bool animated) => Progress = progress;
-        public void Show() => Visibility = ViewStates.Visible;
-        public void Hide() => Visibility = ViewStates.Gone;
     }
 
     public class LinearProgressIndicator : BaseProgressIndicator
@@ -405,8 +346,6 @@ namespace Google.Android.Material.ProgressIndicator
         public CircularProgressIndicator(Context context) : base(context) { }
         public CircularProgressIndicator(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public CircularProgressIndicator(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public int IndicatorSize { get; set; }
-        public int IndicatorInset { get; set; }
     }
 }
 
@@ -417,22 +356,6 @@ namespace Google.Android.Material.AppBar
         public MaterialToolbar(Context context) : base(context) { }
         public MaterialToolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public MaterialToolbar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public bool TitleCentered { get; set; }
-    }
-
-    public class AppBarLayout : LinearLayout
-    {
-        public AppBarLayout(Context context) : base(context) { Orientation = global::Android.Widget.Orientation.Vertical; }
-        public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = global::Android.Widget.Orientation.Vertical; }
-        public void SetExpanded(bool expanded) { }
-        public void SetExpanded(bool expanded, bool animate) { }
-    }
-
-    public class CollapsingToolbarLayout : FrameLayout
-    {
-        public CollapsingToolbarLayout(Context context) : base(context) { }
-        public CollapsingToolbarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string Title { get; set; }
     }
 }
 
@@ -440,48 +363,13 @@ namespace Google.Android.Material.Snackbar
 {
     public abstract class BaseTransientBottomBar : Java.Lang.Object
     {
-        public const int LengthIndefinite = -2, LengthShort = -1, LengthLong = 0;
     }
 
     /// <summary>A snackbar: Show records its text and action on the device screen; the device's tap runs the action.</summary>
     public class Snackbar : BaseTransientBottomBar
     {
-        private ShownMessage _shown;
-        private Action _action;
-        private string _actionText;
-        private Snackbar(View view, string text, int duration) { View = view; Text = text; Duration = duration; }
-
         public View View { get; }
         public string Text { get; private set; }
-        public int Duration { get; set; }
-        public bool IsShown => _shown != null;
-        public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
-        public static Snackbar Make(View view, int resId, int duration) => new Snackbar(view, view.Resources.GetString(resId), duration);
-        public Snackbar SetText(string text) { Text = text; return this; }
-        public Snackbar SetAction(string text, Action<View> listener) { _actionText = text; _action = () => listener?.Invoke(View); return this; }
-        public Snackbar SetAction(string text, View.IOnClickListener listener) { _actionText = text; _action = () => listener?.OnClick(View); return this; }
-        public Snackbar SetActionTextColor(Color color) => this;
-        public Snackbar SetActionTextColor(ColorStateList colors) => this;
-        public Snackbar SetTextColor(Color color) => this;
-        public Snackbar SetBackgroundTint(int color) => this;
-        public Snackbar SetAnchorView(View view) => this;
-        public Snackbar SetAnchorView(int id) => this;
-        public void Show()
-        {
-            _shown = new ShownMessage("snackbar", Text, _actionText) { };
-            _shown.SetAction(() => { _action?.Invoke(); Dismiss(); });
-            DeviceScreen.AddMessage(_shown);
-        }
-        public void Dismiss() { if (_shown != null) DeviceScreen.RemoveMessage(_shown); _shown = null; }
-    }
-}
-
-namespace Google.Android.Material.Tabs
-{
-    public class TabLayout : HorizontalScrollView
-    {
-        public TabLayout(Context context) : base(context) { }
-        public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
 
@@ -492,7 +380,6 @@ namespace Google.Android.Material.SwitchMaterial
         public SwitchMaterial(Context context) : base(context) { }
         public SwitchMaterial(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public SwitchMaterial(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public bool UseMaterialThemeColors { get; set; }
     }
 }
 
@@ -503,9 +390,6 @@ namespace Google.Android.Material.FloatingActionButton
         public FloatingActionButton(Context context) : base(context) { }
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public FloatingActionButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public void Show() => Visibility = ViewStates.Visible;
-        public void Hide() => Visibility = ViewStates.Gone;
-        public bool IsExpanded { get; set; }
     }
 }
 
@@ -516,6 +400,5 @@ namespace Google.Android.Material.CheckBox
         public MaterialCheckBox(Context context) : base(context) { }
         public MaterialCheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public MaterialCheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public bool UseMaterialThemeColors { get; set; }
     }
 }
