@@ -52,7 +52,7 @@ namespace Device.Tests
         {
             var page = _servers.BaseUrl + "mybrinotro/auth/google_mobile?callback=BrinotroRemote";
 
-            var screen = await _servers.RunDeviceAsync("tap apply", "tap button_google", "open " + page);
+            var screen = await _servers.RunDeviceAsync("tap apply", "tap button_google", "open " + page, "wait 2");
 
             Assert.Contains("sign-in page waiting: " + page, screen);
             Assert.Contains("=== HomeActivity", screen.Substring(screen.IndexOf("> open", StringComparison.Ordinal)));
