@@ -55,9 +55,8 @@ namespace Device.Tests
         [Fact]
         public async Task OwnResellerMarkerChoosesOfficeToOpenAndCall()
         {
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123", "tap loginButton", "wait 3",
-                "tap toolbar", "wait 1", "item resellersRecyclerView 0", "marker map_fragment 1", "tap address", "tap phone", "dialog 0");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap toolbar", "wait 1", "item resellersRecyclerView 0", "marker map_fragment 1", "tap address", "tap phone", "dialog 0"]);
 
             // Nordscan's Munich office has no coordinates, so only Hamburg (the default) and Bremen show.
             Assert.Contains("MapView 2 markers [0]  (53.5436, 9.9872) [1]  (53.0758, 8.8072)", screen);

@@ -26,9 +26,8 @@ namespace Device.Tests
         [Fact]
         public async Task RefreshedTicketsListShowsLastUpdatedFirst()
         {
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
-                "tap loginButton", "wait 3", "tap support_help", "wait 1", "refresh ticketsListRefresher");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap support_help", "wait 1", "refresh ticketsListRefresher"]);
 
             var list = screen.Substring(screen.LastIndexOf("> refresh", StringComparison.Ordinal));
             Assert.Contains("#ticketsList MvxRecyclerView 3 items", list);
@@ -42,9 +41,8 @@ namespace Device.Tests
         public async Task OpenedTicketShowsItsComments()
         {
             // The list is sorted by the last update: №502, №501, №503.
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
-                "tap loginButton", "wait 3", "tap support_help", "wait 2", "item ticketsList 1", "wait 2");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap support_help", "wait 2", "item ticketsList 1", "wait 2"]);
 
             var ticket = screen.Substring(screen.LastIndexOf("=== TicketActivity", StringComparison.Ordinal));
             Assert.Contains("\"№501\"", ticket);
@@ -74,10 +72,9 @@ namespace Device.Tests
         [Fact]
         public async Task SentCommentShowsInItsTicket()
         {
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
-                "tap loginButton", "wait 3", "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
-                "type layout_ticket_commentEdit It is a second computer at home.", "tap layout_ticket_sendMessage");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
+                "type layout_ticket_commentEdit It is a second computer at home.", "tap layout_ticket_sendMessage"]);
 
             var ticket = screen.Substring(screen.LastIndexOf("=== TicketActivity", StringComparison.Ordinal));
             Assert.Contains("\"№502\"", ticket);
@@ -98,10 +95,9 @@ namespace Device.Tests
                 stream.SetLength(50 * 1024 * 1024 + 1);
             }
 
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
-                "tap loginButton", "wait 3", "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
-                "tap layout_ticket_addAttachment", "dialog 2", $"pick {big} {file}", "dialog positive");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
+                "tap layout_ticket_addAttachment", "dialog 2", $"pick {big} {file}", "dialog positive"]);
             File.Delete(file);
             File.Delete(big);
 
@@ -120,10 +116,9 @@ namespace Device.Tests
             var file = NewFile("scan log");
             var name = Path.GetFileName(file);
 
-            var screen = await _servers.RunDeviceAsync(
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123",
-                "tap loginButton", "wait 3", "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
-                "tap layout_ticket_addAttachment", "dialog 2", "pick " + file, "dialog positive", $"tap \"{name}\"");
+            var screen = await _servers.RunDeviceAsync([.. AccountTests.SignIn,
+                "tap support_help", "wait 1", "item ticketsList 0", "wait 1",
+                "tap layout_ticket_addAttachment", "dialog 2", "pick " + file, "dialog positive", $"tap \"{name}\""]);
             var opened = Directory.GetFiles(Path.GetTempPath(), "*_" + name).Single();
             var text = File.ReadAllText(opened);
             File.Delete(file);
@@ -162,11 +157,11 @@ namespace Device.Tests
         [Fact]
         public async Task PushNotificationOpensItsTicket()
         {
-            var screen = await _servers.RunDeviceAsync(
+            var screen = await _servers.RunDeviceAsync([
                 "push {\"type\":\"ZendeskTicketNewComment\",\"body\":\"Signed out\",\"payload\":\"{\\\"ticket_id\\\":501}\"}",
-                "tap apply", "tap button_myartec", "type email anna.meyer@example.com", "type password Secret123", "tap loginButton", "wait 3",
+                .. AccountTests.SignIn,
                 "push {\"type\":\"ZendeskTicketNewComment\",\"body\":\"Support answered\",\"payload\":\"{\\\"ticket_id\\\":503}\"}",
-                "notification 0");
+                "notification 0"]);
 
             Assert.DoesNotContain("request: Signed out", screen);
             var ticket = screen.Substring(screen.LastIndexOf("=== TicketActivity", StringComparison.Ordinal));
