@@ -27,8 +27,6 @@ namespace Device.Tests
         private static string[] Connected(params string[] then) =>
             new[] { "wifi add RY1-0001 ray-stand-in-password", "tap connectToScannerButton", "item rv_new_connection 0", "wait 4" }.Concat(then).ToArray();
 
-        private static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== ", StringComparison.Ordinal));
-
         /// <summary>
         /// Job 24: a connected Ray is listed among the recent connections, and picking it opens its
         /// connect page for that serial number.
@@ -39,7 +37,7 @@ namespace Device.Tests
             var output = await _servers.RunDeviceAsync(Connected("back", "tap connectToScannerButton", "item rvRecentlyConnected 0"));
 
             Assert.Contains("#recent_exchanges_item_serial_number TextView \"123456 •", output);
-            var screen = LastScreen(output);
+            var screen = ServersFixture.LastScreen(output);
             Assert.Contains("=== RayConnectActivity", screen);
             Assert.Contains("#textView_rayConnect_bottomSheet_serial TextView \"123456\"", screen);
             Assert.Contains("#button_rayConnect_bottomSheet_scanner_interaction ExtendedButton \"Connect\"", screen);
@@ -51,7 +49,7 @@ namespace Device.Tests
         [Fact]
         public async Task ConnectOverWifiReadsTheScanner()
         {
-            var screen = LastScreen(await _servers.RunDeviceAsync(Connected()));
+            var screen = ServersFixture.LastScreen(await _servers.RunDeviceAsync(Connected()));
 
             Assert.Contains("#button_rayConnect_bottomSheet_scanner_interaction ExtendedButton \"Scan\"", screen);
             Assert.Contains("#textView_rayConnect_bottomSheet_serial TextView \"123456\"", screen);
@@ -64,7 +62,7 @@ namespace Device.Tests
         [Fact]
         public async Task ManualConnectionCopiesTheWifiPassword()
         {
-            var screen = LastScreen(await _servers.RunDeviceAsync(
+            var screen = ServersFixture.LastScreen(await _servers.RunDeviceAsync(
                 "tap connectToScannerButton", "item rv_new_connection 0", "tap button_rayConnect_menu", "dialog 0", "tap button_rayConnect_bottomSheet_copyPassword"));
 
             Assert.Contains("#layout_rayConnect_bottomSheet_wifiInfo", screen);
@@ -78,7 +76,7 @@ namespace Device.Tests
         [Fact]
         public async Task LearningCentreListsOnlyPublicVideos()
         {
-            var screen = LastScreen(await _servers.RunDeviceAsync("tap connectToScannerButton", "item rv_new_connection 0"));
+            var screen = ServersFixture.LastScreen(await _servers.RunDeviceAsync("tap connectToScannerButton", "item rv_new_connection 0"));
 
             Assert.Contains("#textView_rayConnect_bottomSheet_learningCenter_counter TextView \"(3)\"", screen);
             Assert.Contains("#title TextView \"Ray: first connection\"", screen);
@@ -98,8 +96,8 @@ namespace Device.Tests
             var output = await _servers.RunDeviceAsync(Connected(
                 "tap button_rayConnect_bottomSheet_scanner_interaction", "tap scan_button", "wait 6", "tap scan_process_button", "wait 4"));
 
-            Assert.Contains("#scan_process_button ExtendedButton \"Stop\"", LastScreen(output.Substring(0, output.LastIndexOf("> tap scan_process_button", StringComparison.Ordinal))));
-            var screen = LastScreen(output);
+            Assert.Contains("#scan_process_button ExtendedButton \"Stop\"", ServersFixture.LastScreen(output.Substring(0, output.LastIndexOf("> tap scan_process_button", StringComparison.Ordinal))));
+            var screen = ServersFixture.LastScreen(output);
             Assert.Contains("=== RayScanActivity", screen);
             Assert.DoesNotContain("#scan_process_bottom_sheet", screen);
             Assert.Contains("#scan_button ExtendedButton \"Scan\"", screen);
@@ -118,7 +116,7 @@ namespace Device.Tests
             Assert.Contains("#recycler_view MvxRecyclerView 3 items", list);
             Assert.Matches(@"\[0\]\s+#preview_result_image ImageView\s+#preview_result_title TextView ""scan_24_03_14_16_45_Preview.jpg""", list);
             Assert.DoesNotContain(".fls", list);
-            Assert.Contains("=== ScalableImageActivity", LastScreen(output));
+            Assert.Contains("=== ScalableImageActivity", ServersFixture.LastScreen(output));
         }
 
         /// <summary>
@@ -135,7 +133,7 @@ namespace Device.Tests
             File.Delete(file);
 
             Assert.Contains("dialog: RayCalibrationSettingsFragment", output);
-            var screen = LastScreen(output);
+            var screen = ServersFixture.LastScreen(output);
             Assert.Contains("=== RayConnectActivity", screen);
             Assert.DoesNotContain("dialog:", screen);
         }
@@ -157,7 +155,7 @@ namespace Device.Tests
             var output = await _servers.RunDeviceAsync(Connected("tap button_rayConnect_menu", "dialog 2", "tap btn_update", "pick " + file, "wait 19"));
             File.Delete(file);
 
-            var screen = LastScreen(output);
+            var screen = ServersFixture.LastScreen(output);
             Assert.Contains("#header TextView \"Software updated\"", screen);
             Assert.Contains("#message TextView \"The scanner was updated and the app is connected to it again.\"", screen);
         }

@@ -50,7 +50,7 @@ namespace Device.Tests
         [Fact]
         public async Task NewProjectIsListedFirstAndDeletedProjectLeaves()
         {
-            var screen = LastScreen(await RunOnProjectsAsync("tap new_project_button", "item projects_list 1 tap widget_rtcproject_delete"));
+            var screen = ServersFixture.LastScreen(await RunOnProjectsAsync("tap new_project_button", "item projects_list 1 tap widget_rtcproject_delete"));
 
             Assert.Matches("\\[0\\](\\s+#[^\\n]*)*?\\s+#widget_rtcproject_title TextView \"Project 60\"", screen);
             Assert.DoesNotContain("\"Project 0\"", screen);
@@ -62,7 +62,7 @@ namespace Device.Tests
         [Fact]
         public async Task RenamedProjectShowsItsNewName()
         {
-            var screen = LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_rename", "type nameEditor Site A", "tap rename"));
+            var screen = ServersFixture.LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_rename", "type nameEditor Site A", "tap rename"));
 
             Assert.Contains("#widget_rtcproject_title TextView \"Site A\"", screen);
             Assert.DoesNotContain("\"Project 0\"", screen);
@@ -74,7 +74,7 @@ namespace Device.Tests
         [Fact]
         public async Task ScansAreGroupedByVisAndDeletedScanLeaves()
         {
-            var screen = LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "item scansList 3 tap widget_scanitem_delete"));
+            var screen = ServersFixture.LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "item scansList 3 tap widget_scanitem_delete"));
 
             // The mocks' three scans of VIS group 123 (4000, 8000 and 10000 bytes) make one entry.
             Assert.Contains("#widget_vrgroup_title TextView \"3 scans\"", screen);
@@ -90,7 +90,7 @@ namespace Device.Tests
         [Fact]
         public async Task ScanOpensTheRunningScan()
         {
-            var screen = LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "tap scanButton", "wait 4"));
+            var screen = ServersFixture.LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "tap scanButton", "wait 4"));
 
             Assert.StartsWith("=== RtcScanActivity", screen);
             Assert.Contains("#button_stop_scanning ExtendedButton", screen);
@@ -108,7 +108,7 @@ namespace Device.Tests
             var running = output.Substring(output.LastIndexOf("=== RtcScanActivity", StringComparison.Ordinal));
             Assert.Contains("#text_view_scan_header TextView \"Scanning...\"", running);
             Assert.Contains("#text_view_estimation TextView \"0:2", running);
-            var screen = LastScreen(output);
+            var screen = ServersFixture.LastScreen(output);
             Assert.StartsWith("=== RtcScansActivity", screen);
             Assert.Contains("#scanButton ExtendedButton \"0:26\"", screen);
         }
@@ -119,7 +119,7 @@ namespace Device.Tests
         [Fact]
         public async Task VisGroupShowsItsScansAndTapUnticksOne()
         {
-            var screen = LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "item scansList 0", "tap sceneModeButton", "item scansRecyclerView 1"));
+            var screen = ServersFixture.LastScreen(await RunOnProjectsAsync("item projects_list 0 tap widget_rtcproject_content", "item scansList 0", "tap sceneModeButton", "item scansRecyclerView 1"));
 
             Assert.Contains("#scansRecyclerView MvxRecyclerView 4 items", screen);
             Assert.Contains("#rtc_visscanselect_all_checkBox MaterialCheckBox unchecked", screen);
@@ -130,7 +130,5 @@ namespace Device.Tests
         /// <summary>Connects, opens the scanner's projects and runs the commands there.</summary>
         private Task<string> RunOnProjectsAsync(params string[] commands) =>
             _servers.RunDeviceAsync(Connect.Append("tap scanner_interaction_button").Concat(commands).ToArray());
-
-        private static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== ", StringComparison.Ordinal));
     }
 }

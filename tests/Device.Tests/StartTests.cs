@@ -28,6 +28,9 @@ namespace Device.Tests
             await App.DisposeAsync();
         }
 
+        /// <summary>The last screen the device printed.</summary>
+        public static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== ", StringComparison.Ordinal));
+
         public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
