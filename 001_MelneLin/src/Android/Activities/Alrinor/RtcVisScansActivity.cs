@@ -211,6 +211,7 @@ namespace MelneLin.Android.Activities.Alrinor
 					.ToObservableChangeSet()
 					.WhenPropertyChanged(x => x.IsSelected)
 					.Throttle(TimeSpan.FromMilliseconds(500))
+					.ObserveOn(RxApp.MainThreadScheduler)
 					.Subscribe((_) =>
 					{
 
