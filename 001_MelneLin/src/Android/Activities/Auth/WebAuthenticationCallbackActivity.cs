@@ -12,7 +12,7 @@ namespace MelneLin.Android.Activities.Auth
 	[IntentFilter(
 		new[] {Intent.ActionView},
 		Categories = new[] {Intent.CategoryDefault, Intent.CategoryBrowsable},
-		DataSchemes = new[] {"artecremote", "BrinotroRemote"})]
+		DataSchemes = new[] {"artecremote", "brinotroremote"})]
 	public class WebAuthenticationCallbackActivity : Xamarin.Essentials.WebAuthenticatorCallbackActivity
 	{
 	}
