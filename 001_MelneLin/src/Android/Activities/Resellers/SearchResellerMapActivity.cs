@@ -485,7 +485,7 @@ namespace MelneLin.Android.Activities.Resellers
         /// <summary>
         /// The icon is reset only when the renderer still has a marker for the item. A marker that
         /// has been merged into a cluster has no marker of its own. In that case _selectedMarker is
-        /// kept.
+        /// still cleared.
         /// </summary>
         private void UnselectCurrentMarker()
         {
@@ -497,6 +497,7 @@ namespace MelneLin.Android.Activities.Resellers
             var marker = _clusterRenderer.GetMarker(_selectedMarker);
             if (marker is null)
             {
+                _selectedMarker = null;
                 return;
             }
 
