@@ -72,6 +72,9 @@ namespace MelneLin.Android.Adapters
                     return;
                 }
 
+                // The pin drawn by an earlier bind, for this reseller or another, is dropped first.
+                _map.Clear();
+
                 // Addresses without both coordinates are skipped. If none remain, no pin is drawn
                 // and the camera is not moved.
                 var addresses = ViewModel.Addresses.Where(x => x.Latitude != null && x.Longitude != null).ToList();
