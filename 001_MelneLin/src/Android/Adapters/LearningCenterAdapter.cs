@@ -152,6 +152,12 @@ namespace MelneLin.Android.Adapters
 
             var h = (LearningCenterHolder) holder;
 
+            if (h == _selectedHolder)
+            {
+                h.Recycle();
+                _selectedHolder = null;
+            }
+
             h.Bind();
 
             h.OnItemViewClickAction ??= newSelectedHolder =>
