@@ -56,6 +56,10 @@ namespace MelneLin.Android.Adapters
                 }
 
                 _isLoadingMore = value;
+                if (base.ItemCount == 0)
+                {
+                    return;
+                }
                 // The footer sits at index ItemsSource.Count(), so a list of 5 projects adds or
                 // removes it at index 5.
                 NotifyDataSetChanged(_isLoadingMore
@@ -143,6 +147,7 @@ namespace MelneLin.Android.Adapters
             private readonly MaterialButton _delete;
 
             private Bitmap _bitmap;
+            private ThumbItem _bitmapThumb;
 
             private IMvxAsyncCommand<ProjectItem> _contentTapCommand;
             private IMvxAsyncCommand<ProjectItem> _renameCommand;
@@ -219,9 +224,9 @@ namespace MelneLin.Android.Adapters
                 _image.Visibility = ViewStates.Visible;
                 _placeholder.Visibility = ViewStates.Gone;
 
-                // Once decoded, the bitmap is reused on every later Bind of this holder, whatever
-                // item is bound.
-                if (_bitmap != null)
+                // Once decoded, the bitmap is reused on later Binds of this holder while the same
+                // thumbnail is bound.
+                if (_bitmap != null && ReferenceEquals(_bitmapThumb, ViewModel.Thumb))
                 {
                     _image.SetImageBitmap(_bitmap);
                     return;
@@ -236,6 +241,7 @@ namespace MelneLin.Android.Adapters
                         Convert.ToInt32(ViewModel.Thumb.Data[(3 * i) + 1]), Convert.ToInt32(ViewModel.Thumb.Data[(3 * i) + 2]));
                 }
 
+                _bitmapThumb = ViewModel.Thumb;
                 _image.SetImageBitmap(_bitmap = Bitmap.CreateBitmap(colors, ViewModel.Thumb.Width, ViewModel.Thumb.Height, Bitmap.Config.Argb8888));
             }
         }
