@@ -376,6 +376,7 @@ namespace Android.Widget
 
         public Drawable Drawable => _drawable;
         public virtual void SetImageResource(int resId) => _drawable = resId == 0 ? null : ResourceTable.DrawableOf(resId);
+        public virtual void SetImageDrawable(Drawable drawable) => _drawable = drawable;
         public virtual void SetImageBitmap(Bitmap bm) => _drawable = bm == null ? null : new BitmapDrawable(Resources, bm);
         public virtual void SetImageURI(Android.Net.Uri uri) => _drawable = uri == null ? null : new UriDrawable(uri);
         public void SetScaleType(ScaleType scaleType) => _scaleType = scaleType;

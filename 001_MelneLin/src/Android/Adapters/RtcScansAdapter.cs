@@ -49,6 +49,7 @@ namespace MelneLin.Android.Adapters
             private readonly MaterialButton _deleteButton;
 
             private Bitmap _bitmap;
+            private ThumbItem _bitmapThumb;
 
             private IMvxAsyncCommand<ScanItem> _renameCommand;
             private IMvxAsyncCommand<ScanItem> _deleteCommand;
@@ -136,16 +137,17 @@ namespace MelneLin.Android.Adapters
 
             public override void Bind()
             {
-                // With no thumbnail the image view is left untouched. This holder has no
+                // With no thumbnail the image view is cleared. This holder has no
                 // placeholder to switch to.
                 if (ViewModel.Thumb == null)
                 {
+                    _image.SetImageDrawable(null);
                     return;
                 }
 
-                // The first decoded bitmap is cached and reused for every later Bind of this
-                // holder.
-                if (_bitmap != null)
+                // The decoded bitmap is cached and reused while this holder is bound to the same
+                // thumbnail.
+                if (_bitmap != null && ReferenceEquals(_bitmapThumb, ViewModel.Thumb))
                 {
                     _image.SetImageBitmap(_bitmap);
                     return;
@@ -159,6 +161,7 @@ namespace MelneLin.Android.Adapters
                         Convert.ToInt32(ViewModel.Thumb.Data[(3 * i) + 1]), Convert.ToInt32(ViewModel.Thumb.Data[(3 * i) + 2]));
                 }
 
+                _bitmapThumb = ViewModel.Thumb;
                 _image.SetImageBitmap(_bitmap = Bitmap.CreateBitmap(colors, ViewModel.Thumb.Width, ViewModel.Thumb.Height, Bitmap.Config.Argb8888));
             }
         }
