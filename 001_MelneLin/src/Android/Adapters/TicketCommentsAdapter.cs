@@ -130,14 +130,20 @@ namespace MelneLin.Android.Adapters
                         _logger.LogDebug(exception, "Couldn't add new group items");
                     }
                     break;
-                // Reset clears the flat list but does not rebuild it from what remains in the
-                // groups.
+                // Reset, remove and replace rebuild the flat list from what remains in the groups.
+                // The groups that left, which remove and replace list, are detached first.
                 case NotifyCollectionChangedAction.Reset:
-                    _itemsSource.Clear();
-                    break;
-                // Remove, replace and move on groups leave the flat list as it is.
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Replace:
+                    e.OldItems
+                        ?.OfType<INotifyCollectionChanged>()
+                        .Where(x => _groupedItemsSource?.Any(g => ReferenceEquals(g, x)) != true)
+                        .ForEach(x => x.CollectionChanged -= GroupedItemsSourceGroupOnCollectionChanged);
+                    _itemsSource.ReplaceWith(_groupedItemsSource?
+                        .SelectMany(x => x as IEnumerable<TicketCommentItemViewModel>).ToList() ??
+                        new List<TicketCommentItemViewModel>());
+                    break;
+                // Move on groups leaves the flat list as it is.
                 case NotifyCollectionChangedAction.Move:
                     break;
                 default:
