@@ -30,7 +30,7 @@ public class DefaultOnApplyWindowInsetsListener : Java.Lang.Object, IOnApplyWind
                 view.PaddingTop,
                 view.PaddingRight,
                 windowInsets.IsVisible(WindowInsetsCompat.Type.Ime())
-                    ? -windowInsets.GetInsets(WindowInsetsCompat.Type.Ime()).Bottom +
+                    ? windowInsets.GetInsets(WindowInsetsCompat.Type.Ime()).Bottom -
                       windowInsets.GetInsets(WindowInsetsCompat.Type.SystemBars()).Bottom
                     : 0);
         }
