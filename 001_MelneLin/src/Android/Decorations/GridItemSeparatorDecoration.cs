@@ -59,7 +59,7 @@ public class GridItemSeparatorDecoration : RecyclerView.ItemDecoration
 		var isInTheLastColumn = (itemPosition + 1) % spanCount == 0;
 
 		outRect.Left = isInTheFirstColumn ? 0 : isInTheLastColumn ? newLeft : newRight;
-		outRect.Right = isInTheFirstColumn ? newLeft : isInTheLastColumn ? 0 : newRight;
+		outRect.Right = isInTheFirstColumn ? newLeft : isInTheLastColumn ? 0 : (itemPosition + 2) % spanCount == 0 ? newRight : newLeft;
 	}
 
 	/// <summary>
