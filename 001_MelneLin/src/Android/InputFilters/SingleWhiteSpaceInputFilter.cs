@@ -18,10 +18,13 @@ public class SingleWhiteSpaceInputFilter : Java.Lang.Object, IInputFilter
             return null;
         }
 
-        // Editable sources are returned unchanged and are not filtered.
-        if (source is SpannableStringBuilder)
+        // An editable source, such as an input method's composing text, is filtered in place and
+        // returned, as in CharInputFilter, so it keeps its spans. Its characters are read from a
+        // plain copy while dropped ones are deleted from it.
+        var editable = source as SpannableStringBuilder;
+        if (editable != null)
         {
-            return source;
+            source = new Java.Lang.String(source.ToString());
         }
 
         var sb = new Java.Lang.StringBuilder();
@@ -52,8 +55,13 @@ public class SingleWhiteSpaceInputFilter : Java.Lang.Object, IInputFilter
             {
                 sb.Append(sourceChar.ToString());
             }
+            else
+            {
+                // The characters kept so far come before this one in the editable source.
+                editable?.Delete(start + sb.Length(), start + sb.Length() + 1);
+            }
         }
 
-        return sb;
+        return (ICharSequence?)editable ?? sb;
     }
 }
