@@ -96,7 +96,6 @@ namespace MelneLin.Android.Services
             // only while the active network reports connected; otherwise null.
             return tcs.Task.TimeoutAfter(TimeSpan.FromMilliseconds(3000), () =>
             {
-                _connectivityManager.BindProcessToNetwork(null);
                 _connectivityManager.UnregisterNetworkCallback(callback);
 
                 if (token.IsCancellationRequested)
@@ -153,6 +152,7 @@ namespace MelneLin.Android.Services
 
                 _connectivityManager.UnregisterNetworkCallback(_connectToWifiCallback);
                 _connectToWifiCallback?.Dispose();
+                _connectToWifiCallback = null;
             }
             else
             {
