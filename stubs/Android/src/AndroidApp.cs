@@ -401,7 +401,7 @@ namespace Android.App
     public enum NotificationImportance { Low = 2, High = 4, Max = 5 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824, Immutable = 67108864 }
+    public enum PendingIntentFlags { OneShot = 1073741824, Immutable = 67108864, UpdateCurrent = 134217728 }
 
     public class NotificationChannel : Java.Lang.Object
     {

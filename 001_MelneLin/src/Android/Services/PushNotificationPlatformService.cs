@@ -75,17 +75,17 @@ namespace MelneLin.Android.Services
                     ? AndroidX.Core.App.TaskStackBuilder
                         .Create(context)
                         .AddNextIntentWithParentStack(intent)
-                        .GetPendingIntent(0, (int)PendingIntentFlags.OneShot | (int)PendingIntentFlags.Immutable)
-                    : PendingIntent.GetActivity(context, 0, intent,
-                        PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+                        .GetPendingIntent(pushNotification.Identifier, (int)PendingIntentFlags.UpdateCurrent | (int)PendingIntentFlags.Immutable)
+                    : PendingIntent.GetActivity(context, pushNotification.Identifier, intent,
+                        PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
                 builder.SetContentIntent(pendingIntent);
             }
             else
             {
-                PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0,
+                PendingIntent pendingIntent = PendingIntent.GetActivity(context, pushNotification.Identifier,
                     new Intent(context, typeof(SplashActivity)),
-                    PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+                    PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
                 builder.SetContentIntent(pendingIntent);
             }
