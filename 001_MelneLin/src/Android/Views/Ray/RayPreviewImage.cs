@@ -109,19 +109,20 @@ namespace MelneLin.Android.Views.Ray
         {
             base.Draw(canvas);
 
-            // Each edge effect rotates the canvas and then restores to this count, so every effect
-            // starts from the unrotated state.
+            // Each edge effect translates and rotates the canvas and then restores to this count, so
+            // every effect starts from the untransformed state.
             var restoreCount = canvas.Save();
             var width = Width - PaddingLeft - PaddingRight;
             var height = Height - PaddingTop - PaddingBottom;
 
-            bool DrawEdgeEffect(EdgeEffect edgeEffect, int rotation)
+            bool DrawEdgeEffect(EdgeEffect edgeEffect, int rotation, float dx, float dy, int sizeWidth, int sizeHeight)
             {
                 if (edgeEffect.IsFinished)
                     return false;
 
+                canvas.Translate(dx, dy);
                 canvas.Rotate(rotation);
-                edgeEffect.SetSize(height, width);
+                edgeEffect.SetSize(sizeWidth, sizeHeight);
                 var needsInvalidate = edgeEffect.Draw(canvas);
                 canvas.RestoreToCount(restoreCount);
 
@@ -130,10 +131,10 @@ namespace MelneLin.Android.Views.Ray
 
             // Short-circuit evaluation means that once one effect asks for another frame, the
             // remaining effects are skipped this frame.
-            if (DrawEdgeEffect(_edgeEffects.Left, 270)
-             || DrawEdgeEffect(_edgeEffects.Top, 0)
-             || DrawEdgeEffect(_edgeEffects.Right, 90)
-             || DrawEdgeEffect(_edgeEffects.Bottom, 180))
+            if (DrawEdgeEffect(_edgeEffects.Left, 270, PaddingLeft, PaddingTop + height, height, width)
+             || DrawEdgeEffect(_edgeEffects.Top, 0, PaddingLeft, PaddingTop, width, height)
+             || DrawEdgeEffect(_edgeEffects.Right, 90, PaddingLeft + width, PaddingTop, height, width)
+             || DrawEdgeEffect(_edgeEffects.Bottom, 180, PaddingLeft + width, PaddingTop + height, width, height))
             {
                 PostInvalidate();
             }
@@ -190,6 +191,8 @@ namespace MelneLin.Android.Views.Ray
                 SetMeasuredDimension(measuredDrawableWidth, measuredDrawableHeight);
             }
 
+            _measuredWidth = MeasuredWidth;
+            _measuredHeight = MeasuredHeight;
             UpdateMatrix();
             ReDrawImage();
         }
@@ -406,6 +409,9 @@ namespace MelneLin.Android.Views.Ray
 
             public override bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY)
             {
+                if (_previewImageView.Drawable == null)
+                    return false;
+
                 // A one-finger scroll before any pan counts as drawing; two fingers switch to
                 // panning, which then stays on until the finger is lifted.
                 if (!_previewImageView._isMoving && e2.PointerCount < 2)
@@ -424,12 +430,12 @@ namespace MelneLin.Android.Views.Ray
 
                 // handle left right edge effects
                 if (distanceX > 0    // going left
-                    && (currentDrawableBounds.Right - distanceX) < _previewImageView.Right)
+                    && (currentDrawableBounds.Right - distanceX) < _previewImageView.Width)
                 {
                     _previewImageView._edgeEffects.Right.OnPull(distanceXNormalized);
                     // The step is clamped so the right edge of the image does not move past the
                     // right edge of the view.
-                    distanceX = currentDrawableBounds.Right < _previewImageView.Right ? 0 : currentDrawableBounds.Right - _previewImageView.Right;
+                    distanceX = currentDrawableBounds.Right < _previewImageView.Width ? 0 : currentDrawableBounds.Right - _previewImageView.Width;
                 }
                 else if (currentDrawableBounds.Left - distanceX > 0)   // going right
                 {
@@ -445,8 +451,8 @@ namespace MelneLin.Android.Views.Ray
                 // handle top bottom edge effects
 
                 var isGoingDown = distanceY > 0;
-                var isAtTop = currentDrawableBounds.Top >= _previewImageView.Top;
-                var isAtBottom = currentDrawableBounds.Bottom <= _previewImageView.Bottom;
+                var isAtTop = currentDrawableBounds.Top >= 0;
+                var isAtBottom = currentDrawableBounds.Bottom <= _previewImageView.Height;
                 var futureBottom = currentDrawableBounds.Bottom - distanceY;
                 var futureTop = currentDrawableBounds.Top - distanceY;
 
@@ -454,15 +460,15 @@ namespace MelneLin.Android.Views.Ray
                 // pulls the glow on the edge being hit.
                 if (isAtTop && isAtBottom)
                 {
-                    if (isGoingDown && futureTop < _previewImageView.Top)
+                    if (isGoingDown && futureTop < 0)
                     {
                         _previewImageView._edgeEffects.Top.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Top - _previewImageView.Top;
+                        distanceY = currentDrawableBounds.Top;
                     }
-                    else if (!isGoingDown && futureBottom > _previewImageView.Bottom)
+                    else if (!isGoingDown && futureBottom > _previewImageView.Height)
                     {
                         _previewImageView._edgeEffects.Bottom.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Bottom;
+                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Height;
                     }
                     else if (distanceY < 0 || distanceY > 0)
                     {
@@ -471,10 +477,10 @@ namespace MelneLin.Android.Views.Ray
                 }
                 else if (isAtTop)
                 {
-                    if (isGoingDown && futureBottom < _previewImageView.Bottom)
+                    if (isGoingDown && futureBottom < _previewImageView.Height)
                     {
                         _previewImageView._edgeEffects.Bottom.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Bottom;
+                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Height;
                     }
                     else if (!isGoingDown)
                     {
@@ -493,10 +499,10 @@ namespace MelneLin.Android.Views.Ray
                         _previewImageView._edgeEffects.Bottom.OnPull(distanceYNormalized);
                         distanceY = 0;
                     }
-                    else if (futureTop > _previewImageView.Top)
+                    else if (futureTop > 0)
                     {
                         _previewImageView._edgeEffects.Top.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Top - _previewImageView.Top;
+                        distanceY = currentDrawableBounds.Top;
                     }
                     else if (distanceY < 0 || distanceY > 0)
                     {
@@ -505,15 +511,15 @@ namespace MelneLin.Android.Views.Ray
                 }
                 else 
                 {
-                    if (isGoingDown && futureBottom < _previewImageView.Bottom)
+                    if (isGoingDown && futureBottom < _previewImageView.Height)
                     {
                         _previewImageView._edgeEffects.Bottom.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Bottom;
+                        distanceY = currentDrawableBounds.Bottom - _previewImageView.Height;
                     }
-                    else if (!isGoingDown && futureTop > _previewImageView.Top)
+                    else if (!isGoingDown && futureTop > 0)
                     {
                         _previewImageView._edgeEffects.Top.OnPull(distanceYNormalized);
-                        distanceY = currentDrawableBounds.Top - _previewImageView.Top;
+                        distanceY = currentDrawableBounds.Top;
                     }
                     else if (distanceY < 0 || distanceY > 0)
                     {
@@ -555,6 +561,9 @@ namespace MelneLin.Android.Views.Ray
 
             public override bool OnScale(ScaleGestureDetector detector)
             {
+                if (_previewImageView.Drawable == null)
+                    return false;
+
                 if (!ShouldScale(detector))
                     return false;
 
@@ -577,13 +586,13 @@ namespace MelneLin.Android.Views.Ray
 
                 // After scaling, the image is shifted horizontally so that a gap does not open on
                 // one side while the other side overflows.
-                if (drawableCurrentBounds.Left > 0 && drawableCurrentBounds.Right > _previewImageView.Right)
+                if (drawableCurrentBounds.Left > 0 && drawableCurrentBounds.Right > _previewImageView.Width)
                 {
                     deltaX = -drawableCurrentBounds.Left;
                 }
-                if (drawableCurrentBounds.Right < _previewImageView.Right && drawableCurrentBounds.Left < 0)
+                if (drawableCurrentBounds.Right < _previewImageView.Width && drawableCurrentBounds.Left < 0)
                 {
-                    deltaX = _previewImageView.Right - drawableCurrentBounds.Right;
+                    deltaX = _previewImageView.Width - drawableCurrentBounds.Right;
                 }
 
                 matrix.PostTranslate(deltaX, 0);
