@@ -354,6 +354,7 @@ namespace Android.Opengl
         public static int GlGetAttribLocation(int program, string name) => 0;
         public static int GlGetUniformLocation(int program, string name) => 0;
         public static void GlGenBuffers(int n, int[] buffers, int offset) { for (var i = 0; i < n; i++) buffers[offset + i] = Next(); }
+        public static void GlDeleteBuffers(int n, int[] buffers, int offset) { }
         public static void GlBindBuffer(int target, int buffer) { }
         public static void GlBufferData(int target, int size, Java.Nio.Buffer data, int usage) { }
         public static void GlEnableVertexAttribArray(int index) { }

@@ -119,6 +119,8 @@ namespace MelneLin.Android.Views.Rtc
             private int _vPMatrixHandle;
 
             private bool _isPrepared;
+            private RtcRenderPointCloud[] _preparedClouds;
+            private int[] _buffers;
             
             // consts
             private const int MATRIX_SIZE = 16;
@@ -184,11 +186,12 @@ namespace MelneLin.Android.Views.Rtc
                 // draw
                 var clouds = Clouds.ToArray();
                 
-                // GPU buffers are filled only once, from the clouds present at the first drawn
-                // frame; clouds passed later reuse those buffers.
-                if (!_isPrepared)
+                // GPU buffers are filled from the clouds present at the drawn frame and refilled
+                // whenever a different set of clouds is passed.
+                if (!_isPrepared || !clouds.SequenceEqual(_preparedClouds))
                 {
                     _isPrepared = true;
+                    _preparedClouds = clouds;
                     PrepareRenderer(clouds);
                 }
                 
@@ -245,6 +248,10 @@ namespace MelneLin.Android.Views.Rtc
                 
                 // create shaders
                 CompileShaders();
+
+                // a new context has no buffers or attribute setup yet
+                _buffers = null;
+                _isPrepared = false;
             }
 
             // prepare render before first iteration
@@ -289,7 +296,12 @@ namespace MelneLin.Android.Views.Rtc
                 vertexBufferCoordinates.Position(0);
 
                 // initialize byte buffers
-                var buffers = new int[VERTEX_BUFFERS_COUNT];
+                if (_buffers != null)
+                {
+                    GLES20.GlDeleteBuffers(VERTEX_BUFFERS_COUNT, _buffers, 0);
+                }
+
+                var buffers = _buffers = new int[VERTEX_BUFFERS_COUNT];
                 
                 // generate buffers
                 GLES20.GlGenBuffers(VERTEX_BUFFERS_COUNT, buffers, 0);
