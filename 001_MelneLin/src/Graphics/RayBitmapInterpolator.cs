@@ -171,7 +171,7 @@ namespace MelneLin.Graphics
 						{
 							// 20000 maps to white, then a 1/2.2 gamma is applied; e.g. 5000 gives
 							// about 0.53, so 136.
-							var value = (byte)(Math.Pow(pixel / 20000.0, GAMMA_COEFFICIENT) * 255);
+							var value = (byte)(Math.Pow(Math.Min(pixel / 20000.0, 1.0), GAMMA_COEFFICIENT) * 255);
 							var color = Color.FromArgb(value, value, value);
 							_bitmap.SetPixel(i, height, color);
 						}
