@@ -154,11 +154,13 @@ namespace MelneLin.ViewModels.Ray
                     {
                         // Only Disconnected, Reconnecting and Connected change the screen state.
                         // Any other machine state keeps the current flags, including Connecting,
-                        // which is held while a connect is in progress.
+                        // which is held while a connect is in progress. The learning-centre flags
+                        // don't depend on the connection, so they are kept either way.
+                        var learningCenterState = State & (RayConnectStateType.LoadingLearningCenter | RayConnectStateType.ErrorLoadingLearningCenter);
                         State = x switch
                         {
-                            RayScannerStateType.Disconnected or RayScannerStateType.Reconnecting => RayConnectStateType.NotConnected,
-                            RayScannerStateType.Connected => RayConnectStateType.Connected,
+                            RayScannerStateType.Disconnected or RayScannerStateType.Reconnecting => learningCenterState | RayConnectStateType.NotConnected,
+                            RayScannerStateType.Connected => learningCenterState | RayConnectStateType.Connected,
                             _ => State
                         };
                     }),
