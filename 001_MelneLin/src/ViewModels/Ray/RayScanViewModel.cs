@@ -141,17 +141,15 @@ namespace MelneLin.ViewModels.Ray
                     ScanPreviewZones.Clear();
                 });
 
-            // Subscriptions are set up before the semaphore is created. A subscription that
-            // reports its current value at once, and changes state, would find
-            // _stateChangeSemaphore still null.
-            InitSubscriptions();
-
+            // Subscriptions are set up after the semaphore, initial state and zone collection
+            // exist, because a subscription may report its current value at once and change state.
             _stateChangeSemaphore = new SemaphoreSlim(1, 1);
             // Set before the zone collection exists. That is possible because the state setter
             // does not touch the zones.
             State = RayScanViewStateType.BaseSettings;
             ScanPreviewZones = new MvxObservableCollection<Rectangle>();
             ScanPreviewZones.CollectionChanged += ScanPreviewZonesOnCollectionChanged;
+            InitSubscriptions();
             // This size matches the placeholder used in ResetImageBitmapAsync when no preview is
             // stored.
             _imageBitmap = new CustomBitmap(1488, 540);
@@ -650,26 +648,33 @@ namespace MelneLin.ViewModels.Ray
                                       _ = RaisePropertyChanged(nameof(BatteryStr));
                                       // Starts from the current state, so a status without a busy
                                       // flag changes nothing except the aborting flag added below.
-                                      var newState = _state;
-                                      if (x?.State.HasFlag(SPCState.PreviewBusy) == true)
+                                      _ = ChangeStateAsync(state =>
                                       {
-                                          newState = GetMainStateForTransition(RayScanViewStateType.PerformingPreview);
-                                      }
-                                      else if (x?.State.HasFlag(SPCState.ScanBusy) == true)
-                                      {
-                                          newState = GetMainStateForTransition(RayScanViewStateType.PerformingScan);
-                                      }
+                                          var newState = state;
+                                          if (x?.State.HasFlag(SPCState.PreviewBusy) == true)
+                                          {
+                                              newState = GetMainStateForTransition(RayScanViewStateType.PerformingPreview);
+                                          }
+                                          else if (x?.State.HasFlag(SPCState.ScanBusy) == true)
+                                          {
+                                              newState = GetMainStateForTransition(RayScanViewStateType.PerformingScan);
+                                          }
 
-                                      // The scanner is finishing an abort. The countdown stops and
-                                      // the aborting flag stays until a finish or abort message
-                                      // arrives.
+                                          // The scanner is finishing an abort. The countdown stops and
+                                          // the aborting flag stays until a finish or abort message
+                                          // arrives.
+                                          if (x?.State.HasFlag(SPCState.WaitingCommandBusy) == true)
+                                          {
+                                              newState |= RayScanViewStateType.AbortingScanProcess;
+                                          }
+
+                                          return newState;
+                                      });
+
                                       if (x?.State.HasFlag(SPCState.WaitingCommandBusy) == true)
                                       {
-                                          newState |= RayScanViewStateType.AbortingScanProcess;
                                           StopTimer();
                                       }
-
-                                      _ = ChangeStateAsync(_ => newState);
                                   }),
                 RayScannerStorage
                                  .WhenValueChanged(x => x.SdFreeSpace)
