@@ -80,7 +80,7 @@ namespace MelneLin.ViewModels.Resellers
                 // moves on to the next pattern, and Phone stays null if neither pattern matches.
                 var phonePatterns = new[]
                 {
-                    @"^([+]?[\d ()-]*),?.*$",
+                    @"^([+]?[\d ()-]*\d[\d ()-]*),?.*$",
                     @"^[(]\S*[)] ([+]?[\d ()-]*),?.*$"
                 };
 
