@@ -244,7 +244,7 @@ public abstract class CommentViewModel : PageViewModel
 
                 TicketResponse ticket;
                 // if this is a brand new ticket for the user we need to create it
-                if (ticketId == null || ticketId < 0)
+                if (ticketId == null || ticketId <= 0)
                 {
                     // need to create the ticket first
                     request.Ticket.Requester =
