@@ -24,8 +24,8 @@ public class TicketCommentGroupItemViewModel : MvxObservableCollection<TicketCom
     public override void AddRange(IEnumerable<TicketCommentItemViewModel> items)
     {
         SetFirstInGroup(items);
-        // The flag is set on the incoming items before they are added. An empty sequence throws in
-        // First().
+        // The flag is set on the incoming items before they are added. An empty sequence flags
+        // nothing.
         base.AddRange(items);
     }
 
@@ -38,6 +38,9 @@ public class TicketCommentGroupItemViewModel : MvxObservableCollection<TicketCom
 
         // Only the first item is flagged. In AddRange this also flags the first of each added
         // batch, even when the group already had items.
-        items.First().IsFirstInGroup = true;
+        if (items.FirstOrDefault() is { } first)
+        {
+            first.IsFirstInGroup = true;
+        }
     }
 }
