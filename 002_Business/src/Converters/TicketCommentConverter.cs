@@ -10,15 +10,19 @@ namespace Business.Converters
     public class TicketCommentConverter : JsonConverter<string>
     {
         /// <summary>
-        /// The greedy ".*" spans from the first "[" to the last ")" on a line, so text between two
-        /// links on one line is removed as well.
+        /// The lazy ".*?" matches each link or image on its own, so text between two
+        /// links on one line is kept.
         /// </summary>
-        private readonly Regex rx = new Regex("\\!?\\[.*\\]\\s?\\(.*\\)", RegexOptions.Compiled);
+        private readonly Regex rx = new Regex("\\!?\\[.*?\\]\\s?\\(.*?\\)", RegexOptions.Compiled);
 
         public override string ReadJson(JsonReader reader, Type objectType, string existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            // A JSON null leaves reader.Value null, and this call throws.
-            var str = reader.Value.ToString();
+            // A JSON null leaves reader.Value null, and it is read as null.
+            var str = reader.Value?.ToString();
+            if (str == null)
+            {
+                return null;
+            }
 
             return rx.Replace(str, string.Empty).Trim();
         }
