@@ -89,7 +89,13 @@ namespace SolbeRio
         {
             // The session is opened first; if the constructor throws, no field changes and
             // DiscoveryService disposes the policy.
-            Session = new Session(discoveryResponse.Address);
+            var session = new Session(discoveryResponse.Address);
+            _session?.Dispose();
+            if (!ReferenceEquals(_policy, policy))
+            {
+                _policy?.Dispose();
+            }
+            Session = session;
             Policy = policy;
             ConnectedDevice = discoveryResponse;
             // Takes the session just stored in the backing field, so the factory and Session
