@@ -214,7 +214,7 @@ namespace SolbeRio
                 Description = description.ToString(),
                 Size = size,
                 CreatedAt = DateTimeOffset.FromUnixTimeSeconds((long)createdAt),
-                UpdatedAt = DateTimeOffset.FromUnixTimeMilliseconds((long)updatedAt),
+                UpdatedAt = DateTimeOffset.FromUnixTimeSeconds((long)updatedAt),
             };
             // The active scan skips its thumbnail lookup.
             if (!isActiveScan)
