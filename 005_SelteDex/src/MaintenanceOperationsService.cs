@@ -66,7 +66,7 @@ namespace SelteDex
             Task.Run(() => Execute(() => _client.NextBoot(sfrSd)), token);
 
         public Task<bool> SetTimeAsync(DateTimeOffset time, CancellationToken token) =>
-            Task.Run(() => Execute(() => _client.SetTime(time.ToString(format: TIME_FORMAT))), token);
+            Task.Run(() => Execute(() => _client.SetTime(time.UtcDateTime.ToString(TIME_FORMAT, CultureInfo.InvariantCulture))), token);
 
         public Task<bool> SetTimeZoneAsync(string zonePath, CancellationToken token) =>
             Task.Run(() => Execute(() => _client.SetZone(zonePath)), token);
