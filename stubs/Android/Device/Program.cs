@@ -240,17 +240,13 @@ namespace Device
             if (DeviceHost.PendingAuthenticationUrl is { } page && page.ToString() == url)
             {
                 using var browser = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
+                // As a browser does, the redirect's scheme is read in lower case.
                 url = browser.GetAsync(page).GetAwaiter().GetResult().Headers.Location?.ToString() ?? throw Fail("the sign-in page sent no redirect");
             }
+            // Only an activity whose intent filter takes the URL receives it, the sign-in's callback too.
             var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
-            var handled = false;
-            if (DeviceScreen.ResolveActivity(intent) != null)
-            {
-                DeviceScreen.Launch(intent);
-                handled = true;
-            }
-            if (DeviceHost.PendingAuthenticationUrl != null && DeviceHost.AnswerAuthentication(new Uri(url))) handled = true;
-            if (!handled) throw Fail("no activity takes " + url);
+            if (DeviceScreen.ResolveActivity(intent) == null) throw Fail("no activity takes " + url);
+            DeviceScreen.Launch(intent);
         }
 
         /// <summary>Taps a menu item: of a shown toolbar, else of the activity's options menu.</summary>

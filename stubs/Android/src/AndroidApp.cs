@@ -538,7 +538,8 @@ namespace Android.App
                     if (f.Actions?.Contains(intent.Action) != true) continue;
                     if (intent.Data == null) continue;
                     var schemes = (f.DataSchemes ?? new string[0]).Concat(f.DataScheme != null ? new[] { f.DataScheme } : new string[0]).ToList();
-                    if (schemes.Count > 0 && !schemes.Contains(intent.Data.Scheme, StringComparer.OrdinalIgnoreCase)) continue;
+                    // Android matches schemes case-sensitively.
+                    if (schemes.Count > 0 && !schemes.Contains(intent.Data.Scheme)) continue;
                     var hosts = (f.DataHosts ?? new string[0]).Concat(f.DataHost != null ? new[] { f.DataHost } : new string[0]).ToList();
                     if (hosts.Count > 0 && !hosts.Contains(intent.Data.Host)) continue;
                     var prefixes = (f.DataPathPrefixes ?? new string[0]).Concat(f.DataPathPrefix != null ? new[] { f.DataPathPrefix } : new string[0]).ToList();
