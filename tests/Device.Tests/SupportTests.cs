@@ -48,6 +48,8 @@ namespace Device.Tests
             Assert.Contains("\"№501\"", ticket);
             Assert.Contains("RecyclerView 2 items", ticket);
             Assert.Contains("Please turn location on and try again.", ticket);
+            // The picture and the link are dropped, the words between them stay.
+            Assert.Contains("See  and the  for details.", ticket);
         }
 
         /// <summary>
