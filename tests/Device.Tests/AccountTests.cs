@@ -101,6 +101,8 @@ namespace Device.Tests
             var profile = screen.Substring(screen.IndexOf("> refresh refreshLayout", StringComparison.Ordinal));
             Assert.Contains("#email TextView \"anna.meyer@example.com\"", profile);
             Assert.Contains("#phone TextView \"+49 30 1234567\"", profile);
+            // The reseller's row is bound again, and its map still shows one pin.
+            Assert.Contains("#map MapView 1 markers", profile);
         }
 
         /// <summary>
