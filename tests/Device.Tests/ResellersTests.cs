@@ -45,6 +45,8 @@ namespace Device.Tests
                 "tap toolbar", "wait 1", "tap openMyBrinotroButton", "wait 2", "marker map_fragment 0", "tap officeEmail", "dialog 0");
 
             Assert.Contains("#officeName TextView \"Nordscan GmbH\"", screen);
+            // The office's phone is given with a label before the number.
+            Assert.Contains("#officePhone MaterialButton \"+49 40 555100\"", screen);
             Assert.Contains("e-mail to info@nordscan.example: \"Request from Li Wei\"", screen);
         }
 
