@@ -49,8 +49,8 @@ namespace MelneLin.Android.Services
                 .SetDefaults(-1)
                 .SetContentTitle(pushNotification.Title)
                 .SetContentText(pushNotification.Body)
-                .SetSmallIcon(2131165464)
-                .SetColor(context.GetColor(2131034184))
+                .SetSmallIcon(Resource.Drawable.ic_notification)
+                .SetColor(context.GetColor(Resource.Color.notification_color))
                 .SetPriority(Notification.PriorityMax)
                 .SetShowWhen(true);
 

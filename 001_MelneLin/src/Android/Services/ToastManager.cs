@@ -118,7 +118,7 @@ namespace MelneLin.Android.Services
 
         private Dialog CreateDialog(Activity activity, CustomToast toast)
         {
-            Dialog dialog = new(activity, 2131886366)
+            Dialog dialog = new(activity, Resource.Style.ToastDialogTheme)
             {
                 OwnerActivity = activity
             };

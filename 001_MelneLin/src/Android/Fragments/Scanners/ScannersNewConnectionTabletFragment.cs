@@ -33,7 +33,7 @@ public class ScannersNewConnectionTabletFragment : FloatingDialogFragment<Scanne
 	/// <summary>
 	/// Keeps the soft keyboard hidden while this dialog is shown.
 	/// </summary>
-	public ScannersNewConnectionTabletFragment() : base(2131099811, SoftInput.StateAlwaysHidden)
+	public ScannersNewConnectionTabletFragment() : base(Resource.Dimension.dialog_tablet_new_connection_width, SoftInput.StateAlwaysHidden)
 	{
 
 	}

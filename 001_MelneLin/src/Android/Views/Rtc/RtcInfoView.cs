@@ -85,7 +85,7 @@ namespace MelneLin.Android.Views.Rtc
                     .For("TextViewTextColorBinding")
                     .To(exp)
                     .WithConversion(
-                        new AnyExpressionConverter<double, int>(x => x > 0 ? 2131034381 : Resource.Color.red00)
+                        new AnyExpressionConverter<double, int>(x => x > 0 ? Resource.Color.rtc_battery_text : Resource.Color.red00)
                     );
 
                 // The icon applies its own range check and step filter, so not every bound value
