@@ -31,7 +31,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 1: signing in with email and password opens Home with that account's scanners.
+        /// Signing in with email and password opens Home with that account's scanners.
         /// </summary>
         [Fact]
         public async Task PasswordSignInOpensHome()
@@ -44,7 +44,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 2: a social sign-in runs from the login chooser through the sign-in page's redirect to
+        /// A social sign-in runs from the login chooser through the sign-in page's redirect to
         /// the app's callback and opens Home.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 3: password recovery sends the instructions to the typed email.
+        /// Password recovery sends the instructions to the typed email.
         /// </summary>
         [Fact]
         public async Task RecoverySendsInstructionsToTypedEmail()
@@ -71,7 +71,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 4: the e-mailed link sets a new password, with which the user then signs in.
+        /// The e-mailed link sets a new password, with which the user then signs in.
         /// </summary>
         [Fact]
         public async Task NewPasswordFromMailedLinkSignsIn()
@@ -91,7 +91,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 5: the Home menu opens the signed-in user's profile, which stays after a refresh.
+        /// The Home menu opens the signed-in user's profile, which stays after a refresh.
         /// </summary>
         [Fact]
         public async Task ProfileShowsAfterRefresh()
@@ -106,7 +106,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 6: signing out, confirmed, goes back to Main.
+        /// Signing out, confirmed, goes back to Main.
         /// </summary>
         [Fact]
         public async Task SignOutReturnsToMain()
@@ -117,7 +117,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 7: About shows the app's name and version, then the bundled licence texts.
+        /// About shows the app's name and version, then the bundled licence texts.
         /// </summary>
         [Fact]
         public async Task AboutShowsAppAndLicences()

@@ -18,7 +18,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 8: Home lists the user's scanners and software again after a pull to refresh.
+        /// Home lists the user's scanners and software again after a pull to refresh.
         /// </summary>
         [Fact]
         public async Task RefreshedHomeListsScannersAndSoftware()
@@ -33,7 +33,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 9: the Studio licence shows its activations and only the installation with a version.
+        /// The Studio licence shows its activations and only the installation with a version.
         /// </summary>
         [Fact]
         public async Task StudioShowsActivationsAndVersionedInstallations()
@@ -46,7 +46,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 10: the Cloud page's button opens the landing page in the browser.
+        /// The Cloud page's button opens the landing page in the browser.
         /// </summary>
         [Fact]
         public async Task CloudOpensLandingPage()
@@ -57,7 +57,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 11: the tapped scanner's info opens its certificate in the browser.
+        /// The tapped scanner's info opens its certificate in the browser.
         /// </summary>
         [Fact]
         public async Task ScannerInfoOpensItsCertificate()

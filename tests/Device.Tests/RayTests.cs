@@ -28,7 +28,7 @@ namespace Device.Tests
             new[] { "wifi add RY1-0001 ray-stand-in-password", "tap connectToScannerButton", "item rv_new_connection 0", "wait 4" }.Concat(then).ToArray();
 
         /// <summary>
-        /// Job 24: a connected Ray is listed among the recent connections, and picking it opens its
+        /// A connected Ray is listed among the recent connections, and picking it opens its
         /// connect page for that serial number.
         /// </summary>
         [Fact]
@@ -44,7 +44,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 25: Main → Connect to scanner → Ray joins the scanner's network and reads it.
+        /// Main → Connect to scanner → Ray joins the scanner's network and reads it.
         /// </summary>
         [Fact]
         public async Task ConnectOverWifiReadsTheScanner()
@@ -56,7 +56,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 26: the menu's manual connection shows the Wi-Fi steps, and Copy password puts the
+        /// The menu's manual connection shows the Wi-Fi steps, and Copy password puts the
         /// scanner's Wi-Fi password on the clipboard.
         /// </summary>
         [Fact]
@@ -70,7 +70,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 27: the learning centre lists the playlist's public videos; the private and unlisted
+        /// The learning centre lists the playlist's public videos; the private and unlisted
         /// ones stay out.
         /// </summary>
         [Fact]
@@ -87,7 +87,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 28: a scan started from the scan page runs until Stop, and the page returns to its
+        /// A scan started from the scan page runs until Stop, and the page returns to its
         /// settings once the scanner has stopped.
         /// </summary>
         [Fact]
@@ -104,7 +104,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 29: the menu's preview images list the scanner's previews, oldest capture first and
+        /// The menu's preview images list the scanner's previews, oldest capture first and
         /// no other files, and a tapped one opens full size.
         /// </summary>
         [Fact]
@@ -120,7 +120,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 30: a picked .rpr file is sent to the scanner and made its calibration; the sheet
+        /// A picked .rpr file is sent to the scanner and made its calibration; the sheet
         /// closes once the scanner has taken it.
         /// </summary>
         [Fact]
@@ -139,7 +139,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 31: a picked release package is uploaded and installed, the scanner restarts and
+        /// A picked release package is uploaded and installed, the scanner restarts and
         /// the phone joins its Wi-Fi again.
         /// </summary>
         [Fact]

@@ -20,7 +20,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 12: a country found by its search text narrows the map to that country's located
+        /// A country found by its search text narrows the map to that country's located
         /// offices (the reseller's New York office has no coordinates).
         /// </summary>
         [Fact]
@@ -35,7 +35,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 13: a marker opens its office's details, whose e-mail is composed to its reseller.
+        /// A marker opens its office's details, whose e-mail is composed to its reseller.
         /// </summary>
         [Fact]
         public async Task MarkerOpensOfficeDetails()
@@ -51,7 +51,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 14: the own reseller's map shows its located offices; a marker chooses the office to
+        /// The own reseller's map shows its located offices; a marker chooses the office to
         /// open in the map app and to call.
         /// </summary>
         [Fact]
@@ -69,7 +69,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 15: tapping an office's certification explains that certification.
+        /// Tapping an office's certification explains that certification.
         /// </summary>
         [Fact]
         public async Task CertificationTapExplainsIt()

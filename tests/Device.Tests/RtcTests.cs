@@ -32,7 +32,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 34: the typed Wi-Fi of the scanner connects to it and the Scan button shows.
+        /// The typed Wi-Fi of the scanner connects to it and the Scan button shows.
         /// </summary>
         [Fact]
         public async Task TypedWifiConnectsToTheScanner()
@@ -45,7 +45,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 35: a new project goes to the top of the scanner's projects and a deleted one leaves them.
+        /// A new project goes to the top of the scanner's projects and a deleted one leaves them.
         /// </summary>
         [Fact]
         public async Task NewProjectIsListedFirstAndDeletedProjectLeaves()
@@ -57,7 +57,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 36: the name typed in the rename sheet replaces the project's name in the list.
+        /// The name typed in the rename sheet replaces the project's name in the list.
         /// </summary>
         [Fact]
         public async Task RenamedProjectShowsItsNewName()
@@ -69,7 +69,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 37: a project's scans are listed with VIS-linked scans as one group, and a deleted scan leaves the list.
+        /// A project's scans are listed with VIS-linked scans as one group, and a deleted scan leaves the list.
         /// </summary>
         [Fact]
         public async Task ScansAreGroupedByVisAndDeletedScanLeaves()
@@ -85,7 +85,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 38: Scan in a project starts a scan on the scanner and opens the scan screen.
+        /// Scan in a project starts a scan on the scanner and opens the scan screen.
         /// </summary>
         [Fact]
         public async Task ScanOpensTheRunningScan()
@@ -97,7 +97,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 39: a running scan counts down from its estimate, and Stop ends it and goes back to the project's scans.
+        /// A running scan counts down from its estimate, and Stop ends it and goes back to the project's scans.
         /// </summary>
         [Fact]
         public async Task RunningScanCountsDownAndStops()
@@ -114,7 +114,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 40: a VIS group opens its scans, all shown, and a tapped scan and All scans are unticked.
+        /// A VIS group opens its scans, all shown, and a tapped scan and All scans are unticked.
         /// </summary>
         [Fact]
         public async Task VisGroupShowsItsScansAndTapUnticksOne()

@@ -21,7 +21,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 16: the refreshed list holds the user's tickets once each, the last updated first.
+        /// The refreshed list holds the user's tickets once each, the last updated first.
         /// </summary>
         [Fact]
         public async Task RefreshedTicketsListShowsLastUpdatedFirst()
@@ -35,7 +35,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 17: a ticket opened from the list shows its comments.
+        /// A ticket opened from the list shows its comments.
         /// </summary>
         [Fact]
         public async Task OpenedTicketShowsItsComments()
@@ -53,7 +53,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 18: a new request is sent as a ticket; Send gets its label back once sent.
+        /// A new request is sent as a ticket; Send gets its label back once sent.
         /// </summary>
         [Fact]
         public async Task SentRequestBecomesATicketAndSendKeepsItsLabel()
@@ -69,7 +69,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 19: a comment sent on an open ticket shows in it.
+        /// A comment sent on an open ticket shows in it.
         /// </summary>
         [Fact]
         public async Task SentCommentShowsInItsTicket()
@@ -84,7 +84,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 20: picked files are uploaded to the open ticket as an attachments comment; a file
+        /// Picked files are uploaded to the open ticket as an attachments comment; a file
         /// over 50 MiB is left out with its message.
         /// </summary>
         [Fact]
@@ -110,7 +110,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 21: a tapped attachment is downloaded and handed to a viewer app.
+        /// A tapped attachment is downloaded and handed to a viewer app.
         /// </summary>
         [Fact]
         public async Task TappedAttachmentOpensInAViewer()
@@ -132,7 +132,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 22: feedback with an attachment is sent as a ticket that holds both.
+        /// Feedback with an attachment is sent as a ticket that holds both.
         /// </summary>
         [Fact]
         public async Task FeedbackWithAttachmentBecomesATicket()
@@ -153,7 +153,7 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Job 23: a push about a new comment, once signed in, posts a notification that opens its
+        /// A push about a new comment, once signed in, posts a notification that opens its
         /// ticket; one that comes while signed out is ignored.
         /// </summary>
         [Fact]

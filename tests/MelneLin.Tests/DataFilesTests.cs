@@ -67,7 +67,7 @@ namespace MelneLin.Tests
         }
 
         /// <summary>
-        /// Job 32: the zone set on the Ray is preselected when the page opens again, not an earlier
+        /// The zone set on the Ray is preselected when the page opens again, not an earlier
         /// entry with the same offset.
         /// </summary>
         [Fact]

@@ -19,7 +19,7 @@ namespace MelneLin.Tests
     public class RayStateRefreshTests
     {
         /// <summary>
-        /// Job 33: the connect starts the Ray state refresh through the background task service,
+        /// The connect starts the Ray state refresh through the background task service,
         /// which reads the state again and again, and the disconnect cancels it.
         /// </summary>
         [Fact]

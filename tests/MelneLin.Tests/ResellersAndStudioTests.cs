@@ -11,7 +11,7 @@ using Xunit;
 namespace MelneLin.Tests
 {
     /// <summary>
-    /// Studio licences (job 9) and the reseller maps (jobs 12 and 14) through their view models.
+    /// Studio licences and the reseller maps through their view models.
     /// </summary>
     public class ResellersAndStudioTests
     {
