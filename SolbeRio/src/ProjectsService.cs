@@ -23,7 +23,7 @@ namespace SolbeRio
             CancellationToken cancellationToken)
         {
             using var projectsServiceProxy = AlrinorRtc.Instance.DataManipulationWorkflowProxyFactory.GetProxy();
-            var projectsService = projectsServiceProxy.Workflow;
+            var dataManipulation = projectsServiceProxy.Workflow;
 
             using var cancellation = new DllImports.Cancellation();
             // Cancelling the token disposes the native cancellation object; the using also
@@ -35,7 +35,7 @@ namespace SolbeRio
             new DllImports.ThreadPool(cancellation, Math.Min(Environment.ProcessorCount, 4));
 
             var setupId = new Rtc360_Uuid { bytes = scanInternalUuid };
-            using var cubemap = projectsService.GetPointsCubemap(setupId);
+            using var cubemap = dataManipulation.GetPointsCubemap(setupId);
             // The cubemap is disposed on return, so the returned sequence should be fully read by
             // the caller only if GetPointClouds materialises it first.
             return cubemap.GetPointClouds(simplifyDivider);

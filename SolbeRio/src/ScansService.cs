@@ -21,7 +21,7 @@ namespace SolbeRio
         public IEnumerable<PointCloud> GetPointClouds(byte[] scanInternalUuid, int simplifyDivider, CancellationToken cancellationToken)
         {
             using var projectsServiceProxy = AlrinorRtc.Instance.DataManipulationWorkflowProxyFactory.GetProxy();
-            var projectsService = projectsServiceProxy.Workflow;
+            var dataManipulation = projectsServiceProxy.Workflow;
 
             using var cancellation = new DllImports.Cancellation();
             cancellationToken.Register(cancellation.Dispose);
@@ -29,7 +29,7 @@ namespace SolbeRio
             new DllImports.ThreadPool(cancellation, Math.Min(Environment.ProcessorCount, 4));
 
             var setupId = new Rtc360_Uuid { bytes = scanInternalUuid };
-            using var cubemap = projectsService.GetPointsCubemap(setupId);
+            using var cubemap = dataManipulation.GetPointsCubemap(setupId);
             return cubemap.GetPointClouds(simplifyDivider);
         }
 
@@ -147,18 +147,18 @@ namespace SolbeRio
                 }; 
                 // Linking is resolved in list order, so a chain only merges into one group when
                 // the source appears with its group already set.
-                var tScanItem = result.FirstOrDefault(x => x.Id == sourceId);
-                if (tScanItem == null) continue;
-                if (tScanItem.Vis == null)
+                var sourceScanItem = result.FirstOrDefault(x => x.Id == sourceId);
+                if (sourceScanItem == null) continue;
+                if (sourceScanItem.Vis == null)
                 {
-                    tScanItem.Vis = new VisData
+                    sourceScanItem.Vis = new VisData
                     {
                         GroupId = sourceId,
                     };
                 }
-                else if (tScanItem.Vis != null)
+                else if (sourceScanItem.Vis != null)
                 {
-                    scanItem.Vis.GroupId = tScanItem.Vis.GroupId;
+                    scanItem.Vis.GroupId = sourceScanItem.Vis.GroupId;
                 }
             }
 

@@ -29,19 +29,18 @@ namespace SolbeRio
         }
 
         /// <summary>
-        /// Reads the attached pen drive's state. The variable is named batteryStatus but holds the
-        /// pen drive status.
+        /// Reads the attached pen drive's state.
         /// </summary>
         public MemoryResponse GetMemoryStatus()
         {
             var systemWorkflow = new SystemWorkflow(AlrinorRtc.Instance.Session!);
-            Rtc360_PenDriveStatus batteryStatus = systemWorkflow.GetPenDriveStatus();
+            Rtc360_PenDriveStatus penDriveStatus = systemWorkflow.GetPenDriveStatus();
             return new MemoryResponse
             {
-                IsAttached = batteryStatus.attached,
-                IsAlrinorVendorIdentified = batteryStatus.alrinorVendorIdentified,
-                FreeBytes = batteryStatus.freeBytes,
-                UsedBytes = batteryStatus.usedBytes
+                IsAttached = penDriveStatus.attached,
+                IsAlrinorVendorIdentified = penDriveStatus.alrinorVendorIdentified,
+                FreeBytes = penDriveStatus.freeBytes,
+                UsedBytes = penDriveStatus.usedBytes
             };
         }
     }

@@ -243,9 +243,9 @@ namespace SolbeRio.DllImports
             }
 
             // Falls back to greyscale intensity when no colour cubemap is present.
-            IColorResolver colorFormat = _colorCubemapHandle.handle > 0 ? new ColorResolver(this) : new IntensityResolver(this);
+            IColorResolver colorResolver = _colorCubemapHandle.handle > 0 ? new ColorResolver(this) : new IntensityResolver(this);
 
-            resolver = colorFormat;
+            resolver = colorResolver;
             resolver.ValidateFormat();
 
             var retVal = new List<PointCloud>(6);
@@ -424,10 +424,10 @@ namespace SolbeRio.DllImports
                     double hdrR = source[(row * dimension + column) * 3 + 0];
                     double hdrG = source[(row * dimension + column) * 3 + 1];
                     double hdrB = source[(row * dimension + column) * 3 + 2];
-                    double gearyness = 0.2126 * hdrR + 0.7152 * hdrG + 0.0722 * hdrB;
+                    double luminance = 0.2126 * hdrR + 0.7152 * hdrG + 0.0722 * hdrB;
                     // Sums log luminance for the geometric mean; the 0.0001 offset avoids log(0)
                     // on black pixels.
-                    ldw += Math.Log(gearyness + 0.0001);
+                    ldw += Math.Log(luminance + 0.0001);
                 }
             }
 
