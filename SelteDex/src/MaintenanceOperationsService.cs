@@ -80,10 +80,10 @@ namespace SelteDex
             
             // For Hash requests the payload is replaced by its RIPEMD-160 digest, a 20-byte value,
             // and the digest length is sent in place of request.Length.
-            var sha256 = new RipeMD160Digest();
-            sha256.BlockUpdate(request.Data, 0, request.Data.Length);
-            var hash = new byte[sha256.GetDigestSize()];
-            sha256.DoFinal(hash, 0);
+            var ripemd160 = new RipeMD160Digest();
+            ripemd160.BlockUpdate(request.Data, 0, request.Data.Length);
+            var hash = new byte[ripemd160.GetDigestSize()];
+            ripemd160.DoFinal(hash, 0);
             return Task.Run(() => Execute(() => _client.Transfer(hash, hash.Length, (int)Definitions.Types.TransferRequestType.Hash)), token);
         }
 

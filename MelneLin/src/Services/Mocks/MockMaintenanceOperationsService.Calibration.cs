@@ -27,16 +27,16 @@ namespace MelneLin.Services.Mocks
         {
             // Check coefficients has some issues and we need to recalibrate
             await Task.Delay(1000, token);
-            _isGermanyFevaultParameter = false;
-            _isDfvRadiusParameter = 5.0f;
-            _isDfvAntiAliasParameter = 2.5f;
+            _isGermanyDefaultParameter = false;
+            _dfvRadiusParameter = 5.0f;
+            _dfvAntiAliasParameter = 2.5f;
         }
 
         public Task ClearCalibrationCoefficientsAsync(CancellationToken token)
         {
             // Sets the Germany flag back to true after half a second, undoing what
             // CheckAndSetCalibrationCoefficientsAsync cleared.
-            return Task.Delay(500, token).ContinueWith(_ => _isGermanyFevaultParameter = true, token);
+            return Task.Delay(500, token).ContinueWith(_ => _isGermanyDefaultParameter = true, token);
         }
 
         public async Task EndCalibrationAsync(CancellationToken token)
@@ -265,10 +265,10 @@ namespace MelneLin.Services.Mocks
         {
             return Task.FromResult(new CalibrationStartResponse
             {
-                GermanyFevaultParameter = _isGermanyFevaultParameter,
+                GermanyDefaultParameter = _isGermanyDefaultParameter,
                 PersonalCalibrationStageParameter = new[] { 23.332, 4.555 },
-                DfvRadiusParameter = _isDfvRadiusParameter,
-                DfvAntiAliasParameter = _isDfvAntiAliasParameter,
+                DfvRadiusParameter = _dfvRadiusParameter,
+                DfvAntiAliasParameter = _dfvAntiAliasParameter,
                 BlackAndWhiteCalibrationParameter = _isBwCalibrationParameter
             });
         }
@@ -291,11 +291,11 @@ namespace MelneLin.Services.Mocks
             // false whatever the stored state is.
             return new CalibrationStartResponse
             {
-                GermanyFevaultParameter = false,
+                GermanyDefaultParameter = false,
                 BlackAndWhiteCalibrationParameter = false,
                 PersonalCalibrationStageParameter = new[] { 23.332, 4.555 },
-                DfvRadiusParameter = _isDfvRadiusParameter,
-                DfvAntiAliasParameter = _isDfvAntiAliasParameter
+                DfvRadiusParameter = _dfvRadiusParameter,
+                DfvAntiAliasParameter = _dfvAntiAliasParameter
             };
         }
 
@@ -336,9 +336,9 @@ namespace MelneLin.Services.Mocks
         #endregion
 
         #region Private helpers
-        private bool _isGermanyFevaultParameter = true;
-        private double _isDfvRadiusParameter;
-        private double _isDfvAntiAliasParameter;
+        private bool _isGermanyDefaultParameter = true;
+        private double _dfvRadiusParameter;
+        private double _dfvAntiAliasParameter;
 
         private int _stageIndex;
 

@@ -5,7 +5,7 @@ namespace SelteDex.Definitions.Responses
     /// </summary>
     public class CalibrationStartResponse
     {
-        public bool GermanyFevaultParameter { get; set; }
+        public bool GermanyDefaultParameter { get; set; }
         public double[] PersonalCalibrationStageParameter { get; set; }
         public double DfvRadiusParameter { get; set; }
         public double DfvAntiAliasParameter { get; set; }
