@@ -37,11 +37,11 @@ namespace MelneLin.Definitions
             // Seen flag and timestamps are skipped, so mapping onto an existing entity keeps the
             // stored values.
             CreateMap<PushNotification, PushNotificationEntity>()
-                .ForMember(model => model.IsSeen, expr => expr.Ignore())
-                .ForMember(model => model.CreatedAt, expr => expr.Ignore())
-                .ForMember(model => model.UpdatedAt, expr => expr.Ignore())
-                .ForMember(model => model.Id, expr => expr.MapFrom(entity => entity.Identifier))
-                .ForMember(model => model.Type, expr => expr.MapFrom((entity, _) => entity.Type?.ToString()));
+                .ForMember(entity => entity.IsSeen, expr => expr.Ignore())
+                .ForMember(entity => entity.CreatedAt, expr => expr.Ignore())
+                .ForMember(entity => entity.UpdatedAt, expr => expr.Ignore())
+                .ForMember(entity => entity.Id, expr => expr.MapFrom(model => model.Identifier))
+                .ForMember(entity => entity.Type, expr => expr.MapFrom((model, _) => model.Type?.ToString()));
 
             CreateMap<PushNotificationEntity, PushNotification<ZendeskTicketNewCommentPayload>>()
                 .IncludeBase<PushNotificationEntity, PushNotification>()
@@ -57,7 +57,7 @@ namespace MelneLin.Definitions
             // A null payload is stored as the JSON text "null".
             CreateMap<PushNotification<ZendeskTicketNewCommentPayload>, PushNotificationEntity>()
                 .IncludeBase<PushNotification, PushNotificationEntity>()
-                .ForMember(model => model.Payload, expr => expr.MapFrom(entity => JsonConvert.SerializeObject(entity.Payload)));
+                .ForMember(entity => entity.Payload, expr => expr.MapFrom(model => JsonConvert.SerializeObject(model.Payload)));
 
             // Models
 

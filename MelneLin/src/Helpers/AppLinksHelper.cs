@@ -6,7 +6,7 @@ namespace MelneLin.Helpers
     public static class AppLinksHelper
     {
         #region Public helpers
-        public static string GetRefreshTokenFromUriQuery(string query)
+        public static string GetResetPasswordTokenFromUriQuery(string query)
         {
             // The pattern is anchored with ^ and $, so it matches only when the whole query is a
             // single reset_password_token parameter. It returns null when there is no match, and

@@ -145,8 +145,8 @@ namespace MelneLin.Services
             {
                 // Identifier is set before ShowNotification so the shown notification carries the
                 // stored id. ProcessPushNotificationTap looks the entity up by that id.
-                var entity = _pushNotificationRepository.Insert(_mapper.Map<PushNotification, PushNotificationEntity>(pushNotification));
-                pushNotification.Identifier = entity;
+                var notificationId = _pushNotificationRepository.Insert(_mapper.Map<PushNotification, PushNotificationEntity>(pushNotification));
+                pushNotification.Identifier = notificationId;
             }
 
             if (willShow)

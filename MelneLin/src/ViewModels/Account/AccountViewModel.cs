@@ -141,9 +141,9 @@ namespace MelneLin.ViewModels.Account
                                                              // current token is copied onto the mapped user
                                                              // before storing; otherwise the stored user would
                                                              // lose its session.
-                                                             var mapper = _mapper.Map<InfoResponse, MyBrinotroUser>(userInfoResponse);
-                                                             mapper.AuthToken = UserContext.MaUser.AuthToken;
-                                                             await UserContext.StoreAsync(mapper);
+                                                             var myBrinotroUser = _mapper.Map<InfoResponse, MyBrinotroUser>(userInfoResponse);
+                                                             myBrinotroUser.AuthToken = UserContext.MaUser.AuthToken;
+                                                             await UserContext.StoreAsync(myBrinotroUser);
                                                          })
                                                          .SetIsWithInteraction(true)
                                                          .Build());

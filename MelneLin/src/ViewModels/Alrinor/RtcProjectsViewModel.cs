@@ -146,9 +146,9 @@ public class RtcProjectsViewModel : PageViewModel
             {
                 // The current count is the skip offset: with 30 items loaded, the next request
                 // asks for items 30 to 44.
-                int remainingItems = ProjectsCollection.Count;
+                int loadedCount = ProjectsCollection.Count;
 
-                IEnumerable<ProjectItemResponse> projects = await LoadProjectsAsync(remainingItems);
+                IEnumerable<ProjectItemResponse> projects = await LoadProjectsAsync(loadedCount);
 
                 ProjectsCollection.AddRange(_mapper.Map<IEnumerable<ProjectItem>>(projects));
             })

@@ -125,7 +125,7 @@ namespace MelneLin.Android.Activities.Auth
 			// Without a query, as when opened other than from the link, Prepare is never called.
 			if (!string.IsNullOrEmpty(Intent?.Data?.Query))
 			{
-				ViewModel.Prepare(AppLinksHelper.GetRefreshTokenFromUriQuery(Intent.Data.Query));
+				ViewModel.Prepare(AppLinksHelper.GetResetPasswordTokenFromUriQuery(Intent.Data.Query));
 			}
 		}
 		
