@@ -114,7 +114,7 @@ namespace MelneLin.Graphics
 			return data;
 		}
 
-		private void Interpolate(double x, short[] encodedData, ref double current, ref double last, 
+		private void Interpolate(double x, short[] ray, ref double current, ref double last, 
 			short[] buffer1, short[] buffer2)
 		{
 			var intCurr = (int)Math.Floor(x);
@@ -124,15 +124,15 @@ namespace MelneLin.Graphics
 			{
 				for (var i = 0; i < _sizeY; ++i)
 				{
-					if(encodedData[i] != 0)
-						buffer2[i] = encodedData[i];
+					if(ray[i] != 0)
+						buffer2[i] = ray[i];
 				}
 			}
 			else
 			{
 				// Otherwise the older ray is dropped and the previous current ray becomes "last".
 				Array.Copy(buffer2, buffer1, _sizeY);
-				Array.Copy(encodedData, buffer2, _sizeY);
+				Array.Copy(ray, buffer2, _sizeY);
 
 				last = current;
 				current = x;

@@ -48,8 +48,8 @@ namespace MelneLin.Definitions.BackgroundTasks
                 var stateDetails = await _spcModelService.GetStateDetailsAsync(0, string.Empty, token);
                 _storage.SdkScannerDetails = stateDetails;
 
-                var raySpaceSize = await _spcMediaService.GetFreeSpaceAsync(token);
-                _storage.SdFreeSpace = raySpaceSize;
+                var sdFreeSpace = await _spcMediaService.GetFreeSpaceAsync(token);
+                _storage.SdFreeSpace = sdFreeSpace;
 
                 await Task.Delay(TimeSpan.FromSeconds(1), token);
             }

@@ -306,11 +306,11 @@ public class RtcProjectsViewModel : PageViewModel
         await PerformAsync(new ViewModelHandledAction.Builder()
             .SetAction(async () =>
             {
-                var activeProjectById = await Task.Run(() => _projectsService.GetActiveProjectId());
+                var activeProjectId = await Task.Run(() => _projectsService.GetActiveProjectId());
 
                 // A null active project ID gives false, and in that case the scan state is never
                 // queried.
-                isScanningToSelectedProject = activeProjectById?.SequenceEqual(item.InternalUuid) == true
+                isScanningToSelectedProject = activeProjectId?.SequenceEqual(item.InternalUuid) == true
                     && (await Task.Run(() => _scanService.GetState())).IsScanning();
             })
             .Build());

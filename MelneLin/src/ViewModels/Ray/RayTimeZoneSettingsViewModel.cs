@@ -145,16 +145,16 @@ namespace MelneLin.ViewModels.Ray
             // Takes the hh:mm part, ignoring an optional leading minus and trailing D; a string of
             // another shape gives an empty group and ParseExact throws.
             string parsedOffset = Regex.Match(offsetStr, @"^(?:-)?(\d{2}:\d{2})(?:D)?$").Groups[1].Value;
-            bool sign = offsetStr.StartsWith("-");
+            bool isNegative = offsetStr.StartsWith("-");
             Offset = TimeSpan.ParseExact(parsedOffset, @"hh\:mm", System.Globalization.CultureInfo.InvariantCulture);
-            if (sign)
+            if (isNegative)
             {
                 Offset *= -1;
             }
 
             // Positive offsets get a plus added, negative ones keep their own minus and any D
             // suffix: "05:30" becomes "UTC+05:30", "-03:00" becomes "UTC-03:00".
-            OffsetStr = "UTC" + (!sign ? "+" : string.Empty) + offsetStr;
+            OffsetStr = "UTC" + (!isNegative ? "+" : string.Empty) + offsetStr;
             Code = code;
             // Falls back to the code when no cities are given.
             Description = !string.IsNullOrEmpty(cities) ? cities : code;

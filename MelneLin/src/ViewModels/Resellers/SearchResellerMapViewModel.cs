@@ -88,7 +88,7 @@ namespace MelneLin.ViewModels.Resellers
         {
             base.Prepare(parameter);
             
-            var resellers = new List<SearchResellerItem>();
+            var offices = new List<SearchResellerItem>();
             
             foreach (var resellerItem in parameter.Resellers)
             {
@@ -97,7 +97,7 @@ namespace MelneLin.ViewModels.Resellers
                 // coordinates.
                 if (resellerItem.Addresses?.Any() == true)
                 {
-                    resellers.AddRange(resellerItem.Addresses
+                    offices.AddRange(resellerItem.Addresses
                         .Where(x => x.Latitude.HasValue && x.Longitude.HasValue)
                         .Select(resellerAddress =>
                         {
@@ -115,11 +115,11 @@ namespace MelneLin.ViewModels.Resellers
                     
                     searchResellerItem.SetTranslations(TextProvider);
 
-                    resellers.Add(searchResellerItem);
+                    offices.Add(searchResellerItem);
                 }
             }
 
-            _allOffices = resellers.ToList();
+            _allOffices = offices.ToList();
             OfficesCollection.AddRange(_allOffices);
 
             // The full set of certifications that can be chosen. Filtering matches these against

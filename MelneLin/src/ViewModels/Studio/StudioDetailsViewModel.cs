@@ -34,7 +34,7 @@ namespace MelneLin.ViewModels.Studio
             // Matches any product name containing "professional", ignoring case. The lifetime
             // clause adds no further matches.
             var professionalVersions = parameter
-                .ApplicationItemResponse
+                .Applications
                 .Where(x => x.Product.Name.Contains("professional", StringComparison.OrdinalIgnoreCase)
                             || x.Product.Name.Contains("professional", StringComparison.OrdinalIgnoreCase) && x.Product.Name.Contains("lifetime", StringComparison.OrdinalIgnoreCase))
                 .ToList();
@@ -70,7 +70,7 @@ namespace MelneLin.ViewModels.Studio
             // The complement of the professional filter: a name without "professional". Each
             // product therefore lands in exactly one group.
             var otherVersions = parameter
-                .ApplicationItemResponse
+                .Applications
                 .Where(x => !x.Product.Name.Contains("professional", StringComparison.OrdinalIgnoreCase)
                             && (!x.Product.Name.Contains("professional", StringComparison.OrdinalIgnoreCase) || !x.Product.Name.Contains("lifetime", StringComparison.OrdinalIgnoreCase)))
                 .ToList();
@@ -110,15 +110,15 @@ namespace MelneLin.ViewModels.Studio
 
         public class NavParameter
         {
-            public NavParameter(string majorVersion, IEnumerable<ApplicationItemResponse> applicationItemResponse)
+            public NavParameter(string majorVersion, IEnumerable<ApplicationItemResponse> applications)
             {
                 MajorVersion = majorVersion;
-                ApplicationItemResponse = applicationItemResponse;
+                Applications = applications;
             }
 
             public string MajorVersion { get; }
 
-            public IEnumerable<ApplicationItemResponse> ApplicationItemResponse { get; }
+            public IEnumerable<ApplicationItemResponse> Applications { get; }
         }
     }
 }

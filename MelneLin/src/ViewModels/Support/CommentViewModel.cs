@@ -157,13 +157,13 @@ public abstract class CommentViewModel : PageViewModel
         {
             var mediaItems = await MediaService.ChooseMediaAsync();
 
-            var mediaToCompress = mediaItems?.Where(x => x != null).ToList();
+            var mediaToUpload = mediaItems?.Where(x => x != null).ToList();
             // An empty or all-null selection returns before the confirmation dialog is shown.
-            if (mediaToCompress == null || !mediaToCompress.Any())
+            if (mediaToUpload == null || !mediaToUpload.Any())
                 return;
 
             // ask user if they want to upload
-            var commentAnswer = await _dialogService.ShowDialogAsync(new DialogConfig(
+            var isUploadConfirmed = await _dialogService.ShowDialogAsync(new DialogConfig(
                     TextProvider.GetText("Support.TicketAttachmentUploadDialog.Title"),
                     TextProvider.GetText("Support.TicketAttachmentUploadDialog.Message"),
                     TextProvider.GetText("Support.TicketAttachmentUploadDialog.PositiveButton"),
@@ -171,14 +171,14 @@ public abstract class CommentViewModel : PageViewModel
             );
 
             // The user declined, so nothing is uploaded and no ticket is changed.
-            if (!commentAnswer) return;
+            if (!isUploadConfirmed) return;
 
             // Sizes are read once for the whole selection, and the too-big and empty filters below
             // both use this list.
-            var mediaWithSizes = mediaToCompress.Select(x => (Media: x, Size: FileInfoFactory.Create(x.Filepath))).ToList();
+            var mediaWithSizes = mediaToUpload.Select(x => (Media: x, FileInfo: FileInfoFactory.Create(x.Filepath))).ToList();
 
             // check files too big, zendesk will fail on them
-            var tooBig = mediaWithSizes.Where(x => x.Size.Length > MAX_ONE_FILE_SIZE_IN_BYTES).ToList();
+            var tooBig = mediaWithSizes.Where(x => x.FileInfo.Length > MAX_ONE_FILE_SIZE_IN_BYTES).ToList();
             if (tooBig != null && tooBig.Any())
             {
                 // A single message is shown no matter how many files are too big. The remaining
@@ -190,28 +190,28 @@ public abstract class CommentViewModel : PageViewModel
                 });
 
                 // remove too big from list to be added
-                mediaToCompress = mediaToCompress.Except(tooBig.Select(x => x.Media)).ToList();
+                mediaToUpload = mediaToUpload.Except(tooBig.Select(x => x.Media)).ToList();
 
                 // may be 0
-                if (mediaToCompress.Count == 0)
+                if (mediaToUpload.Count == 0)
                     return;
             }
 
             // check for 0 byte which will also fail
-            var zeroSized = mediaWithSizes.Where(x => x.Size.Length == 0).ToList();
+            var zeroSized = mediaWithSizes.Where(x => x.FileInfo.Length == 0).ToList();
             // Empty files are dropped silently, without a message.
             if (zeroSized != null && zeroSized.Any())
             {
                 // remove empty files from list to be added
-                mediaToCompress = mediaToCompress.Except(zeroSized.Select(x => x.Media)).ToList();
+                mediaToUpload = mediaToUpload.Except(zeroSized.Select(x => x.Media)).ToList();
 
                 // may be 0
-                if (mediaToCompress.Count == 0)
+                if (mediaToUpload.Count == 0)
                     return;
             }
 
             // Reached only with at least one file of valid size.
-            await UploadAttachmentsAsync(mediaToCompress, ticketId);
+            await UploadAttachmentsAsync(mediaToUpload, ticketId);
         }
 
         // start
