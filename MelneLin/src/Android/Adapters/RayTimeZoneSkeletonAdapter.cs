@@ -26,7 +26,7 @@ namespace MelneLin.Android.Adapters
             // Skips rows whose holder or title layout parameters are not the expected types,
             // leaving their margins untouched.
             if (holder is not RayTimeZoneSkeletonViewHolder viewHolder ||
-                viewHolder.Title.LayoutParameters is not ViewGroup.MarginLayoutParams title)
+                viewHolder.Title.LayoutParameters is not ViewGroup.MarginLayoutParams titleLayoutParameters)
             {
                 return;
             }
@@ -51,7 +51,7 @@ namespace MelneLin.Android.Adapters
             }
 
             // Margins are in dp and are converted to pixels for the current screen density.
-            title.MarginEnd = DimensUtils.DpToPx(holder.ItemView.Context, margin);
+            titleLayoutParameters.MarginEnd = DimensUtils.DpToPx(holder.ItemView.Context, margin);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

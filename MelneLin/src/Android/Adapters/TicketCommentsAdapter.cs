@@ -214,7 +214,7 @@ namespace MelneLin.Android.Adapters
                 var attachments = viewModel.Attachments.ToList();
                 // Zero means no earlier row, so the first attachment is pinned to the container
                 // top.
-                var prevNameId = 0;
+                var previousAttachmentId = 0;
                 
                 foreach (var attachment in attachments)
                 {
@@ -238,18 +238,18 @@ namespace MelneLin.Android.Adapters
                     _attachments.AddView(newAttachment);
                     SetConstraints(
                         newAttachment,
-                        prevNameId,
+                        previousAttachmentId,
                         attachments,
                         attachment,
                         viewModel.IsReceived);
 
-                    prevNameId = newAttachment.Id;
+                    previousAttachmentId = newAttachment.Id;
                 }
             }
 
             private void SetConstraints(
                 AttachmentItem newAttachment,
-                int prevNameId,
+                int previousAttachmentId,
                 IList<AttachmentItemViewModel> attachmentsItems,
                 AttachmentItemViewModel attachment,
                 bool isReceived)
@@ -264,8 +264,8 @@ namespace MelneLin.Android.Adapters
                 set.Connect(
                     newAttachment.Id,
                     ConstraintSet.Top,
-                    prevNameId,
-                    prevNameId == 0 ? ConstraintSet.Top : ConstraintSet.Bottom);
+                    previousAttachmentId,
+                    previousAttachmentId == 0 ? ConstraintSet.Top : ConstraintSet.Bottom);
                 
                 // Only the last row is tied to the container bottom so the container wraps all
                 // rows; IndexOf finds the first equal item, so duplicates can skip this.

@@ -14,16 +14,16 @@ namespace MelneLin.Android.Decorations;
 public class ConditionalItemSeparatorDecoration<TItem> : RecyclerView.ItemDecoration
 {
     private readonly int _orientation;
-    private readonly Func<TItem, int> _conditionToAddSpacing;
+    private readonly Func<TItem, int> _spacingSelector;
     private readonly ILogger<ConditionalItemSeparatorDecoration<TItem>> _logger;
 
     public ConditionalItemSeparatorDecoration(
         int orientation,
-        Func<TItem, int> conditionToAddSpacing,
+        Func<TItem, int> spacingSelector,
         ILogger<ConditionalItemSeparatorDecoration<TItem>> logger)
     {
         _orientation = orientation;
-        _conditionToAddSpacing = conditionToAddSpacing;
+        _spacingSelector = spacingSelector;
         _logger = logger;
     }
 
@@ -52,7 +52,7 @@ public class ConditionalItemSeparatorDecoration<TItem> : RecyclerView.ItemDecora
                     ?.ItemsSource
                     ?.Cast<TItem>() ?? throw new ArgumentNullException();
 
-                spacing = _conditionToAddSpacing(itemsCollection.ElementAt(position));
+                spacing = _spacingSelector(itemsCollection.ElementAt(position));
             }
             catch (Exception exception)
             {

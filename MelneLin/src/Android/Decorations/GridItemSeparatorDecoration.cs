@@ -89,8 +89,8 @@ public class GridItemSeparatorDecoration : RecyclerView.ItemDecoration
 
 			case 2:
 				// For two columns, spacing 16 gives left 8 and right 0.
-				var ceilForNewLeft = (int)Math.Floor((double)_columnSpacing / spanCount);
-				return _columnInsetsDictionary[spanCount] = (ceilForNewLeft, 0);
+				var leftInset = (int)Math.Floor((double)_columnSpacing / spanCount);
+				return _columnInsetsDictionary[spanCount] = (leftInset, 0);
 
 			default:
 				// For three columns and spacing 16, left is floor(32 / 3) = 10 and right is 6.

@@ -46,12 +46,12 @@ public class SingleWhiteSpaceInputFilter : Java.Lang.Object, IInputFilter
 
             // Checks only the neighbours in dest, not the characters kept earlier in this run.
             // Inserting "a  b" with no spaces around it keeps both spaces.
-            var isCurrentCharWhiteSpace = char.IsWhiteSpace(sourceChar) &&
+            var isRepeatedWhiteSpace = char.IsWhiteSpace(sourceChar) &&
                                           (charBefore != null && char.IsWhiteSpace(charBefore.Value) ||
                                            charAfter != null && char.IsWhiteSpace(charAfter.Value));
 
             if (Character.IsLetterOrDigit(sourceChar) ||
-                (Character.IsWhitespace(sourceChar) && !isCurrentCharWhiteSpace))
+                (Character.IsWhitespace(sourceChar) && !isRepeatedWhiteSpace))
             {
                 sb.Append(sourceChar.ToString());
             }

@@ -17,13 +17,13 @@ namespace MelneLin.Android.Maps;
 /// </summary>
 public class ClusterMarker : Java.Lang.Object, IClusterItem
 {
-    #region ICluserItem implementation
+    #region IClusterItem implementation
 
     public LatLng Position { get; }
     public string Snippet { get; }
     public string Title { get; }
 
-    #endregion ICluserItem implementation
+    #endregion IClusterItem implementation
 
     public ClusterMarker(LatLng position)
     {

@@ -121,13 +121,13 @@ namespace MelneLin.Android.Services
         }
 
         /// <summary>
-        /// Despite the name, the prefix scan runs on every API level; it throws WifiSsidNotFound
+        /// The prefix scan runs on every API level; it throws WifiSsidNotFound
         /// when no SSID matches, then connects with the same timeout again, so the total wait can
         /// reach twice timeoutMilliseconds.
         /// </summary>
         public async Task<bool> ConnectToWifiAsync(IEnumerable<string> ssidPrefixes, string password, CancellationToken token, int timeoutMilliseconds = 15000)
         {
-            string targetWifi = await ScanWifiPrefixesLessQAsync(ssidPrefixes, token, timeoutMilliseconds);
+            string targetWifi = await ScanForWifiPrefixesAsync(ssidPrefixes, token, timeoutMilliseconds);
 
             if (targetWifi == null)
             {
@@ -164,11 +164,11 @@ namespace MelneLin.Android.Services
         {
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
 
-            WifiNetworkSpecifier.Builder networkSpecificities = new WifiNetworkSpecifier.Builder().SetSsid(ssid);
+            WifiNetworkSpecifier.Builder networkSpecifierBuilder = new WifiNetworkSpecifier.Builder().SetSsid(ssid);
 
             if (!string.IsNullOrEmpty(password))
             {
-                networkSpecificities.SetWpa2Passphrase(password);
+                networkSpecifierBuilder.SetWpa2Passphrase(password);
             }
 
             // Internet capability is removed so the request can match a device network that has no
@@ -177,7 +177,7 @@ namespace MelneLin.Android.Services
                 .Builder()
                 .AddTransportType(TransportType.Wifi)
                 .RemoveCapability(NetCapability.Internet)
-                .SetNetworkSpecifier(networkSpecificities.Build());
+                .SetNetworkSpecifier(networkSpecifierBuilder.Build());
 
             // Only the latest request callback is kept here, so DisconnectFromCurrentWifi releases
             // only the most recent connection request.
@@ -282,7 +282,7 @@ namespace MelneLin.Android.Services
         /// Completes with the first scanned SSID that starts with any of the prefixes, and scans
         /// again until one is found or the timeout expires.
         /// </summary>
-        private async Task<string> ScanWifiPrefixesLessQAsync(IEnumerable<string> ssids, CancellationToken token, int timeoutMilliseconds = 15000)
+        private async Task<string> ScanForWifiPrefixesAsync(IEnumerable<string> ssidPrefixes, CancellationToken token, int timeoutMilliseconds = 15000)
         {
             Context context = Application.Context;
             TaskCompletionSource<string> tcs = new TaskCompletionSource<string>();
@@ -303,7 +303,7 @@ namespace MelneLin.Android.Services
                 }
 
                 // StartsWith with no comparison argument is culture-sensitive and case-sensitive.
-                ScanResult result = _wifiManager.ScanResults?.FirstOrDefault(x => ssids.Any(ssid => x.Ssid?.StartsWith(ssid) == true));
+                ScanResult result = _wifiManager.ScanResults?.FirstOrDefault(x => ssidPrefixes.Any(prefix => x.Ssid?.StartsWith(prefix) == true));
 
                 if (result == null)
                 {

@@ -62,7 +62,7 @@ namespace MelneLin.Android.Activities.Alrinor
             var lottie = FindViewById<LottieAnimationView>(Resource.Id.lottie_scanning)!;
             var scanHeader = FindViewById<TextView>(Resource.Id.text_view_scan_header)!;
             var renderScene = FindViewById<RtcRenderView>(Resource.Id.render_scene)!;
-            var scannerInfo = FindViewById<TextView>(Resource.Id.text_view_estimation)!;
+            var estimation = FindViewById<TextView>(Resource.Id.text_view_estimation)!;
             var stopScanButton = FindViewById<ExtendedButton>(Resource.Id.button_stop_scanning)!;
             var progressBar = FindViewById<CircularProgressIndicator>(Resource.Id.progress_bar_preparing)!;
 
@@ -186,10 +186,10 @@ namespace MelneLin.Android.Activities.Alrinor
                     };
                 }
             ));
-            bindingSet.Bind(scannerInfo).For(x => x.BindVisible()).To(vm => vm.State).WithConversion(new AnyExpressionConverter<RtcScanViewStateType, bool>(x => x.HasFlag(RtcScanViewStateType.Scanning)));
+            bindingSet.Bind(estimation).For(x => x.BindVisible()).To(vm => vm.State).WithConversion(new AnyExpressionConverter<RtcScanViewStateType, bool>(x => x.HasFlag(RtcScanViewStateType.Scanning)));
             // Shows the remaining time as minutes and two-digit seconds, e.g. 125 s as 2:05. Hours
             // are not shown.
-            bindingSet.Bind(scannerInfo).For(x => x.Text).To(vm => vm.CurrentEstimation).WithConversion(new AnyExpressionConverter<TimeSpan, string>(x => x.ToString("m\\:ss")));
+            bindingSet.Bind(estimation).For(x => x.Text).To(vm => vm.CurrentEstimation).WithConversion(new AnyExpressionConverter<TimeSpan, string>(x => x.ToString("m\\:ss")));
             bindingSet.Bind(stopScanButton).For(x => x.BindClick()).To(vm => vm.StopScanCommand);
             bindingSet.Bind(stopScanButton).For(x => x.TextSource).ToTranslation("Scanner.Scanning.Stop");
             bindingSet.Bind(stopScanButton).For(x => x.State).To(vm => vm.State).WithConversion(new AnyExpressionConverter<RtcScanViewStateType, ButtonState>

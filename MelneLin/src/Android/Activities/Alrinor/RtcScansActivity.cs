@@ -333,16 +333,16 @@ public class RtcScansActivity : BaseActivity<RtcScansViewModel>
                 continue;
             }
 
-            var swipeMenu = holder.ItemView.FindViewById(Resource.Id.scan);
+            var foreground = holder.ItemView.FindViewById(Resource.Id.scan);
 
             // The pattern matches a non-null view whose TranslationX is not zero, meaning its
             // swipe menu is open.
-            if (swipeMenu is not { TranslationX: not 0.0f })
+            if (foreground is not { TranslationX: not 0.0f })
             {
                 continue;
             }
 
-            _scansListSwipedItemDismissAnimator = swipeMenu
+            _scansListSwipedItemDismissAnimator = foreground
                 .Animate()
                 .TranslationX(0.0f)
                 .SetInterpolator(new LinearInterpolator())

@@ -104,13 +104,11 @@ namespace MelneLin.Android.Activities.Auth
 
 			set.Apply();
 
-			// The lambda's parameter names read as email and password, but they receive
-			// NewPassword and ConfirmPassword; the button stays disabled while either is null or
-			// empty.
+			// The button stays disabled while NewPassword or ConfirmPassword is null or empty.
 			Subscriptions.AddRange(new[]
 			{
 				ViewModel.WhenChanged(x => x.NewPassword, x => x.ConfirmPassword,
-					(_, email, password) => string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password)).Subscribe(x =>
+					(_, newPassword, confirmPassword) => string.IsNullOrEmpty(newPassword) || string.IsNullOrEmpty(confirmPassword)).Subscribe(x =>
 				{
 					changePassword.Enabled = !x;
 				}),

@@ -366,18 +366,18 @@ namespace MelneLin.Android.Activities.Ray
                 _bottomSheetBehavior.State != BottomSheetBehavior.StateSettling)
                 return;
 
-            var newVmState1 = position > _halfExpandedRatioSlideOffset + 0.1
+            var targetState = position > _halfExpandedRatioSlideOffset + 0.1
                 ? RayScanViewStateType.AdvancedSettings
                 : RayScanViewStateType.BaseSettings;
             // Below the lower margin, ObservingScanPreview overrides whichever settings state was
             // picked above. Between the two margins, BaseSettings applies.
-            newVmState1 = position < _halfExpandedRatioSlideOffset - 0.1
+            targetState = position < _halfExpandedRatioSlideOffset - 0.1
                 ? RayScanViewStateType.ObservingScanPreview
-                : newVmState1;
+                : targetState;
             // This skips re-issuing the command on every slide frame once the target flag is
             // already set.
-            if (ViewModel.State.HasFlag(newVmState1)) return;
-            ViewModel.TransitToMainStateCommand.ExecuteAsync(() => newVmState1);
+            if (ViewModel.State.HasFlag(targetState)) return;
+            ViewModel.TransitToMainStateCommand.ExecuteAsync(() => targetState);
         }
 
         private void ParentPostAction()

@@ -77,7 +77,7 @@ namespace MelneLin.Android.Activities.Resellers
         private MaterialButton _back;
         private TextView _mainBottomSheetHeader;
         private MaterialButton _filtersButton;
-        private View _filtersActivity;
+        private View _filtersActive;
         private TextView _mainBottomSheetDescription;
         private ConstraintLayout _chosenOfficeBottomSheet;
         private ResellerInfoViews _reseller;
@@ -148,7 +148,7 @@ namespace MelneLin.Android.Activities.Resellers
                 var mainBottomSheetBehavior = BottomSheetBehavior.From(mainBottomSheet);
                 _mainBottomSheetHeader = FindViewById<TextView>(Resource.Id.mainBottomSheetHeader);
                 _filtersButton = FindViewById<MaterialButton>(Resource.Id.filters);
-                _filtersActivity = FindViewById(Resource.Id.filtersActive);
+                _filtersActive = FindViewById(Resource.Id.filtersActive);
                 _mainBottomSheetDescription = FindViewById<TextView>(Resource.Id.mainBottomSheetDescription);
                 _chosenOfficeBottomSheet = FindViewById<ConstraintLayout>(Resource.Id.office);
                 _resellerBottomGradient = FindViewById<View>(Resource.Id.bottomGradient);
@@ -205,7 +205,7 @@ namespace MelneLin.Android.Activities.Resellers
                 var parent = FindViewById<ConstraintLayout>(Resource.Id.parent);
                 Toolbar = FindViewById<ExtendedToolbar>(Resource.Id.toolbar);
                 _filtersButton = FindViewById<MaterialButton>(Resource.Id.filters);
-                _filtersActivity = FindViewById(Resource.Id.filtersActive);
+                _filtersActive = FindViewById(Resource.Id.filtersActive);
                 var infoWindow = FindViewById<FloatingWindowLayout>(Resource.Id.infoWindow);
                 _reseller = new ResellerInfoViews(
                     FindViewById<TextView>(Resource.Id.name),
@@ -335,7 +335,7 @@ namespace MelneLin.Android.Activities.Resellers
             }
 
             set.Bind(_filtersButton).For(x => x.BindClick()).To(vm => vm.OpenFiltersCommand);
-            set.Bind(_filtersActivity)
+            set.Bind(_filtersActive)
                 .For(x => x.BindVisible())
                 .To(vm => vm.FiltersNavParameter.CurrentFilters.IsActive);
             set.Bind(_reseller.Header)

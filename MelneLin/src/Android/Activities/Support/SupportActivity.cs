@@ -522,11 +522,11 @@ namespace MelneLin.Android.Activities.Support
         {
             // A missing extra or the -1 default both mean the intent did not come from a ticket
             // notification tap and is ignored.
-            var ticketPushId = intent.Extras?.GetInt("notificationId", -1);
+            var notificationId = intent.Extras?.GetInt("notificationId", -1);
 
-            if (ticketPushId.HasValue && ticketPushId.Value != -1)
+            if (notificationId.HasValue && notificationId.Value != -1)
             {
-                ViewModel.PushNotificationHandler.ProcessPushNotificationTap(ticketPushId.Value);
+                ViewModel.PushNotificationHandler.ProcessPushNotificationTap(notificationId.Value);
             }
         }
 

@@ -34,7 +34,7 @@ public class ResellersSearchFiltersCountriesPhoneFragment : BottomSheetFullScree
 
         // The view comes from the base class inflating LayoutResourceId, so it is assumed non-null
         // here; the tablet screen shares the same layout and IDs.
-        var searchInputLayout  = view!.FindViewById<TextInputEditText>(Resource.Id.searchTextInput);
+        var searchInput  = view!.FindViewById<TextInputEditText>(Resource.Id.searchTextInput);
         var doneButton = view.FindViewById<MaterialButton>(Resource.Id.doneBtn);
         var recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView)!;
         // The adapter must exist before the binding set below, because ItemsSource and ItemClick
@@ -50,11 +50,11 @@ public class ResellersSearchFiltersCountriesPhoneFragment : BottomSheetFullScree
         // Bindings are only live after Apply, so every Bind call has to come before it.
         var set = CreateBindingSet();
 
-        set.Bind(searchInputLayout)
+        set.Bind(searchInput)
             .For(x => x.Hint)
             .ToTranslation("ResellersMap.SearchFilters.CountryFilter.Placeholder");
 
-        set.Bind(searchInputLayout)
+        set.Bind(searchInput)
             .For(x => x.Text)
             .To(vm => vm.SearchText);
 

@@ -41,7 +41,7 @@ public class ResellersSearchFiltersCountriesTabletFragment : FloatingDialogFragm
 
         var lytDialog  = view!.FindViewById<ConstraintLayout>(Resource.Id.lytDialog);
         var content = view!.FindViewById<ConstraintLayout>(Resource.Id.content);
-        var searchInputLayout  = view.FindViewById<TextInputEditText>(Resource.Id.searchTextInput);
+        var searchInput  = view.FindViewById<TextInputEditText>(Resource.Id.searchTextInput);
         var doneButton = view.FindViewById<MaterialButton>(Resource.Id.doneBtn);
         var recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView)!;
 
@@ -78,11 +78,11 @@ public class ResellersSearchFiltersCountriesTabletFragment : FloatingDialogFragm
         
         var set = CreateBindingSet();
 
-        set.Bind(searchInputLayout)
+        set.Bind(searchInput)
             .For(x => x.Hint)
             .ToTranslation("ResellersMap.SearchFilters.CountryFilter.Placeholder");
 
-        set.Bind(searchInputLayout)
+        set.Bind(searchInput)
             .For(x => x.Text)
             .To(vm => vm.SearchText);
         

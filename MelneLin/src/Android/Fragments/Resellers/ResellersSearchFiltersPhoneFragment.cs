@@ -70,7 +70,7 @@ namespace MelneLin.Android.Fragments.Resellers
         {
             var view = base.OnCreateView(inflater, container, savedInstanceState);
             
-            var importButton = view.FindViewById<MaterialButton>(Resource.Id.MapSearchFiltersFilterCountryButton);
+            var countryButton = view.FindViewById<MaterialButton>(Resource.Id.MapSearchFiltersFilterCountryButton);
             var certificationContainer = view.FindViewById<ConstraintLayout>(Resource.Id.MapSearchFiltersCertificationContainer);
             var certificationContainerFlow = view.FindViewById<Flow>(Resource.Id.MapSearchFiltersCertificationFlow);
             var scannersContainer = view.FindViewById<ConstraintLayout>(Resource.Id.MapSearchFiltersScannersContainer);
@@ -82,11 +82,11 @@ namespace MelneLin.Android.Fragments.Resellers
             bindingSet.Bind(view.FindViewById<TextView>(Resource.Id.MapSearchFiltersFilterCountryHeader)).ToTranslation("ResellersMap.SearchFilters.Header");
             bindingSet.Bind(view.FindViewById<TextView>(Resource.Id.MapSearchFiltersFilterCertificationListHeader))
                 .ToTranslation("ResellersMap.SearchFilters.CountryFilter.Header");
-            bindingSet.Bind(importButton).For(x => x.BindClick()).To(vm => vm.ChooseCountryCommand);
-            bindingSet.Bind(importButton).For("ImageButtonIconResourceBinding").To(vm => vm.Country)
+            bindingSet.Bind(countryButton).For(x => x.BindClick()).To(vm => vm.ChooseCountryCommand);
+            bindingSet.Bind(countryButton).For("ImageButtonIconResourceBinding").To(vm => vm.Country)
                 .WithAnyConversion((string x) =>
                     x == ViewModel.NavigationParameter.CurrentFilters.DefaultCountryFilterValue ? 0 : Context.GetImageForCountryResource(x));
-            bindingSet.Bind(importButton).For(x => x.Text).To(vm => vm.Country);
+            bindingSet.Bind(countryButton).For(x => x.Text).To(vm => vm.Country);
             bindingSet.Bind(view.FindViewById<TextView>(Resource.Id.MapSearchFiltersFilterCertificationListFilterHeader)).ToTranslation("ResellersMap.SearchFilters.CertificationListFilterHeader");
             bindingSet.Bind(view.FindViewById<TextView>(Resource.Id.MapSearchFiltersFilterScannersFilterHeader)).ToTranslation("ResellersMap.SearchFilters.ScannersFilterHeader");
             bindingSet.Bind(clear).ToTranslation("ResellersMap.SearchFilters.Clear");

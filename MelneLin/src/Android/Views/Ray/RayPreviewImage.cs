@@ -334,11 +334,11 @@ namespace MelneLin.Android.Views.Ray
             _zoneStart.Set(0, 0);
         }
 
-        private void DrawRectangle(Paint paint, float dx, float dy)
+        private void DrawRectangle(Paint paint, float endX, float endY)
         {
             var bitmap = _tempBitmap.Copy(Bitmap.Config.Argb8888, true);
             var canvas = new Canvas(bitmap);
-            var rect = new RectF(_zoneStart.X, _zoneStart.Y, dx, dy);
+            var rect = new RectF(_zoneStart.X, _zoneStart.Y, endX, endY);
             var matrix = new Matrix();
             matrix.Set(_currentMatrix);
             matrix.Invert(matrix);

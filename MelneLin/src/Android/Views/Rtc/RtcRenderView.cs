@@ -262,7 +262,7 @@ namespace MelneLin.Android.Views.Rtc
                 var pointsColors = clouds.SelectMany(x => x.Colors).ToArray();
 
                 // This counts floats, not points: three per point.
-                var totalPoints = pointsCoordinates.Length;
+                var coordinatesCount = pointsCoordinates.Length;
 
                 // float has 32 bits = 4 bytes
                 var byteBufferColors = Java.Nio.ByteBuffer.AllocateDirect(pointsColors.Length * BYTES_PER_FLOAT);
@@ -281,7 +281,7 @@ namespace MelneLin.Android.Views.Rtc
                 
                 // coordinates buffer
                 var byteBufferVertices = Java.Nio.ByteBuffer.AllocateDirect(
-                    totalPoints * BYTES_PER_FLOAT
+                    coordinatesCount * BYTES_PER_FLOAT
                 );
                 
                 byteBufferVertices.Order(Java.Nio.ByteOrder.NativeOrder());
@@ -311,7 +311,7 @@ namespace MelneLin.Android.Views.Rtc
 
                 GLES20.GlBufferData(
                     GLES20.GlArrayBuffer,
-                    totalPoints * BYTES_PER_FLOAT,
+                    coordinatesCount * BYTES_PER_FLOAT,
                     byteBufferVertices,
                     GLES20.GlStaticDraw
                 );
@@ -328,7 +328,7 @@ namespace MelneLin.Android.Views.Rtc
 
                 GLES20.GlBufferData(
                     GLES20.GlArrayBuffer,
-                    totalPoints * BYTES_PER_FLOAT,
+                    coordinatesCount * BYTES_PER_FLOAT,
                     byteBufferColors,
                     GLES20.GlStaticDraw
                 );
