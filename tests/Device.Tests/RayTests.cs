@@ -57,16 +57,22 @@ namespace Device.Tests
 
         /// <summary>
         /// The menu's manual connection shows the Wi-Fi steps, and Copy password puts the
-        /// scanner's Wi-Fi password on the clipboard.
+        /// scanner's Wi-Fi password on the clipboard; once the phone is on that Wi-Fi and
+        /// connected, the steps give way to the scanner's stats.
         /// </summary>
         [Fact]
         public async Task ManualConnectionCopiesTheWifiPassword()
         {
-            var screen = ServersFixture.LastScreen(await _servers.RunDeviceAsync(
-                "tap connectToScannerButton", "item rv_new_connection 0", "tap button_rayConnect_menu", "dialog 0", "tap button_rayConnect_bottomSheet_copyPassword"));
+            var output = await _servers.RunDeviceAsync(
+                "tap connectToScannerButton", "item rv_new_connection 0", "tap button_rayConnect_menu", "dialog 0", "tap button_rayConnect_bottomSheet_copyPassword",
+                "wifi add RY1-0001 ray-stand-in-password", "wait 4");
 
+            var screen = ServersFixture.LastScreen(output.Substring(0, output.IndexOf("> wifi add", StringComparison.Ordinal)));
             Assert.Contains("#layout_rayConnect_bottomSheet_wifiInfo", screen);
             Assert.Contains("clipboard: \"ray-stand-in-password\"", screen);
+            var connected = ServersFixture.LastScreen(output);
+            Assert.DoesNotContain("#layout_rayConnect_bottomSheet_wifiInfo", connected);
+            Assert.Contains("#layout_rayConnect_bottomSheet_stats", connected);
         }
 
         /// <summary>
