@@ -59,6 +59,18 @@ namespace Device.Tests
         }
 
         /// <summary>
+        /// On a tablet, a social sign-in that the provider refuses names the provider, as on the
+        /// phone.
+        /// </summary>
+        [Fact]
+        public async Task TabletSocialSignInErrorNamesTheProvider()
+        {
+            var screen = await _servers.RunDeviceAsync("--tablet", "tap btnTwitterLogin", "open brinotroremote://callback?error_code=2", "wait 1");
+
+            Assert.Contains("#header TextView \"Twitter sign-in failed\"", ServersFixture.LastScreen(screen));
+        }
+
+        /// <summary>
         /// Password recovery sends the instructions to the typed email.
         /// </summary>
         [Fact]

@@ -47,7 +47,8 @@ namespace Device.Tests
 
         /// <summary>
         /// Runs the device on the data folder against the servers, feeding it the commands, and
-        /// returns what it printed (the screens, then the app's log); the folder is kept.
+        /// returns what it printed (the screens, then the app's log); the folder is kept. A first
+        /// command "--tablet" starts a tablet-sized device.
         /// </summary>
         public async Task<string> RunDeviceInAsync(string data, params string[] commands)
         {
@@ -61,14 +62,14 @@ namespace Device.Tests
             // The device runs on this folder's runtime settings: its libraries come from the same
             // frameworks as the servers' (ASP.NET Core's shared framework).
             foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
-                         "Device.dll", "--data", data, "--server", BaseUrl })
+                         "Device.dll", "--data", data, "--server", BaseUrl }.Concat(commands.Take(1).Where(c => c == "--tablet")))
             {
                 start.ArgumentList.Add(arg);
             }
 
             using var device = Process.Start(start);
             var error = device.StandardError.ReadToEndAsync();
-            foreach (var command in commands)
+            foreach (var command in commands.SkipWhile(c => c == "--tablet"))
             {
                 await device.StandardInput.WriteLineAsync(command);
             }

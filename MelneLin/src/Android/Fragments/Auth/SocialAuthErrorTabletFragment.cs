@@ -31,13 +31,22 @@ public class SocialAuthErrorTabletFragment : FloatingDialogFragment<SocialAuthEr
 
         var set = CreateBindingSet();
 
-        // Unlike the info dialogs, texts here are bound to translation keys rather than being
-        // copied from a navigation parameter.
-        set.Bind(view.FindViewById<TextView>(Resource.Id.header))
-            .For(x => x.Text).ToTranslation("SocialAuthError.NoMaAccount.Header");
+        // As on the phone, the error code from the navigation parameter picks the texts, and the
+        // social type name is formatted into them for every code except 1.
+        var socialTypeString = ViewModel.NavigationParameter.SocialType.ToString();
+        view.FindViewById<TextView>(Resource.Id.header).Text = ViewModel.NavigationParameter.ErrorCode switch
+        {
+            1 => ViewModel.TextProvider.GetText("SocialAuthError.NoMaAccount.Header"),
+            2 => string.Format(ViewModel.TextProvider.GetText("SocialAuthError.ProviderError.Header"), socialTypeString),
+            _ => string.Format(ViewModel.TextProvider.GetText("SocialAuthError.Common.Header"), socialTypeString)
+        };
 
-        set.Bind(view.FindViewById<TextView>(Resource.Id.message))
-            .For(x => x.Text).ToTranslation("SocialAuthError.NoMaAccount.Message");
+        view.FindViewById<TextView>(Resource.Id.message).Text = ViewModel.NavigationParameter.ErrorCode switch
+        {
+            1 => ViewModel.TextProvider.GetText("SocialAuthError.NoMaAccount.Message"),
+            2 => string.Format(ViewModel.TextProvider.GetText("SocialAuthError.ProviderError.Message"), socialTypeString),
+            _ => string.Format(ViewModel.TextProvider.GetText("SocialAuthError.Common.Message"), socialTypeString)
+        };
 
         // The close icon only navigates back; registering goes through the separate register
         // button.
