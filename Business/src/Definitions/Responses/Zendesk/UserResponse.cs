@@ -37,11 +37,8 @@ namespace Business.Definitions.Responses.Zendesk
 	
         public ZendeskAttachment Photo { get; set; }
 
-        /// <summary>
-        /// OrganizationId is an int, unlike the other ids, which are long.
-        /// </summary>
         [JsonProperty("organization_id")]
-        public int? OrganizationId { get; set; }
+        public long? OrganizationId { get; set; }
 	
         [JsonProperty("verified")]
         public bool? IsVerified { get; set; }
