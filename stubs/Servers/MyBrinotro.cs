@@ -81,7 +81,14 @@ namespace Servers
                 return new JsonObject { ["scanners"] = scanners };
             });
             MapList("applications.json", "applications", (applications, _) => new JsonObject { ["applications"] = applications });
-            MapList("partners.json", "partners", (partners, _) => new JsonObject { ["partners"] = partners });
+            MapList("partners.json", "partners", (partners, request) =>
+            {
+                // Pages start at 0; without a page size the whole list is one page.
+                int.TryParse(request.Query["page"], out var page);
+                var perPage = int.TryParse(request.Query["per_page"], out var size) && size > 0 ? size : partners.AsArray().Count;
+                return new JsonObject { ["partners"] = new JsonArray(partners.AsArray().Skip(Math.Max(page, 0) * perPage).Take(perPage)
+                    .Select(x => x.DeepClone()).ToArray()) };
+            });
 
             api.MapPost("send_reset_password.json", async (HttpRequest request) =>
             {

@@ -111,6 +111,9 @@ namespace Business.Tests
             Assert.Equal(new DateTimeOffset(2021, 3, 5, 0, 0, 0, TimeSpan.Zero).Date, studio.Installations.First().StartsAt.Value.Date);
             Assert.Contains((await new PartnersService(client, NullLogger<PartnersService>.Instance)
                 .GetPartnersAsync(new Definitions.Requests.MyBrinotro.PageableRequest(Platform, Version) { AuthToken = login.AuthToken }, None)).Partners, p => p.IsMyPartner == true);
+            // The second page of one partner holds the second partner.
+            Assert.Equal("Alpen 3D AG", Assert.Single((await new PartnersService(client, NullLogger<PartnersService>.Instance)
+                .GetPartnersAsync(new Definitions.Requests.MyBrinotro.PageableRequest(Platform, Version, 1, 1) { AuthToken = login.AuthToken }, None)).Partners).Name);
 
             var push = new MaPushNotificationsService(client, NullLogger<MaPushNotificationsService>.Instance);
             Assert.True(await push.SendFirebaseTokenAsync(new SendFirebaseTokenRequest(Platform, Version) { AuthToken = login.AuthToken, FirebaseToken = "fcm-1" }, None));

@@ -19,14 +19,16 @@ namespace Business.MyBrinotro
         }
 
         /// <summary>
-        /// Only the auth fields of the PageableRequest are sent; no paging parameters are added.
+        /// The auth fields and the page of the PageableRequest are sent.
         /// </summary>
         public Task<PartnersResponse> GetPartnersAsync(PageableRequest data, CancellationToken token)
         {
             var request = new RestRequest("partners.json", Method.GET)
                 .AddQueryParameter("auth_token", data.AuthToken)
                 .AddQueryParameter("platform", data.Platform)
-                .AddQueryParameter("version", data.Version);
+                .AddQueryParameter("version", data.Version)
+                .AddQueryParameter("page", data.Page.ToString())
+                .AddQueryParameter("per_page", data.PerPage.ToString());
 
             return ExecuteAsync<PartnersResponse>(request, token);
         }
