@@ -79,8 +79,8 @@ namespace SolbeRio
                         var result = Rtc360_Api_GetLastError();
                         
                         // Checked again after Pop returns, because cancellation can arrive while
-                        // Pop is blocked. ClearAsync may already have disposed the queue, so that
-                        // event is dropped.
+                        // Pop is blocked; that event is dropped. ClearAsync waits for the loop to
+                        // exit before it releases the queue.
                         eventsObservingToken.ThrowIfCancellationRequested();
                         
                         if (result == DllImports.Enums.Rtc360_Error.Rtc360_Error_Timeout)
@@ -158,6 +158,11 @@ namespace SolbeRio
             
             CancelEventsObserving();
             
+            // Blocks until the loop's finally releases the semaphore, so the queue, workflows and
+            // session are released only after the loop has exited, and _isObserving turns false
+            // after that.
+            await _eventObservingSemaphore.WaitAsync();
+            
             _eventQueue?.Clear();
             _eventQueue?.Dispose();
             _eventQueue = null;
@@ -172,9 +177,6 @@ namespace SolbeRio
             _session?.ReleaseConnectionLostSubscriptionHandle();
             _session = null;
             
-            // Blocks until the loop's finally releases the semaphore, so _isObserving turns false
-            // only after the loop has exited.
-            await _eventObservingSemaphore.WaitAsync();
             _isObserving = false;
             _eventObservingSemaphore.Release();
         }
