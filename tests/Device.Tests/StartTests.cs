@@ -62,14 +62,19 @@ namespace Device.Tests
             // The device runs on this folder's runtime settings: its libraries come from the same
             // frameworks as the servers' (ASP.NET Core's shared framework).
             foreach (var arg in new[] { "exec", "--runtimeconfig", "Device.Tests.runtimeconfig.json", "--depsfile", "Device.Tests.deps.json",
-                         "Device.dll", "--data", data, "--server", BaseUrl }.Concat(commands.Take(1).Where(c => c == "--tablet")))
+                         "Device.dll", "--data", data, "--server", BaseUrl })
             {
                 start.ArgumentList.Add(arg);
+            }
+            var tablet = commands.FirstOrDefault() == "--tablet";
+            if (tablet)
+            {
+                start.ArgumentList.Add("--tablet");
             }
 
             using var device = Process.Start(start);
             var error = device.StandardError.ReadToEndAsync();
-            foreach (var command in commands.SkipWhile(c => c == "--tablet"))
+            foreach (var command in commands.Skip(tablet ? 1 : 0))
             {
                 await device.StandardInput.WriteLineAsync(command);
             }
